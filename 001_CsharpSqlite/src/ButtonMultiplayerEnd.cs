@@ -1,0 +1,83 @@
+using UnityEngine;
+
+public class ButtonMultiplayerEnd : MonoBehaviour {
+
+	NetworkLobby lobby;
+	
+	/// <summary>
+	/// Set when the user ends the session, so the disconnect this causes is not handled as a
+	/// failure.
+	/// </summary>
+	private bool isPressedByUser = false;
+	// Use this for initialization
+	void Start () {
+		lobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
+		
+	}
+	
+	private void OnPress(bool isPressed)
+	{
+		if(isPressed && lobby)
+		{
+			isPressedByUser = true;
+			lobby.NextState("EndState");
+		}
+	}
+	private void OnFailedToConnect(NetworkConnectionError info)
+	{
+		if(Manager.Instance != null && !Manager.Instance.Release)
+		{
+			Debug.Log("ButtonMultiplayerEnd : OnFailedToConnect ");
+		}
+		if(lobby)
+		{
+			lobby.NextState("EndState");
+			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
+			if(m1)
+			{
+				// On a failed connection the last recorded command is undone.
+				Command c1 = m1.PopLastCommand();
+				c1.UnDo();
+			}
+		}
+	}	
+	
+	private void OnFailedToConnectToMasterServer(NetworkConnectionError info)
+	{
+		if(Manager.Instance != null && !Manager.Instance.Release)
+		{
+			Debug.Log("ButtonMultiplayerEnd : OnFailedToConnectToMasterServer ");
+		}
+		if(lobby)
+		{
+			lobby.NextState("EndState");
+			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
+			if(m1)
+			{
+				Command c1 = m1.PopLastCommand();
+				c1.UnDo();
+			}
+		}
+	}
+	
+	private void OnDisconnectedFromServer(NetworkDisconnection info)
+	{	
+		if(isPressedByUser)
+			return;
+		if(Manager.Instance != null && !Manager.Instance.Release)
+		{
+			Debug.Log("ButtonMultiplayerEnd : OnDisconnectedFromServer ");
+		}
+		if(lobby)
+		{
+			// Unlike the failure handlers, this does not move the lobby to EndState.
+			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
+			if(m1)
+			{
+				Command c1 = m1.PopLastCommand();
+				c1.UnDo();
+			}
+		}
+	}
+	
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class UIGridChangeAlphaOnSelect : MonoBehaviour
+{
+	public GameObject target;
+	public float selectedAlpha;
+	public float unselectedAlpha;
+	
+	// Use this for initialization
+	void Start()
+	{
+	
+	}
+
+	/// <summary>
+	/// Runs when the grid selects this item: it re-enables the component and sets the alpha on
+	/// every sprite and label under the target.
+	/// </summary>
+	void OnSelectItem()
+	{
+		enabled = true;
+		// Falls back to this object when no target is assigned, and only the alpha channel
+		// changes, so tints are kept.
+		GameObject tar = target ? target : gameObject;
+		UISprite[] allSprites = tar.GetComponentsInChildren<UISprite>();
+		foreach( UISprite s in allSprites )
+		{
+			s.color = new Color( s.color.r, s.color.g, s.color.b, selectedAlpha );
+		}
+
+		UILabel[] allLabels = tar.GetComponentsInChildren<UILabel>();
+		foreach( UILabel s in allLabels )
+		{
+			s.color = new Color( s.color.r, s.color.g, s.color.b, selectedAlpha );
+		}
+
+	}
+	/// <summary>
+	/// Mirror of the select handler, with the component disabled and unselectedAlpha applied.
+	/// </summary>
+	void OnUnSelectItem()
+	{
+		enabled = false;
+		GameObject tar = target ? target : gameObject;
+		UISprite[] allSprites = tar.GetComponentsInChildren<UISprite>();
+		foreach( UISprite s in allSprites )
+		{
+			s.color = new Color( s.color.r, s.color.g, s.color.b, unselectedAlpha );
+		}
+
+		UILabel[] allLabels = tar.GetComponentsInChildren<UILabel>();
+		foreach( UILabel s in allLabels )
+		{
+			s.color = new Color( s.color.r, s.color.g, s.color.b, unselectedAlpha );
+		}
+	}
+
+}

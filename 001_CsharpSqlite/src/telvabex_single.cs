@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class telvabex_single : MonoBehaviour
+{
+	
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}
