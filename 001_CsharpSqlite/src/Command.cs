@@ -194,7 +194,8 @@ public class Command : MonoBehaviour {
     public void CloneBaseFrom(Command c)
     {
         manager = c.manager;
-        trigger = c.trigger;
+        // A clone never triggers itself: an OnStart source would otherwise clone again each frame.
+        trigger = TriggerType.None;
         state = c.state;
         data = c.data;
         progress = c.progress;

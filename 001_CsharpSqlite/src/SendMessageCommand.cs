@@ -70,10 +70,10 @@ public class SendMessageCommand : Command {
 		
 		newCommand.objectName = objectName;
 		newCommand.function = function;
+		newCommand.CloneBaseFrom(this);
 		// Clones are excluded from history as well as from the stack.
 		newCommand.addToHistory = false;
-		
-		newCommand.CloneBaseFrom(this);
+		newCommand.addToStack = false;
 		return newCommand;
 	}
 }

@@ -38,8 +38,8 @@ public class telvabex_mainMenu_init : MonoBehaviour
 		//default car model
 		if( carModel == string.Empty )
 		{
-			PlayerPrefsWrapper.SetString("car_body_model", "LandCrusier" );
-			carModel = "LandCrusier";
+			PlayerPrefsWrapper.SetString("car_body_model", "LandCruiser" );
+			carModel = "LandCruiser";
 		}
 		
 		string carLock = carModel + "_locked_status";

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Start();
+			if (args.Length == 0 || !Scenes.Plays.ContainsKey(args[0]))
+			{
+				if (args.Length > 0)
+					Console.WriteLine("no scene " + args[0]);
+				Console.WriteLine("usage: dotnet run --project Example -- <scene>");
+				foreach (string name in Scenes.Plays.Keys)
+					Console.WriteLine("  " + name.PadRight(14) + Scenes.About(name));
+				return args.Length == 0 ? 0 : 1;
+			}
+			Scenes.Plays[args[0]]();
+			Quit();
+			return 0;
+		}
+
+		/// <summary>A fresh start of the game: the engine, the scenes, and the device's configuration.</summary>
+		public static void Start()
+		{
+			Engine.Reset();
+			Scenes.RegisterAll();
+			Configure();
+		}
+
+		/// <summary>
+		/// The device's configuration, which no script writes: the server addresses from GAME_SERVER_URL,
+		/// and on a first run the plain settings file (support e-mail, review links, application key...).
+		/// </summary>
+		public static void Configure()
+		{
+			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			if (string.IsNullOrEmpty(server))
+				server = "http://127.0.0.1:5080";
+			PlayerPrefsWrapper.SetString("ServerUrl", server.TrimEnd('/'));
+			PlayerPrefsWrapper.SetString("MoreGamesUrl", server.TrimEnd('/'));
+		}
+
+		/// <summary>What Unity does on quit: the settings are written to disk.</summary>
+		public static void Quit()
+		{
+			PlayerPrefs.Save();
+		}
+	}
+}

@@ -1,0 +1,299 @@
+// Stand-in for Unity's networking (Network, NetworkView, NetworkPlayer, RPCMode...): in-process, no sockets; this process is the one peer.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
+	public enum NetworkConnectionError { NoError = 0, RSAPublicKeyMismatch = 21, CreateSocketOrThreadFailure = -1, ConnectionFailed = 15, AlreadyConnectedToServer = 16, TooManyConnectedPlayers = 18, InvalidPassword = 23 }
+	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
+	public enum MasterServerEvent { RegistrationFailedGameName = 0, RegistrationFailedGameType = 1, RegistrationFailedNoServer = 2, RegistrationSucceeded = 3, HostListReceived = 4 }
+
+	public struct NetworkPlayer
+	{
+		readonly int id;
+
+		public NetworkPlayer(int id)
+		{
+			this.id = id;
+		}
+
+		public string ipAddress { get { return "127.0.0.1"; } }
+		public int port { get { return Network.port; } }
+
+		public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.id == b.id; }
+		public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.id != b.id; }
+		public override bool Equals(object o) { return o is NetworkPlayer && ((NetworkPlayer)o).id == id; }
+		public override int GetHashCode() { return id; }
+		public override string ToString() { return id.ToString(); }
+	}
+
+	public struct NetworkViewID
+	{
+		internal int id;
+		public override string ToString() { return "AllocatedID: " + id; }
+	}
+
+	public struct NetworkMessageInfo
+	{
+		public NetworkPlayer sender;
+		public double timestamp;
+		public NetworkView networkView;
+	}
+
+	public class NetworkView : Behaviour
+	{
+		static int nextView = 1;
+		public int group;
+		public NetworkViewID viewID = new NetworkViewID { id = nextView++ };
+		public bool isMine { get { return true; } }
+
+		/// <summary>Calls the [RPC] method on this object's components when the mode includes this peer.</summary>
+		public void RPC(string name, RPCMode mode, params object[] args)
+		{
+			bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
+			if (!here)
+				return;
+			bool received = false;
+			foreach (Component c in gameObject.components.ToArray())
+				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				{
+					MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == name && x.IsDefined(typeof(RPC), false));
+					if (m == null)
+						continue;
+					received = true;
+					object[] call = args;
+					if (m.GetParameters().Length == args.Length + 1)
+					{
+						call = new object[args.Length + 1];
+						args.CopyTo(call, 0);
+						call[args.Length] = new NetworkMessageInfo { sender = Network.player, timestamp = Network.time, networkView = this };
+					}
+					try
+					{
+						m.Invoke(c, call);
+					}
+					catch (TargetInvocationException e)
+					{
+						Debug.LogException(e.InnerException);
+					}
+					break;
+				}
+			if (!received)
+				Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + gameObject.name + "'");
+		}
+	}
+
+	public static class Network
+	{
+		internal static int port;
+		static List<NetworkPlayer> peers = new List<NetworkPlayer>();
+
+		public static bool isServer { get; private set; }
+		public static bool isClient { get; private set; }
+		public static NetworkPlayer player { get; private set; }
+		public static int maxConnections;
+		public static int sendRate = 15;
+		public static bool isMessageQueueRunning = true;
+		public static string natFacilitatorIP = string.Empty;
+		public static int natFacilitatorPort;
+		public static double time { get { return Time.time; } }
+		public static NetworkPlayer[] connections { get { return peers.ToArray(); } }
+
+		public static void InitializeSecurity()
+		{
+		}
+
+		public static bool HavePublicAddress()
+		{
+			return true;
+		}
+
+		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
+		{
+			if (isServer || isClient)
+				return NetworkConnectionError.AlreadyConnectedToServer;
+			isServer = true;
+			port = listenPort;
+			maxConnections = connections;
+			player = new NetworkPlayer(0);
+			Engine.SendToAll("OnServerInitialized", null);
+			return NetworkConnectionError.NoError;
+		}
+
+		/// <summary>Joins a host registered with MasterServer in this process: this process becomes its client.</summary>
+		public static NetworkConnectionError Connect(HostData host)
+		{
+			if (isServer || isClient)
+				return NetworkConnectionError.AlreadyConnectedToServer;
+			if (!MasterServer.Holds(host))
+			{
+				Engine.SendToAll("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+				return NetworkConnectionError.NoError;
+			}
+			isClient = true;
+			port = host.port;
+			player = new NetworkPlayer(host.connectedPlayers);
+			peers = new List<NetworkPlayer> { new NetworkPlayer(0) };
+			host.connectedPlayers++;
+			Engine.SendToAll("OnConnectedToServer", null);
+			Engine.SendToAll("OnPlayerConnected", player);
+			return NetworkConnectionError.NoError;
+		}
+
+		public static void Disconnect()
+		{
+			if (!isServer && !isClient)
+				return;
+			isServer = false;
+			isClient = false;
+			peers.Clear();
+			Engine.SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+		}
+
+		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
+		{
+			if (peers.Remove(target))
+				Engine.SendToAll("OnPlayerDisconnected", target);
+		}
+
+		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
+		{
+			Object clone = Object.Instantiate(prefab, position, rotation);
+			GameObject go = clone as GameObject ?? ((Component)clone).gameObject;
+			NetworkView view = go.GetComponent<NetworkView>();
+			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = player, timestamp = time, networkView = view }, SendMessageOptions.DontRequireReceiver);
+			return clone;
+		}
+
+		public static void Destroy(NetworkViewID viewID)
+		{
+			foreach (NetworkView v in Object.FindObjectsOfType<NetworkView>())
+				if (v.viewID.id == viewID.id)
+					Object.Destroy(v.gameObject);
+		}
+
+		public static void Destroy(GameObject go)
+		{
+			Object.Destroy(go);
+		}
+
+		public static void RemoveRPCs(NetworkPlayer target)
+		{
+		}
+
+		public static void RemoveRPCs(NetworkViewID viewID)
+		{
+		}
+
+		public static void DestroyPlayerObjects(NetworkPlayer target)
+		{
+		}
+
+		public static void SetLevelPrefix(int prefix)
+		{
+		}
+
+		internal static void Reset()
+		{
+			isServer = false;
+			isClient = false;
+			peers.Clear();
+			isMessageQueueRunning = true;
+		}
+	}
+
+	public class HostData
+	{
+		public bool useNat;
+		public string gameType = string.Empty;
+		public string gameName = string.Empty;
+		public int connectedPlayers;
+		public int playerLimit;
+		public string[] ip = new string[] { "127.0.0.1" };
+		public int port;
+		public bool passwordProtected;
+		public string comment = string.Empty;
+		public string guid = string.Empty;
+	}
+
+	public static class MasterServer
+	{
+		static readonly List<HostData> hosts = new List<HostData>();
+		static HostData own;
+		static HostData[] polled = new HostData[0];
+
+		public static string ipAddress = "127.0.0.1";
+		public static int port = 23466;
+
+		/// <summary>Host: another device's game, listed as if it had registered with the master server.</summary>
+		public static void AddHost(HostData host)
+		{
+			hosts.Add(host);
+		}
+
+		internal static bool Holds(HostData host)
+		{
+			return host != null && hosts.Contains(host);
+		}
+
+		public static void RegisterHost(string gameType, string gameName, string comment)
+		{
+			if (own == null)
+			{
+				own = new HostData();
+				hosts.Add(own);
+			}
+			own.gameType = gameType;
+			own.gameName = gameName;
+			own.comment = comment;
+			own.port = Network.port;
+			own.connectedPlayers = Network.connections.Length + 1;
+			own.playerLimit = Network.maxConnections + 1;
+			Engine.SendToAll("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded);
+		}
+
+		public static void UnregisterHost()
+		{
+			hosts.Remove(own);
+			own = null;
+		}
+
+		public static void RequestHostList(string gameType)
+		{
+			polled = hosts.FindAll(h => h.gameType == gameType).ToArray();
+			Engine.SendToAll("OnMasterServerEvent", MasterServerEvent.HostListReceived);
+		}
+
+		public static HostData[] PollHostList()
+		{
+			return polled;
+		}
+
+		public static void ClearHostList()
+		{
+			polled = new HostData[0];
+		}
+
+		internal static void Reset()
+		{
+			hosts.Clear();
+			own = null;
+			polled = new HostData[0];
+		}
+	}
+
+	public class Ping
+	{
+		public readonly string ip;
+
+		public Ping(string address)
+		{
+			ip = address;
+		}
+
+		public bool isDone { get { return true; } }
+		public int time { get { return 1; } }
+	}
+}
