@@ -15,6 +15,7 @@ namespace Example
 		{
 			Prefabs.Register();
 			MenuScene.Register();
+			GarageScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

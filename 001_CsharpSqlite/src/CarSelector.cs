@@ -44,6 +44,7 @@ public class CarSelector : MonoBehaviour {
                 yield break;
             }
             body_models_names = allCars.GetComponent<CarBodyModels>().cars;
+            loaded.Add(www);
         }
 
         loadingLabel.text = "after get files of cars";
@@ -180,7 +181,7 @@ public class CarSelector : MonoBehaviour {
     {
         OnMouseDown();
     }
-    void UnLoad()
+    void OnDestroy()
     {
         if (Manager.Instance != null && !Manager.Instance.Release)
         {

@@ -140,6 +140,7 @@ namespace UnityEngine
 			sceneBuilders.Clear();
 			resources.Clear();
 			bundles.Clear();
+			AssetBundle.UnloadAll();
 			pendingLevel = null;
 			Application.loadedLevelName = string.Empty;
 			Application.loadedLevel = -1;

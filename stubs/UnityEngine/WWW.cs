@@ -19,6 +19,7 @@ namespace UnityEngine
 		string errorText;
 		AssetBundle bundle;
 		Texture2D tex;
+		readonly int startFrame = Time.frameCount;
 
 		public WWW(string url) : this(url, (WWWForm)null)
 		{
@@ -62,9 +63,14 @@ namespace UnityEngine
 			string fileName = Path.GetFileName(path);
 			Object main;
 			if (Engine.bundles.TryGetValue(fileName, out main))
-				bundle = new AssetBundle(main);
+				bundle = AssetBundle.Load(fileName, main);
 			if (File.Exists(path))
 				data = File.ReadAllBytes(path);
+			else if (main != null && bundle == null)
+			{
+				errorText = "The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.";
+				data = new byte[0];
+			}
 			else if (bundle == null)
 			{
 				errorText = "Couldn't open file " + path;
@@ -93,7 +99,8 @@ namespace UnityEngine
 		}
 
 		public string url { get { return requestUrl; } }
-		public bool isDone { get { return done; } }
+		/// <summary>As in Unity, never done in the frame the request was made.</summary>
+		public bool isDone { get { return done && Time.frameCount > startFrame; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? errorText : null; } }
 		public byte[] bytes { get { return done ? data : null; } }
