@@ -17,4 +17,18 @@ public class utiles
 	{
 		image.LoadImage(System.Convert.FromBase64String(data));
 	}
+
+	/// <summary>
+	/// Shows or hides every object named name below parent, at any depth, with its children.
+	/// </summary>
+	public static void enableChildrenByName(Transform parent, bool enable, string name)
+	{
+		foreach(Transform child in parent)
+		{
+			if(child.name == name)
+				child.gameObject.SetActiveRecursively(enable);
+			else
+				enableChildrenByName(child, enable, name);
+		}
+	}
 }
