@@ -149,7 +149,7 @@ public class ControlAudioVolume : MonoBehaviour
 	{
 		// Only the first AudioSource is silenced each frame, and nothing here restores it when the
 		// time scale returns to non-zero.
-		if(Time.timeScale == 0.0f)
+		if(Time.timeScale == 0.0f && audio)
 			this.audio.volume = 0f;
 	}
 	

@@ -20,8 +20,13 @@ public class ControlAudioVolumeJava : MonoBehaviour
 		SetVolume(PlayerPrefsWrapper.GetFloat(audioType == AudioTypeJava.Music ? "MusicVolume" : "SFXVolume", 0.5f));
 	}
 
+	/// <summary>
+	/// Before Awake there is nothing to set: Awake then reads the saved level.
+	/// </summary>
 	public void SetVolume(float level)
 	{
+		if (audios == null)
+			return;
 		for (int a = 0; a < audios.Length; a++)
 			audios[a].volume = init_volumes[a] * level;
 	}

@@ -932,17 +932,17 @@ public class RelayGUIInput : MonoBehaviour {
 		}
 	}
 	
+	private Vector3 lastFilteredVector;
+	
 	Vector3 lowPassFilter(Vector3 v3, float filteringFactor)
 	{
 		Vector3 returnVector = new Vector3 (v3.x,v3.y,v3.z) ;
 		
-		// Because returnVector starts as a copy of v3, each axis works out to v3*f + v3*(1-f) =
-		// v3, so the output always equals the input. With f = 0.5 and x = 0.8: 0.4 + 0.4 = 0.8. No
-		// earlier sample is carried between frames.
-		returnVector.x = ( (v3.x) * filteringFactor) + (returnVector.x * (1.0f - filteringFactor)) ;
-        returnVector.y = ( (v3.y) * filteringFactor) + (returnVector.y * (1.0f - filteringFactor)) ;
-        returnVector.z = ( (v3.z) * filteringFactor) + (returnVector.z * (1.0f - filteringFactor)) ;
+		returnVector.x = ( (v3.x) * filteringFactor) + (lastFilteredVector.x * (1.0f - filteringFactor)) ;
+        returnVector.y = ( (v3.y) * filteringFactor) + (lastFilteredVector.y * (1.0f - filteringFactor)) ;
+        returnVector.z = ( (v3.z) * filteringFactor) + (lastFilteredVector.z * (1.0f - filteringFactor)) ;
 		
+		lastFilteredVector = returnVector ;
 		return returnVector ;
 	}
 	

@@ -11,7 +11,7 @@ public class telvabex_changeLapButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same as the AI count button, but for "gameLap" with a default of 1.
+	/// Same as the AI count button, but for "LapNumber" with a default of 1.
 	/// </summary>
 	void OnEnable()
 	{
@@ -19,7 +19,7 @@ public class telvabex_changeLapButton : MonoBehaviour
 		if( times.Length > 0 )
 		{
 			bool hadVal = false;
-			int val = PlayerPrefsWrapper.GetInt( "gameLap", 1 );
+			int val = PlayerPrefsWrapper.GetInt( "LapNumber", 1 );
 			int n = val;
 			foreach( int s in times )
 			{
@@ -36,7 +36,7 @@ public class telvabex_changeLapButton : MonoBehaviour
 			else
 			{
 				timeLabel.text = times[0].ToString();	
-				PlayerPrefsWrapper.SetInt( "gameLap", times[0] );
+				PlayerPrefsWrapper.SetInt( "LapNumber", times[0] );
 			}
 		}
 		
@@ -58,7 +58,7 @@ public class telvabex_changeLapButton : MonoBehaviour
 					newIndex = 0;
 				}
 				timeLabel.text = times[newIndex].ToString();
-				PlayerPrefsWrapper.SetInt( "gameLap", times[newIndex] );
+				PlayerPrefsWrapper.SetInt( "LapNumber", times[newIndex] );
 				break;
 			}
 		}

@@ -92,11 +92,11 @@ public class telvabex_controllerDetector : MonoBehaviour {
 		temp = PlayerPrefsWrapper.GetString("ControlFlip", "false");
 		flipControl.updateCheckbox(temp == "true" ? true : false);
 
-		float sens = PlayerPrefsWrapper.GetFloat("SteeringSensitivity", 0.2f);
+		float sens = PlayerPrefsWrapper.GetFloat("SteeringSensitivity", 0.5f);
 
 		steeringSensitivity.sliderValue = sens;
 		
-		sens = PlayerPrefsWrapper.GetFloat("AccelerometerSensitivity", 0.2f);
+		sens = PlayerPrefsWrapper.GetFloat("AccelerometerSensitivity", 1f);
 		tiltSensitivity.sliderValue = sens;
 		// Set before the explicit calls below so they apply the restored state to the on-screen
 		// controls.
@@ -287,11 +287,14 @@ public class telvabex_controllerDetector : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Master volume is applied to every ControlAudioVolume regardless of audio type.
+	/// Master volume is applied to every ControlAudioVolume regardless of audio type, and saved as
+	/// both levels, which the next scene and the music and SFX sliders read back.
 	/// </summary>
 	void OnMasterVolumChange(float val)
 	{
 		PlayerPrefsWrapper.SetFloat("MasterVolum", val);
+		PlayerPrefsWrapper.SetFloat("MusicVolume", val);
+		PlayerPrefsWrapper.SetFloat("SFXVolume", val);
 		
 		if(Manager.Instance != null && !Manager.Instance.Release)
 		Debug.Log("OnMasterVolumChange " + val);
