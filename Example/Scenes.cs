@@ -16,6 +16,8 @@ namespace Example
 			Prefabs.Register();
 			MenuScene.Register();
 			GarageScene.Register();
+			SettingsScene.Register();
+			SelectScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)
