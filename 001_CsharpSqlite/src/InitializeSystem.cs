@@ -49,7 +49,8 @@ public class InitializeSystem : MonoBehaviour {
 			return;
 		
 		GameObject pathGameObj = GameObject.Find("PathGame");
-		GameObject pathScriptObject = pathGameObj.transform.FindChild("carPathScroringObj").gameObject;
+		Transform pathScriptChild = pathGameObj.transform.FindChild("carPathScroringObj");
+		GameObject pathScriptObject = pathScriptChild != null ? pathScriptChild.gameObject : null;
 		if(pathScriptObject != null) {
 			pfPathScript = (playerFollowPath)pathScriptObject.GetComponent<playerFollowPath>();
 			pathScriptObject.SetActiveRecursively(true);

@@ -111,10 +111,9 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 			target.target = playerCar.transform;
 		}
 		
-		// No default here, unlike ResetTimer and showGameOver, so a missing value gives the
-		// "_ConeCount" key until ResetTimer re-reads it with "Easy".
-		currentDifficulty = PlayerPrefsWrapper.GetString("TimeTrialDifficult");
-		string scoreId = Application.loadedLevelName + "_Cone" + currentDifficulty + "Count";
+		// Best cone count per scene, game type and difficulty: the key showGameOver writes.
+		currentDifficulty = PlayerPrefsWrapper.GetString("TimeTrialDifficult", "Easy");
+		string scoreId = Application.loadedLevelName + "_" + PlayerPrefsWrapper.GetString("gameType") + "_" + currentDifficulty;
 		int score = PlayerPrefsWrapper.GetInt(scoreId, 0);
 		highScoreLabel.text = "Highest Score: " + score;
 		
@@ -148,7 +147,7 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		gameOverWindow.SetActiveRecursively(false);
 		
 		currentDifficulty = PlayerPrefsWrapper.GetString("TimeTrialDifficult", "Easy");
-		string scoreId = Application.loadedLevelName + "_Cone" + currentDifficulty + "Count";
+		string scoreId = Application.loadedLevelName + "_" + PlayerPrefsWrapper.GetString("gameType") + "_" + currentDifficulty;
 		int score = PlayerPrefsWrapper.GetInt(scoreId, 0);
 		highScoreLabel.text = "Highest Score: " + score;
 		highScoreLabel.gameObject.SetActiveRecursively(false);

@@ -143,7 +143,7 @@ public class wayPPMeshFlame : MonoBehaviour
 		float U1 = 0;
 		
 		float lastOrientation = 0;
-		for ( int pathIndex = 1 ; pathIndex < lastPathCount ; ++ pathIndex )
+		for ( int pathIndex = 1 ; pathIndex < lastPathCount + ( checkScore ? 1 : 0 ) ; ++ pathIndex )
 		{
 			// The score is inverted so good segments give a taller flame. Values under 0.9 are
 			// halved, then averaged with the previous size: score 0.3 gives 0.7, halved to 0.35,

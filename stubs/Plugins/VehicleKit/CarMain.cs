@@ -29,4 +29,16 @@ public class CarMain : MonoBehaviour
 		if (car != null)
 			car.enabled = false;
 	}
+
+	/// <summary>Puts the selected car at the given place, at rest.</summary>
+	public void resetCar(Transform place)
+	{
+		CarControl car = getSelectedCar();
+		if (car == null || place == null)
+			return;
+		car.transform.position = place.position;
+		car.transform.rotation = place.rotation;
+		if (car.rigidbody != null)
+			car.rigidbody.velocity = Vector3.zero;
+	}
 }
