@@ -117,6 +117,9 @@ namespace Example
 			Engine.Frame();
 			CarControl control = car.GetComponent<CarControl>();
 			Say("  before: throttle " + control.motorInput + ", brake " + control.brakeInput);
+			Touch(Find("SpeedBump"), barrel);
+			Engine.Run(5);
+			Say("  the barrel on the bump: throttle " + control.motorInput + ", brake " + control.brakeInput);
 			Touch(Find("SpeedBump"), car);
 			Engine.Run(5);
 			Say("  on the bump: throttle " + control.motorInput + ", brake " + control.brakeInput);
@@ -134,6 +137,13 @@ namespace Example
 			Find("MAIN").SendMessage("ResetLevel");
 			Engine.Run(2);
 			Say("  " + Text("HUD/highScore"));
+
+			Say("== a difficulty with no cone of its own (Expert): the first cone is used");
+			PlayerPrefsWrapper.SetString("TimeTrialDifficult", "Expert");
+			Find("MAIN").SendMessage("ResetLevel");
+			Engine.Run(2);
+			PathScene.FlyBy("StartTimetrialMode");
+			Hud();
 		}
 	}
 }

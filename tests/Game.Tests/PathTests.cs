@@ -42,7 +42,9 @@ namespace Game.Tests
 			Host.Find("MAIN").SendMessage("StartPathMode");
 			Assert.True(Host.Find("MAIN").GetComponent<RelayGUIInput>().enableControls);
 
-			PathScene.DrivePath(0, 0.2f);
+			string hud = null;
+			PathScene.DrivePath(0, 0.2f, 0f, second => hud = hud ?? (second == 3 ? Host.Text("HUD/currentScore") + " | " + Host.Text("HUD/currentTime") : null));
+			Assert.Matches("^Current Score: [1-9][0-9]* \\| Current time: 3$", hud);
 			float best = PlayerPrefsWrapper.GetFloat("Desert_Curve Path_Score");
 			Assert.True(best > 50);
 			Assert.Equal("Final Score: " + best, Host.Text("HUD/finalScore"));
