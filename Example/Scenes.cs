@@ -15,6 +15,8 @@ namespace Example
 		{
 			Prefabs.Register();
 			MenuScene.Register();
+			SettingsScene.Register();
+			SelectScene.Register();
 			PathScene.Register();
 			TimeTrialScene.Register();
 		}
