@@ -21,15 +21,16 @@ namespace Example
 		}
 
 		/// <summary>
-		/// A car: its CarControl, and the parts the garage's items change (Resources/&lt;car&gt;_items.json):
+		/// A car: its Rigidbody and CarControl, the body with its collider, and the parts the garage's items change (Resources/&lt;car&gt;_items.json):
 		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides.
 		/// </summary>
 		public static GameObject Car(string model)
 		{
 			return Engine.Prefab(model, go =>
 			{
+				go.AddComponent<Rigidbody>();
 				go.AddComponent<CarControl>();
-				Build.Add<MeshRenderer>(go, "body");
+				Build.Add<MeshRenderer>(go, "body").gameObject.AddComponent<Collider>();
 				GameObject tyres = Build.Obj("tyres", go);
 				Build.Add<MeshRenderer>(tyres, "stock");
 				Build.Inactive(Build.Add<MeshRenderer>(tyres, "offroad").gameObject);

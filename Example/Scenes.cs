@@ -18,6 +18,8 @@ namespace Example
 			GarageScene.Register();
 			SettingsScene.Register();
 			SelectScene.Register();
+			PathScene.Register();
+			TimeTrialScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)
