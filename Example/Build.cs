@@ -41,5 +41,16 @@ namespace Example
 			go.SetActive(false);
 			return go;
 		}
+
+		/// <summary>A UIRadioButton on the object that switches nothing but its own state.</summary>
+		public static UIRadioButton Radio(GameObject go)
+		{
+			UIRadioButton radio = go.AddComponent<UIRadioButton>();
+			radio.trigger = UIRadioButton.Trigger.None;
+			radio.onActivateEnable = radio.onActivateDisable = radio.onDeActivateEnable = radio.onDeActivateDisable = new GameObject[0];
+			radio.forwardActivate = radio.forwardDeActivate = new GameObject[0];
+			radio.forwardActivateByName = new string[0];
+			return radio;
+		}
 	}
 }

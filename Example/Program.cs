@@ -32,7 +32,8 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The device's configuration, which no script writes: the server addresses from GAME_SERVER_URL,
+		/// The device's configuration, which no script writes: the server addresses from GAME_SERVER_URL
+		/// (in the "Common" settings, which every profile sees),
 		/// and on a first run the plain settings file (support e-mail, review links, application key...).
 		/// </summary>
 		public static void Configure()
@@ -40,8 +41,8 @@ namespace Example
 			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 			if (string.IsNullOrEmpty(server))
 				server = "http://127.0.0.1:5080";
-			PlayerPrefsWrapper.SetString("ServerUrl", server.TrimEnd('/'));
-			PlayerPrefsWrapper.SetString("MoreGamesUrl", server.TrimEnd('/'));
+			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "ServerUrl", server.TrimEnd('/'));
+			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "MoreGamesUrl", server.TrimEnd('/'));
 		}
 
 		/// <summary>What Unity does on quit: the settings are written to disk.</summary>

@@ -15,6 +15,8 @@ namespace Example
 		{
 			Prefabs.Register();
 			MenuScene.Register();
+			ProfilesScene.Register();
+			AccountScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

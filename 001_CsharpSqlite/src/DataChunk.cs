@@ -369,9 +369,13 @@ public class DataChunk
             memoryData.Clear();
     }
 
+	/// <summary>
+	///   writes the chunk's Dump text into PlayerPrefs under the chunk's name
+	/// </summary>
 	public void Save ()
 	{
-		UnityEngine.Debug.LogError("not implementet");
+		PlayerPrefs.SetString (dataName, Dump ());
+		dataChanged = false;
     }
 	
 	/// <summary>
@@ -406,10 +410,38 @@ public class DataChunk
     }
 
 
+	/// <summary>
+	///   true when Set would read every entry of the text: a key, a known type and a value of that type
+	/// </summary>
 	public bool Validate (string data)
 	{
-		UnityEngine.Debug.LogError("not implementet");
-		return false;
+		string[] keys = data.Split (new string[] {typedKeysSeperator}, StringSplitOptions.None);
+		
+		for (int i = 0; i < keys.Length; i++)
+		{
+			if(keys[i] == string.Empty && i == keys.Length - 1)
+				continue;
+			
+			int indexOfValueSeperator = keys[i].IndexOf (keyValueSeperator);
+			if(indexOfValueSeperator == -1)
+				return false;
+			
+			string[] typedKey = keys[i].Substring (0, indexOfValueSeperator).Split (new string[] {keyTypeSeperator}, StringSplitOptions.None);
+			string val = keys[i].Substring (indexOfValueSeperator + keyValueSeperator.Length);
+			int vtype;
+			if(typedKey.Length != 2 || typedKey[0] == string.Empty || !int.TryParse (typedKey[1], out vtype))
+				return false;
+			
+			int intValue;
+			float floatValue;
+			if((DataType)vtype == DataType.IntType && !int.TryParse (val, out intValue))
+				return false;
+			if((DataType)vtype == DataType.FloatType && !float.TryParse (val, out floatValue))
+				return false;
+			if(vtype < (int)DataType.StringType || vtype > (int)DataType.TextureType)
+				return false;
+		}
+		return true;
     }
 
 	/// <summary>

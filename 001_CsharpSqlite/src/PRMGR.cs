@@ -229,7 +229,7 @@ public class PRMGR : MonoBehaviour
     public void LoginProfile(int profileIndex, string login, string password, CallbackParam succeed, CallbackParam failed)
     {
         // The callbacks are stored even when the index is invalid or the slot is empty, in which
-        // case no request is sent and neither callback runs.
+        // case no request is sent and failed runs with "empty profile".
         this.succeed = succeed;
         this.failed = failed;
 		if ( IsValidProfileIndex(profileIndex) && !profileList[profileIndex].Empty )
@@ -243,6 +243,7 @@ public class PRMGR : MonoBehaviour
                 new Dictionary<string, string>() { { "uuid", uuid }, { "login", login }, { "password", password } },
                 null);
         }
+        else if (failed != null) failed("empty profile");
     }
 
 	// login into the backend servers called after server replied
@@ -438,7 +439,7 @@ public class PRMGR : MonoBehaviour
             this.uuid = logininfo[1];
 			if ( string.IsNullOrEmpty(this.uuid) ) {
                 Debug.LogError("uuid is null");
-                failed("uuid is null");
+                if (failed != null) failed("uuid is null");
                 PRMGR._instance.Invoke("quit", 1);
                 return;
             }
@@ -602,13 +603,14 @@ public class PRMGR : MonoBehaviour
 						// second later instead of running with no identity.
 						if(string.IsNullOrEmpty(uuid) ) {
                             Debug.LogError("uuid is null");
-                            failed("uuid is null");
+                            if (failed != null) failed("uuid is null");
                             PRMGR._instance.Invoke("quit", 1);
                             return;
                         }
                         // Only the stored value 1 marks the profile empty; any other number counts
                         // as a profile in use.
                         empty = (int)(dbreader["empty"]) == 1;
+                        score = Convert.ToSingle(dbreader["score"]);
                         name = (string)(dbreader["name"]);
 						login = (string)(dbreader["login"]);
                         this.prefs = (string)(dbreader["prefs"]);
@@ -945,8 +947,8 @@ public class PRMGR : MonoBehaviour
         private void OnDownload(SDNet.ReturnCode code, string res, byte[] bytes) {
             if (code == SDNet.ReturnCode.OK) {
 
-                //close database
-                db.CloseDatabase();
+                //close database (OnSync already closed it when only the server copy changed)
+                if (db != null) db.CloseDatabase();
                 db = null;
 
                 // The stored md5 is taken from the downloaded bytes, so right after this the local

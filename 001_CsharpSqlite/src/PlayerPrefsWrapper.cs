@@ -4,6 +4,9 @@ using System.Collections.Generic;
 /// <summary>
 /// The game's settings store. Values live in DataChunks kept in memory; Save writes each chunk's
 /// Dump text into PlayerPrefs under the chunk's name, and a chunk is read back with Set.
+/// The normal Get/Set act on the selected profile's chunk (Profile1 to Profile3); a key the
+/// profile does not hold is read from the "Common" chunk, which keeps the selection and the
+/// device's settings.
 /// </summary>
 public class PlayerPrefsWrapper
 {
@@ -39,14 +42,20 @@ public class PlayerPrefsWrapper
 
 	static DataChunk Current
 	{
-		get { return Chunk(CommonProfile); }
+		get { return Chunk(GetCurrentProfile()); }
+	}
+
+	static object Value(string key, object defaultValue)
+	{
+		object val = Current.GetValue(key, null);
+		return val != null ? val : Chunk(CommonProfile).GetValue(key, defaultValue);
 	}
 
 	#region Settings
 	
 	public static bool HasKey(string key)
 	{
-		return Current.HasKey(key);
+		return Current.HasKey(key) || Chunk(CommonProfile).HasKey(key);
 	}
 
 	public static void DeleteKey(string key)
@@ -69,7 +78,7 @@ public class PlayerPrefsWrapper
 	/// </summary>
 	public static int GetInt(string key, int defaultValue)
 	{
-		object val = Current.GetValue(key, defaultValue);
+		object val = Value(key, defaultValue);
 		return val is int ? (int)val : defaultValue;
 	}
 
@@ -85,7 +94,7 @@ public class PlayerPrefsWrapper
 
 	public static float GetFloat(string key, float defaultValue)
 	{
-		object val = Current.GetValue(key, defaultValue);
+		object val = Value(key, defaultValue);
 		return val is float ? (float)val : defaultValue;
 	}
 
@@ -104,7 +113,7 @@ public class PlayerPrefsWrapper
 
 	public static string GetString(string key, string defaultValue)
 	{
-		object val = Current.GetValue(key, defaultValue);
+		object val = Value(key, defaultValue);
 		return val is string ? (string)val : defaultValue;
 	}
 
@@ -118,14 +127,120 @@ public class PlayerPrefsWrapper
 	/// </summary>
 	public static void Save()
 	{
+		if(Lock)
+			return;
 		foreach(string name in new List<string>(chunks.Keys))
 		{
-			string data = chunks[name].Dump();
-			PlayerPrefs.SetString(name, data);
+			chunks[name].Save();
 			loadedFrom[name] = PlayerPrefs.GetString(name);
 		}
 		PlayerPrefs.Save();
 	}
 	
+	#endregion
+
+	#region Profiles
+
+	const string CurrentProfileKey = "CurrentProfile";
+
+	/// <summary>
+	/// True while a profile sync runs: Save then writes nothing.
+	/// </summary>
+	public static bool Lock = false;
+
+	/// <summary>
+	/// "wrong data" when the last Dump made text that does not read back, else empty.
+	/// </summary>
+	public static string LastError = string.Empty;
+
+	/// <summary>
+	/// The profile key of a slot index: 0 is Profile1.
+	/// </summary>
+	public static string GetProfile(int index)
+	{
+		return "Profile" + (index + 1);
+	}
+
+	/// <summary>
+	/// The slot index of a profile key, -1 for a key that names no profile.
+	/// </summary>
+	public static int GetProfileIndex(string profile)
+	{
+		int number;
+		if(profile != null && profile.StartsWith("Profile") && int.TryParse(profile.Substring(7), out number))
+			return number - 1;
+		return -1;
+	}
+
+	/// <summary>
+	/// The selected profile; Profile1 until one is selected.
+	/// </summary>
+	public static string GetCurrentProfile()
+	{
+		string profile = Chunk(CommonProfile).GetValue(CurrentProfileKey, null) as string;
+		return string.IsNullOrEmpty(profile) ? GetProfile(0) : profile;
+	}
+
+	public static int GetCurrentProfileIndex()
+	{
+		return GetProfileIndex(GetCurrentProfile());
+	}
+
+	public static void SelectProfile(string profile)
+	{
+		Chunk(CommonProfile).SetString(CurrentProfileKey, profile);
+	}
+
+	public static int GetIntFromProfile(string profile, string key, int defaultValue)
+	{
+		object val = Chunk(profile).GetValue(key, defaultValue);
+		return val is int ? (int)val : defaultValue;
+	}
+
+	public static string GetStringFromProfile(string profile, string key, string defaultValue)
+	{
+		object val = Chunk(profile).GetValue(key, defaultValue);
+		return val is string ? (string)val : defaultValue;
+	}
+
+	public static void SetStringToProfile(string profile, string key, string value)
+	{
+		Chunk(profile).SetString(key, value ?? string.Empty);
+	}
+
+	public static void DeleteKeyFromProfile(string profile, string key)
+	{
+		Chunk(profile).DeleteKey(key);
+	}
+
+	public static void DeleteAll(string profile)
+	{
+		Chunk(profile).DeleteAll();
+	}
+
+	/// <summary>
+	/// The slot's values as text (DataChunk's Dump); LastError tells whether the text reads back.
+	/// </summary>
+	public static string Dump(int index)
+	{
+		DataChunk chunk = Chunk(GetProfile(index));
+		string data = chunk.Dump();
+		LastError = chunk.Validate(data) ? string.Empty : "wrong data";
+		return data;
+	}
+
+	public static bool Validate(string profile, string data)
+	{
+		return Chunk(profile).Validate(data);
+	}
+
+	/// <summary>
+	/// Reads the text into the profile: each key in it takes its value.
+	/// </summary>
+	public static void Set(string profile, string data)
+	{
+		Chunk(profile).Set(data);
+	}
+
 	#endregion
 }

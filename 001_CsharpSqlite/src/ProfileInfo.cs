@@ -40,6 +40,8 @@ public class ProfileInfo : MonoBehaviour {
 			
 			ProfileManager profileManager = FindObjectOfType(typeof(ProfileManager)) as ProfileManager;
 			int index = PlayerPrefsWrapper.GetProfileIndex(profileName.profileKey);
+			if(profileManager)
+				profileManager.ProfileViewIndex = index;
 			
 			// The input fields are only shown when the profile is not logged in.
 			if(PRMGR.Instance.IsProfileLogged(index))

@@ -68,7 +68,7 @@ public class ProfileManager : MonoBehaviour {
 			string name = PRMGR.Instance.GetProfileName(profileViewIndex);
 			if(forwardTo)
 			{
-				forwardTo.SendMessage("OnLogInSucceed",name);
+				forwardTo.SendMessage("OnLogInSucceed",name,SendMessageOptions.DontRequireReceiver);
 			}
 			foreach(Command c in OnLogInSucceedCommand)
 			{
@@ -162,6 +162,10 @@ public class ProfileManager : MonoBehaviour {
 				Debug.Log("OnLogInFailed : " + result);
 		
 		m.HideLoading("LogIn");
+		foreach(Command c in OnLogInFailedCommand)
+		{
+			c.Do();
+		}
 	}
 	
 	public void DoRegister(string name,string password,string email)
@@ -379,7 +383,7 @@ public class ProfileManager : MonoBehaviour {
 			Debug.LogError("error in requesting on conflict\n " + request.error);
 			if(Manager.Instance != null)
 			if(!Manager.Instance.Release)
-				Debug.Log("url is : " + ServerUrl + "/profiles/" + uuid + "/downlaod");
+				Debug.Log("url is : " + ServerUrl + "/profiles/" + uuid + "/download");
 		}
 		else
 		{
@@ -445,9 +449,9 @@ public class ProfileManager : MonoBehaviour {
 			}
 			catch(Exception e)
 			{	
-				GuiManager._ShowMessage("exception in requesting on conflict/n" + e.Message,10,Color.red);
+				GuiManager._ShowMessage("exception in requesting on conflict\n" + e.Message,10,Color.red);
 				m.HideLoading("Request Server Data");
-				Debug.LogError("exception in requesting on conflict/n" + e.Message);
+				Debug.LogError("exception in requesting on conflict\n" + e.Message);
 				if(db != null)
 					db.CloseDatabase();
 			}

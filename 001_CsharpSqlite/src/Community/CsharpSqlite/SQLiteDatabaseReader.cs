@@ -67,7 +67,7 @@ namespace Community.CsharpSqlite
             }
             else
             {
-                LastError = "Error " + LastError + "binding Integer [" + dValue.ToString() + "]";
+                LastError = "Error " + LastError + "binding Double [" + dValue.ToString() + "]";
             }
             index++;
             return LastResult;
