@@ -130,11 +130,6 @@ namespace Example
 			Open("account");
 		}
 
-		static void Type(string path, string text)
-		{
-			Find(path).GetComponent<UILabelDynamic>().TextKey = text;
-		}
-
 		/// <summary>The selected profile plays (the money changes) and the player presses sync.</summary>
 		static void Play(int money)
 		{

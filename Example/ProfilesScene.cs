@@ -187,6 +187,12 @@ namespace Example
 			Find("ProfileInfo/name").SendMessage("OnSubmit", name);
 		}
 
+		/// <summary>The player types in an input field.</summary>
+		public static void Type(string path, string text)
+		{
+			Find(path).GetComponent<UILabelDynamic>().TextKey = text;
+		}
+
 		/// <summary>Views the slot, names it and selects it; the list shows again.</summary>
 		public static void Create(string slot, string name)
 		{

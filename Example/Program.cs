@@ -27,6 +27,10 @@ namespace Example
 		public static void Start()
 		{
 			Engine.Reset();
+			// The game's own static state that a new process would start without: the progress kept
+			// in the empty command (ProfileGui's reopened info view) and a sync's settings lock.
+			Command.Empty.progress = string.Empty;
+			PlayerPrefsWrapper.Lock = false;
 			Scenes.RegisterAll();
 			Configure();
 		}
