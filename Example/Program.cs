@@ -27,12 +27,17 @@ namespace Example
 		public static void Start()
 		{
 			Engine.Reset();
+			// The game's own static state that a new process would start without: the progress kept
+			// in the empty command (ProfileGui's reopened info view) and a sync's settings lock.
+			Command.Empty.progress = string.Empty;
+			PlayerPrefsWrapper.Lock = false;
 			Scenes.RegisterAll();
 			Configure();
 		}
 
 		/// <summary>
-		/// The device's configuration, which no script writes: the server addresses from GAME_SERVER_URL,
+		/// The device's configuration, which no script writes: the server addresses from GAME_SERVER_URL
+		/// (in the "Common" settings, which every profile sees),
 		/// and on a first run the plain settings file (support e-mail, review links, application key...).
 		/// </summary>
 		public static void Configure()
@@ -40,8 +45,8 @@ namespace Example
 			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 			if (string.IsNullOrEmpty(server))
 				server = "http://127.0.0.1:5080";
-			PlayerPrefsWrapper.SetString("ServerUrl", server.TrimEnd('/'));
-			PlayerPrefsWrapper.SetString("MoreGamesUrl", server.TrimEnd('/'));
+			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "ServerUrl", server.TrimEnd('/'));
+			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "MoreGamesUrl", server.TrimEnd('/'));
 		}
 
 		/// <summary>What Unity does on quit: the settings are written to disk.</summary>

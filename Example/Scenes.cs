@@ -20,6 +20,8 @@ namespace Example
 			SelectScene.Register();
 			PathScene.Register();
 			TimeTrialScene.Register();
+			ProfilesScene.Register();
+			AccountScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)
