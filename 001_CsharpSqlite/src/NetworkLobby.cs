@@ -70,8 +70,8 @@ public class NetworkLobby : MonoBehaviour
 	
 	private GuiManager gui;
 	
-	private static Profile offlineProfile = new Profile ("offlineProfile",Profile.ProfileType.SaveMemory);
-	private static Profile onlineProfile  = new Profile ("serverProfile",    Profile.ProfileType.SaveMemory);
+	private static DataChunk offlineProfile = new DataChunk ("offlineProfile",DataChunk.SaveType.SaveMemory);
+	private static DataChunk onlineProfile  = new DataChunk ("serverProfile",    DataChunk.SaveType.SaveMemory);
 	
 	public static void SetInt(string key , int value)
 	{
@@ -79,7 +79,7 @@ public class NetworkLobby : MonoBehaviour
 		{
 			onlineProfile.SetInt(key,value);
 			
-			if(onlineProfile.ProfileChanged){
+			if(onlineProfile.DataChanged){
 				instance.networkView.RPC ("SetIntRPC",RPCMode.AllBuffered,key,value);
 			}
 		}

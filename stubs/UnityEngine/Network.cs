@@ -94,7 +94,7 @@ namespace UnityEngine
 		public static bool isClient { get; private set; }
 		public static NetworkPlayer player { get; private set; }
 		public static int maxConnections;
-		public static int sendRate = 15;
+		public static float sendRate = 15;
 		public static bool isMessageQueueRunning = true;
 		public static string natFacilitatorIP = string.Empty;
 		public static int natFacilitatorPort;
