@@ -73,8 +73,6 @@ public class ButtonMultiplayerCreate : MonoBehaviour {
 	{
 		if(isPressed)
 		{
-			// Written before the coroutine starts, so it is stored even if hosting never comes up.
-			PlayerPrefsWrapper.SetInt("A9", 1);
 			StartCoroutine(create());
 		}
 	}

@@ -169,7 +169,7 @@ public class CheckPointChecker : MonoBehaviour
         {
             if (isMainPlayer)
             {
-                name = PlayerPrefsWrapper.GetString("defaultPlayerName", "Brave");
+                name = PlayerPrefsWrapper.GetString("playerName", "Brave");
             }
         }
 

@@ -181,7 +181,8 @@ public class RaceResults : MonoBehaviour
 			Debug.Log ("RaceResults awake");
 		}
 		
-		GameObject btnFacebook = transform.FindChild("fbtwButton").gameObject;
+		Transform fbtwButton = transform.FindChild("fbtwButton");
+		GameObject btnFacebook = fbtwButton != null ? fbtwButton.gameObject : null;
 		
 		// IPAD or IPHONE or android
 		if(		Application.platform == RuntimePlatform.IPhonePlayer || 
@@ -418,7 +419,7 @@ public class RaceResults : MonoBehaviour
 			careerPanel.gameObject.SetActive(true);
 			
 			// The current event is looked up by ID, ignoring case. If none matches, currentGame
-			// stays null and no progress is saved.
+			// stays null: no progress is saved, and no prize or stars are counted or shown.
 			GameInfoData gameInfoData = (GameInfoData)Resources.Load("eventsList", typeof(GameInfoData));
 			GameInfo[] gameList = gameInfoData.gameList;
 			
@@ -441,7 +442,7 @@ public class RaceResults : MonoBehaviour
 		if(racingSystem != null && racingSystem.raceFinished)
 		{
 			/// leader-board
-			labelPosition.TextKey = leftPositions.ToString();
+			labelPosition.TextKey = (leftPositions+1).ToString();
 			// leftPositions is the zero-based finishing order: 0 is 1st. Places 1 to 3 reset the
 			// loss streak and extend the win streak; any other place does the reverse.
 			if(leftPositions == 0)
@@ -782,7 +783,8 @@ public class RaceResults : MonoBehaviour
 				// Total Prize Money S11
 				int totalMoneyEarned = PlayerPrefsWrapper.GetInt("S11", 0);
 				// Uses the event's full prize, whatever the place.
-				StatisticsManager.Instance.UpdateStatistic("S11", totalMoneyEarned + currentGame.money);
+				if(currentGame != null)
+					StatisticsManager.Instance.UpdateStatistic("S11", totalMoneyEarned + currentGame.money);
 
 				int racesWon = PlayerPrefsWrapper.GetInt("S1", 0);
 				StatisticsManager.Instance.UpdateStatistic("S1", racesWon + 1);
@@ -969,6 +971,8 @@ public class RaceResults : MonoBehaviour
 				Debug.Log("Racing system found.");
 			}
 			
+			if(newCar == null)
+				return;
 			CheckPointChecker checker = newCar.GetComponent<CheckPointChecker>();
 			
 			int order = checker.order;
@@ -1039,14 +1043,14 @@ public class RaceResults : MonoBehaviour
 		
 		// Stars are whole thirds of the event's stars: for 10 stars, 1st gets 9, 2nd 6, 3rd 3, and
 		// 4th or lower 0. This differs from the player's rounding in Start.
-		int raceStar = raceScore * (currentGame.earnedStar / 3) ;
+		int raceStar = currentGame != null ? raceScore * (currentGame.earnedStar / 3) : 0;
 		
 		
 		if(NetworkLobby.IsMultiplayer() == false)
 		{
 			string selectedGameMode = PlayerPrefsWrapper.GetString("selected_gameMode", "quickrace").ToLower();
 			/// save score and star if in championship mode
-			if(selectedGameMode == "career" && carObject != carControl.gameObject)
+			if(selectedGameMode == "career" && carObject != carControl.gameObject && currentGame != null)
 			{
 				// AI ratings and points are saved per driver name and event, and only in career
 				// mode, so that AI drivers build up a championship table.
@@ -1403,7 +1407,7 @@ public class RaceResults : MonoBehaviour
 			
 			// Prize split by finishing position: 1st gets all of it, 2nd half, 3rd a third. For
 			// 900 that is 900, 450 and 300, with integer division.
-			int moneyValue = currentGame.money / (raceRank+1);
+			int moneyValue = currentGame != null ? currentGame.money / (raceRank+1) : 0;
 			if(raceRank >= 0 && raceRank <= 2)
 			{
 				int money = moneyValue * multiplerValue;
@@ -1423,8 +1427,8 @@ public class RaceResults : MonoBehaviour
 			multiImages[raceRank].SendMessage("Play", true, SendMessageOptions.DontRequireReceiver);
 			
 			// cameBackFromChampionship is set by ShowRaceResult, so repeated displays from there
-			// never credit the bonus a second time.
-			if(racingSystem.carObject == playerCar && !cameBackFromChampionship)
+			// never credit the bonus a second time. Like the prize shown, it is for the top three.
+			if(racingSystem.carObject == playerCar && !cameBackFromChampionship && raceRank <= 2)
 			{
 				int money = PlayerPrefsWrapper.GetInt("Money", 0);
 				// The base prize was already credited in Start, so only the multiplier's extra

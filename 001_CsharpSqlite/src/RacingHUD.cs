@@ -154,14 +154,15 @@ public class RacingHUD : MonoBehaviour {
 			return;
 		}
 		
-		// The HUD refreshes only every sixth frame, but Time.deltaTime is per frame, so motion and
-		// shake advance at one sixth of their nominal rates.
+		// The HUD refreshes only every sixth frame, so each refresh moves motion and shake on by
+		// the time of all six frames.
 		currentUpdate++;
 		if( currentUpdate >= updateInputEvery ){
 			currentUpdate = 0;
 		}else{
 			return;
 		}
+		float step = Time.deltaTime * updateInputEvery;
 		
 		speedoVel.x = Vector3.Dot(car.rigidbody.velocity, car.transform.forward);
 		speedoVel.y = Vector3.Dot(car.rigidbody.velocity, car.transform.right);
@@ -178,15 +179,15 @@ public class RacingHUD : MonoBehaviour {
 		// Throttle above half pushes the HUD and camera toward their limits; otherwise they ease
 		// back to zero.
 		if( carControl.motorInput > 0.5f ){
-			hudMoveVec.z += Time.deltaTime * hudMoveSpeed;
+			hudMoveVec.z += step * hudMoveSpeed;
 			hudMoveVec.z = Mathf.Clamp(hudMoveVec.z, 0f, hudMoveDist);
-			camMoveVec.z += Time.deltaTime * camMoveSpeed;
+			camMoveVec.z += step * camMoveSpeed;
 			camMoveVec.z = Mathf.Clamp(camMoveVec.z, 0f, camMoveDist);
 			inputVec.z = 1f;
 		}else{
-			hudMoveVec.z -= Time.deltaTime * hudMoveSpeed;
+			hudMoveVec.z -= step * hudMoveSpeed;
 			hudMoveVec.z = Mathf.Clamp(hudMoveVec.z, 0f, hudMoveDist);
-			camMoveVec.z -= Time.deltaTime * camMoveSpeed;
+			camMoveVec.z -= step * camMoveSpeed;
 			camMoveVec.z = Mathf.Clamp(camMoveVec.z, 0f, camMoveDist);
 			inputVec.z = 0f;
 		}
@@ -199,7 +200,7 @@ public class RacingHUD : MonoBehaviour {
 		// Faster means a shorter period, floored at 0.1 s so t stays finite and the shake does not
 		// blur.
 		shakePeriod = Mathf.Max(shakePeriod, 0.1f);
-		elapsedShakeTime += Time.deltaTime;
+		elapsedShakeTime += step;
 		if( elapsedShakeTime > shakePeriod ){
 			elapsedShakeTime = 0f;
 		}
@@ -259,7 +260,7 @@ public class RacingHUD : MonoBehaviour {
 			}
 		}
 		
-		lastCarCollisionTime += Time.deltaTime;
+		lastCarCollisionTime += step;
 	}
 	
 	void OnGameObjectCollision(GameObject obj){

@@ -260,7 +260,7 @@ public class RacingSystem : MonoBehaviour
         AudioClip boost = (AudioClip)Resources.Load("Boost", typeof(AudioClip));
 	}
 	
-	void OnEnabled ()
+	void OnEnable ()
 	{
 		Reset();
 	}
@@ -961,7 +961,7 @@ public class RacingSystem : MonoBehaviour
 				StatisticsManager.Instance.UpdateStatistic("S3", (int)maxCarSpeed);
 				
 				//Multiplayer win gameMode
-				if ( mode == GameMode.Multiplayer && finalOrder == 1 ){
+				if ( mode == GameMode.Multiplayer && finalOrder == 0 ){
 					int win = PlayerPrefsWrapper.GetInt("MultiplayerWinCount", 0 );					
 					win++;
 					

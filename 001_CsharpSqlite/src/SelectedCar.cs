@@ -90,9 +90,11 @@ public class SelectedCar : MonoBehaviour {
 			if(racingHud){
 				RacingHUD systemScript = racingHud.GetComponent<RacingHUD>();
 				if(systemScript){
-					systemScript.car = car ;
+					systemScript.Car = car ;
 				} 
 			}
+			foreach(RpmPointer rpm in FindObjectsOfType(typeof(RpmPointer)) as RpmPointer[]) rpm.Car = car ;
+			foreach(SpeedoMeter speedo in FindObjectsOfType(typeof(SpeedoMeter)) as SpeedoMeter[]) speedo.Car = car ;
 			
 			// relaze miniMap
 			GameObject miniMapCamera = GameObject.Find("miniMap/Camera");

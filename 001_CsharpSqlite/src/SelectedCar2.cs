@@ -41,7 +41,7 @@ public class SelectedCar2 : MonoBehaviour {
 		
 		if(model == null )
 		{
-			Debug.LogError("model : " + model + " not found ");
+			Debug.LogError("model : " + selected + " not found ");
 			return ;
 		}
 		
@@ -313,6 +313,8 @@ public class SelectedCar2 : MonoBehaviour {
 				hud.Car = car ;
 			} 
 		}
+		foreach(RpmPointer rpm in FindObjectsOfType(typeof(RpmPointer)) as RpmPointer[]) rpm.Car = car ;
+		foreach(SpeedoMeter speedo in FindObjectsOfType(typeof(SpeedoMeter)) as SpeedoMeter[]) speedo.Car = car ;
 		
 		
 		

@@ -132,8 +132,10 @@ public class levelDAManager : MonoBehaviour {
 
     public static void setCurrentLevelScore(int score){
         GameLevels.Level currentL = driveAcademyInterface.currentDAInt.levels.levels[currentLevelMan.currentLevel];
-        // Never stores less than firstStar, so a level reached always counts as passed.
-        PlayerPrefsWrapper.SetInt(currentLevelMan.appKey + "_LevelScore_Max_" + currentLevelMan.currentLevel, (currentL.firstStar <= score) ? score : currentL.firstStar);
+        // Never stores less than firstStar, so a level reached always counts as passed, nor less
+        // than the best saved, so a worse replay keeps it.
+        string maxKey = currentLevelMan.appKey + "_LevelScore_Max_" + currentLevelMan.currentLevel;
+        PlayerPrefsWrapper.SetInt(maxKey, Mathf.Max(PlayerPrefsWrapper.GetInt(maxKey, 0), (currentL.firstStar <= score) ? score : currentL.firstStar));
         PlayerPrefsWrapper.SetInt(currentLevelMan.appKey + "_PlayerFinesCash" + currentLevelMan.currentLevel, driveAcademyInterface.currentDAInt.finesMoney);
         PlayerPrefsWrapper.SetInt(currentLevelMan.appKey + "_PlayerBlackPoints" + currentLevelMan.currentLevel, driveAcademyInterface.currentDAInt.blackPoints);
 

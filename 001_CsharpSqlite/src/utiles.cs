@@ -31,4 +31,42 @@ public class utiles
 				enableChildrenByName(child, enable, name);
 		}
 	}
+
+	/// <summary>
+	/// The first object named name below parent, at any depth, active or not; null if none.
+	/// </summary>
+	public static GameObject findChildByName(GameObject parent, string name)
+	{
+		Transform found = findChildByName<Transform>(parent.transform, name);
+		return found == null ? null : found.gameObject;
+	}
+
+	/// <summary>
+	/// The T of the first object named name below parent, at any depth, active or not; null if none.
+	/// </summary>
+	public static T findChildByName<T>(Transform parent, string name) where T : Component
+	{
+		foreach(Transform child in parent)
+		{
+			T found = child.name == name ? child.GetComponent<T>() : null;
+			if(found == null)
+				found = findChildByName<T>(child, name);
+			if(found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The T of an active object of the scene named name; null if none.
+	/// </summary>
+	public static T findObjectByName<T>(string name) where T : Component
+	{
+		foreach(T found in Object.FindObjectsOfType(typeof(T)) as T[])
+		{
+			if(found.name == name)
+				return found;
+		}
+		return null;
+	}
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
 	{
 		public float speed = 1f;
 		public float weight;
+		public int layer;
 		public bool enabled;
 		public AnimationClip clip;
 		internal float startTime;

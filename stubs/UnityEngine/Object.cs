@@ -85,6 +85,11 @@ namespace UnityEngine
 			Destroy(obj);
 		}
 
+		public static void DestroyObject(Object obj, float t)
+		{
+			Destroy(obj, t);
+		}
+
 		public static void DestroyImmediate(Object obj)
 		{
 			Engine.DestroyNow(obj);

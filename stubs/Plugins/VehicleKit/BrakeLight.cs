@@ -1,0 +1,6 @@
+// Stand-in for the vehicle kit's BrakeLight: the brake lights; nothing is drawn.
+using UnityEngine;
+
+public class BrakeLight : MonoBehaviour
+{
+}
