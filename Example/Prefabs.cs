@@ -22,9 +22,11 @@ namespace Example
 
 		/// <summary>
 		/// A car: its Rigidbody and CarControl, the body with its collider, and the parts the garage's items change (Resources/&lt;car&gt;_items.json):
-		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides.
+		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides. For the race: the engine sound (its RPM),
+		/// the racing AI's link, the cone seen on the mini-map, the board with the driver's name, the "Label" an AI car marks, the hazard and fog lights (off);
+		/// an AI car (ai) carries SetupAICar.
 		/// </summary>
-		public static GameObject Car(string model)
+		public static GameObject Car(string model, bool ai = false)
 		{
 			return Engine.Prefab(model, go =>
 			{
@@ -34,8 +36,19 @@ namespace Example
 				GameObject tyres = Build.Obj("tyres", go);
 				Build.Add<MeshRenderer>(tyres, "stock");
 				Build.Inactive(Build.Add<MeshRenderer>(tyres, "offroad").gameObject);
-				foreach (string child in new[] { "cone", "fire", "Racer" })
+				foreach (string child in new[] { "fire", "Racer" })
 					Build.Obj(child, go);
+				go.AddComponent<CarSound>();
+				go.AddComponent<AI4EdyVehiclePhysics>();
+				Build.Add<MeshRenderer>(go, "cone");
+				InfoBoard board = Build.Add<InfoBoard>(go, "InfoBoard");
+				board.driverLabel = Build.DynamicLabel(board.gameObject, "driver");
+				board.carLabel = Build.DynamicLabel(board.gameObject, "car");
+				Build.Label(go, "Label");
+				foreach (string light in new[] { "HazardLight", "volumeFogLight" })
+					Build.Inactive(Build.Obj(light, go));
+				if (ai)
+					go.AddComponent<SetupAICar>();
 			});
 		}
 	}

@@ -22,6 +22,9 @@ namespace Example
 			TimeTrialScene.Register();
 			ProfilesScene.Register();
 			AccountScene.Register();
+			RaceScene.Register();
+			CamelScene.Register();
+			AcademyScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

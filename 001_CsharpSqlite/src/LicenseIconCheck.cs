@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A driving licence icon: "LicenseIconLocked" while the saved licence is revoked
-/// (RaceResults.LicenseInvalidKey), else "LicenseIcon".
+/// A driving licence icon: "LicenseIcon" while the saved licence is valid
+/// (RaceResults.LicenseValidKey is 1), else "LicenseIconLocked", as the results screen shows it.
 /// </summary>
 public class LicenseIconCheck : MonoBehaviour
 {
@@ -16,7 +16,7 @@ public class LicenseIconCheck : MonoBehaviour
 		UITextureDynamic icon = GetComponent<UITextureDynamic>();
 		if(icon)
 		{
-			icon.File = PlayerPrefsWrapper.GetInt(RaceResults.LicenseInvalidKey, 0) == 1 ? "LicenseIconLocked" : "LicenseIcon";
+			icon.File = PlayerPrefsWrapper.GetInt(RaceResults.LicenseValidKey, 0) == 1 ? "LicenseIcon" : "LicenseIconLocked";
 		}
 	}
 }

@@ -434,7 +434,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Copies what Unity would serialize: for the game's own types the public and [SerializeField] fields, for stand-ins every field; [Serializable] objects are copied, not shared.</summary>
+		/// <summary>Copies what Unity would serialize: for the game's own types the public and [SerializeField] fields, for stand-ins every field, their own [Serializable] objects copied, not shared.</summary>
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
@@ -499,7 +499,7 @@ namespace UnityEngine
 					dst.Add(CopyValue(o, map, standIn, depth + 1));
 				return dst;
 			}
-			if (t.IsSerializable && !(value is Delegate))
+			if ((!standIn || IsStandIn(t)) && t.IsSerializable && !(value is Delegate))
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(t);
 				foreach (FieldInfo f in AllFields(t))
