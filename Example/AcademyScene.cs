@@ -33,6 +33,7 @@ namespace Example
 		{
 			RaceScene.Grid0(1);
 			mainCamera = GameObject.Find("Main Camera");
+			degrees = 0f;
 			RaceScene.Lines();
 			CheckPoint start = Add<CheckPoint>(Obj("checkpoints"), "CheckPoint 1");
 			start.transform.position = RaceScene.At(0f, RaceScene.Lanes[0]);
@@ -86,7 +87,7 @@ namespace Example
 		static GameObject mainCamera;
 
 		/// <summary>The physics: the car drives `frames` frames round the circle at `step` degrees a frame (backwards when negative).</summary>
-		static void Drive(float step, int frames)
+		public static void Drive(float step, int frames)
 		{
 			GameObject car = Find("MAIN").GetComponent<CarMain>().getSelectedCar().gameObject;
 			for (int i = 0; i < frames; i++)

@@ -303,7 +303,7 @@ namespace Example
 			Say("  countdown: " + string.Join(", ", steps) + " (the race starts " + (Time.time - loadedAt).ToString("0.0") + " s after the scene)");
 		}
 
-		static string Lit()
+		public static string Lit()
 		{
 			List<string> lit = new List<string>();
 			foreach (CheckPoint cp in UnityEngine.Object.FindObjectsOfType<CheckPoint>())
