@@ -22,7 +22,7 @@ namespace Example
 
 		/// <summary>
 		/// A car: its Rigidbody and CarControl, the body with its collider, and the parts the garage's items change (Resources/&lt;car&gt;_items.json):
-		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides.
+		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides; for online games a NetworkView and NetworkRigidbody.
 		/// </summary>
 		public static GameObject Car(string model)
 		{
@@ -30,6 +30,9 @@ namespace Example
 			{
 				go.AddComponent<Rigidbody>();
 				go.AddComponent<CarControl>();
+				// What an online game needs of a car: its view and the NetworkRigidbody that records its owner.
+				go.AddComponent<NetworkView>();
+				go.AddComponent<NetworkRigidbody>();
 				Build.Add<MeshRenderer>(go, "body").gameObject.AddComponent<Collider>();
 				GameObject tyres = Build.Obj("tyres", go);
 				Build.Add<MeshRenderer>(tyres, "stock");

@@ -22,6 +22,8 @@ namespace Example
 			TimeTrialScene.Register();
 			ProfilesScene.Register();
 			AccountScene.Register();
+			LobbyScene.Register();
+			MpTimeTrialScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

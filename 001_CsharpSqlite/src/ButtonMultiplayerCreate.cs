@@ -43,7 +43,7 @@ public class ButtonMultiplayerCreate : MonoBehaviour {
 				yield return new WaitForSeconds(0.2f);
 			}
 			
-			lobby.LevelToLoad = PlayerPrefsWrapper.GetString("selected_track");
+			lobby.LevelToLoad = PlayerPrefsWrapper.GetString("selected_track", lobby.LevelToLoad);
 			lobby.Difficulty = PlayerPrefsWrapper.GetString("difficulty");
 			
 			// Laps come from difficulty: hard 1, medium 2, easy 3. Any other value leaves Lapes as
@@ -73,8 +73,6 @@ public class ButtonMultiplayerCreate : MonoBehaviour {
 	{
 		if(isPressed)
 		{
-			// Written before the coroutine starts, so it is stored even if hosting never comes up.
-			PlayerPrefsWrapper.SetInt("A9", 1);
 			StartCoroutine(create());
 		}
 	}

@@ -62,8 +62,7 @@ public class ButtonMultiplayerEnd : MonoBehaviour {
 	
 	private void OnDisconnectedFromServer(NetworkDisconnection info)
 	{	
-		if(isPressedByUser)
-			return;
+		if(isPressedByUser){ isPressedByUser = false; return; }
 		if(Manager.Instance != null && !Manager.Instance.Release)
 		{
 			Debug.Log("ButtonMultiplayerEnd : OnDisconnectedFromServer ");

@@ -32,7 +32,7 @@ public class ButtonMultiplayerShout : MonoBehaviour {
 	
 	private void OnPress(bool isPressed)
 	{
-		if(isPressed)
+		if(isPressed && Network.isServer)
 		{
 			StartCoroutine(Shout());
 		}

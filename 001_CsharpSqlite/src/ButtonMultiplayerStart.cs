@@ -58,6 +58,8 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 		}
 	}
 	
+	public bool isEnabled;
+
 	/// <summary>
 	/// While a level loads, the whole UI root is hidden. Otherwise the button is enabled only while
 	/// the lobby has players.
@@ -71,7 +73,7 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 		}
 		else
 		{
-			this.enabled = lobby.hasPlayers;
+			isEnabled = lobby.hasPlayers;
 		}
 	}
 	
@@ -79,9 +81,8 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 	{
 		if(isPressed && lobby && lobby.hasPlayers)
 		{
-			// The track comes from the saved selection, not from lobby.LevelToLoad. It is an empty
-			// string when unset.
-			string levelToLoad = PlayerPrefsWrapper.GetString("selected_track",string.Empty);
+			// The track is the one chosen in the lobby's level grid.
+			string levelToLoad = lobby.LevelToLoad;
 			LoadMultiplayerLevelCommand.Load(levelToLoad);
 			
 			GameObject garage = GameObject.Find("garageButton");

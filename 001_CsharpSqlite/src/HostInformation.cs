@@ -15,7 +15,6 @@ public class HostInformation : MonoBehaviour
 	void Start() {
 	}
 	void Awake() {
-		mode = "lap";
 	}
 		
 	public HostData hostData {
@@ -41,7 +40,7 @@ public class HostInformation : MonoBehaviour
 			for (int j=0; j<_hostData.ip.Length; j++)
 				IPs = _hostData.ip[j] + " ";
 			
-			ping = new Ping(IPs);
+			ping = new Ping(_hostData.ip[0]);
 			
 		}
 	}
@@ -63,7 +62,7 @@ public class HostInformation : MonoBehaviour
 		set {missCount = value; }
 	}
 	public string level = "";
-	public string mode = "lap";
+	public string mode = "";
 	public string difficulty = "";	
 	public UIGridSelected grid;
 	

@@ -228,7 +228,7 @@ public class NetworkLobby : MonoBehaviour
 	
 	void Awake ()
 	{
-		instance = this;
+		if (instance == null) instance = this;
 		playerList = new List<PlayerInfo> ();
 		hostList = new List<HostData> ();
 		window = new Rect(0, Screen.height - height + 5, Screen.width, height); 
@@ -776,7 +776,7 @@ public class NetworkLobby : MonoBehaviour
 					{
 						gui.ShowMessage(error.ToString(),3,Color.red);
 						Debug.LogError(error);
-						yield return null;
+						yield break;
 					}
 				}
 			}
@@ -1027,7 +1027,7 @@ public class NetworkLobby : MonoBehaviour
 						GameObject obj = parent.transform.GetChild(i).gameObject;
 						LevelInformation info = obj.GetComponent<LevelInformation>();
 						
-						if(levelName == info.name)
+						if(levelName == info.data.name)
 						{
 							grid.ForceSelected(obj);break;
 						}
@@ -1194,7 +1194,7 @@ public class NetworkLobby : MonoBehaviour
 				Debug.Log ("you were disconnected from the server");
 			}
 			
-			if (Application.loadedLevelName.ToLower() == levelToLoad.ToLower() ) 
+			if (Application.loadedLevelName.ToLower() == levelToLoad.ToLower() || Application.loadedLevelName.ToLower() == (levelToLoad + "SD").ToLower()) 
 			{
 				Application.LoadLevel(disconnectedLevel);
 			}
@@ -1297,19 +1297,19 @@ public class NetworkLobby : MonoBehaviour
 		{
 			Debug.Log ("playerLeft " + playerName);
 		}
-		playerName = string.Empty;
+		string leaverName = string.Empty;
 		for(int i = 0;i < playerList.Count;i++)
 		{
 			if(playerList[i] == PlayerInfo.Null)
 				continue;
 			if (player == playerList[i].player) 
 			{
-				playerName =playerList[i].username;
+				leaverName =playerList[i].username;
 				playerList[i] = PlayerInfo.Null;	
 				
 				if(Manager.Instance != null   && !Manager.Instance.Release)
 				{
-					Debug.Log (playerName + " has left");
+					Debug.Log (leaverName + " has left");
 				}
 				break;
 			}
@@ -1449,7 +1449,7 @@ public class NetworkLobby : MonoBehaviour
 			Debug.Log ("you were disconnected from the server");
 		}
 		
-		if (Application.loadedLevelName.ToLower() == levelToLoad.ToLower() ) 
+		if (Application.loadedLevelName.ToLower() == levelToLoad.ToLower() || Application.loadedLevelName.ToLower() == (levelToLoad + "SD").ToLower()) 
 		{
 			Application.LoadLevel(disconnectedLevel);
 		}
@@ -1584,7 +1584,7 @@ public class NetworkLobby : MonoBehaviour
 	
 	protected void OnLevelWasLoaded() {
 		//send RPC if you've loaded the same level as the host
-		if(levelToLoad.ToLower() == Application.loadedLevelName.ToLower() && IsMultiplayer())
+		if((levelToLoad.ToLower() == Application.loadedLevelName.ToLower() || (levelToLoad + "SD").ToLower() == Application.loadedLevelName.ToLower()) && IsMultiplayer())
 		{
 			
 			networkView.RPC("playerLevelIsLoaded",RPCMode.AllBuffered,Network.player);

@@ -31,4 +31,20 @@ public class utiles
 				enableChildrenByName(child, enable, name);
 		}
 	}
+
+	/// <summary>
+	/// The T of the first object named name below parent, at any depth; null when there is none.
+	/// </summary>
+	public static T findChildByName<T>(GameObject parent, string name) where T : Component
+	{
+		foreach(Transform child in parent.transform)
+		{
+			T found = child.name == name ? child.GetComponent<T>() : null;
+			if(found == null)
+				found = findChildByName<T>(child.gameObject, name);
+			if(found != null)
+				return found;
+		}
+		return null;
+	}
 }

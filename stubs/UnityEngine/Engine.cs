@@ -70,6 +70,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			WWW.WaitForPending();
+			Network.Pump();
 			inFrame = true;
 			try
 			{

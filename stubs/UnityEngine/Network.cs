@@ -1,5 +1,6 @@
 // Stand-in for Unity's networking (Network, NetworkView, NetworkPlayer, RPCMode...): in-process, no sockets; this process is the one peer.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -53,8 +54,13 @@ namespace UnityEngine
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
 			bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
-			if (!here)
-				return;
+			if (here)
+				Receive(Network.player, name, args);
+		}
+
+		/// <summary>Runs an RPC that reached this peer, from itself or another device; a coroutine RPC is started.</summary>
+		internal void Receive(NetworkPlayer sender, string name, object[] args)
+		{
 			bool received = false;
 			foreach (Component c in gameObject.components.ToArray())
 				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
@@ -68,11 +74,13 @@ namespace UnityEngine
 					{
 						call = new object[args.Length + 1];
 						args.CopyTo(call, 0);
-						call[args.Length] = new NetworkMessageInfo { sender = Network.player, timestamp = Network.time, networkView = this };
+						call[args.Length] = new NetworkMessageInfo { sender = sender, timestamp = Network.time, networkView = this };
 					}
 					try
 					{
-						m.Invoke(c, call);
+						IEnumerator routine = m.Invoke(c, call) as IEnumerator;
+						if (routine != null)
+							((MonoBehaviour)c).StartCoroutine(routine);
 					}
 					catch (TargetInvocationException e)
 					{
@@ -89,6 +97,8 @@ namespace UnityEngine
 	{
 		internal static int port;
 		static List<NetworkPlayer> peers = new List<NetworkPlayer>();
+		static bool closing;
+		static readonly List<KeyValuePair<float, KeyValuePair<string, object>>> events = new List<KeyValuePair<float, KeyValuePair<string, object>>>();
 
 		public static bool isServer { get; private set; }
 		public static bool isClient { get; private set; }
@@ -129,7 +139,7 @@ namespace UnityEngine
 				return NetworkConnectionError.AlreadyConnectedToServer;
 			if (!MasterServer.Holds(host))
 			{
-				Engine.SendToAll("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+				Later("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 				return NetworkConnectionError.NoError;
 			}
 			isClient = true;
@@ -137,19 +147,27 @@ namespace UnityEngine
 			player = new NetworkPlayer(host.connectedPlayers);
 			peers = new List<NetworkPlayer> { new NetworkPlayer(0) };
 			host.connectedPlayers++;
-			Engine.SendToAll("OnConnectedToServer", null);
-			Engine.SendToAll("OnPlayerConnected", player);
+			Later("OnConnectedToServer", null);
 			return NetworkConnectionError.NoError;
 		}
 
+		/// <summary>Scripts hear OnDisconnectedFromServer while isServer / isClient still tell what this peer was.</summary>
 		public static void Disconnect()
 		{
-			if (!isServer && !isClient)
+			if ((!isServer && !isClient) || closing)
 				return;
-			isServer = false;
-			isClient = false;
+			closing = true;
 			peers.Clear();
-			Engine.SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+			try
+			{
+				Engine.SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+			}
+			finally
+			{
+				isServer = false;
+				isClient = false;
+				closing = false;
+			}
 		}
 
 		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
@@ -160,10 +178,16 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
+			return InstantiateFrom(player, prefab, position, rotation);
+		}
+
+		/// <summary>Host: another device's Network.Instantiate arrives here (the sender owns the copy).</summary>
+		public static Object InstantiateFrom(NetworkPlayer sender, Object prefab, Vector3 position, Quaternion rotation)
+		{
 			Object clone = Object.Instantiate(prefab, position, rotation);
 			GameObject go = clone as GameObject ?? ((Component)clone).gameObject;
 			NetworkView view = go.GetComponent<NetworkView>();
-			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = player, timestamp = time, networkView = view }, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = sender, timestamp = time, networkView = view }, SendMessageOptions.DontRequireReceiver);
 			return clone;
 		}
 
@@ -195,11 +219,40 @@ namespace UnityEngine
 		{
 		}
 
+		/// <summary>Host: another device connects to this server; returns its player.</summary>
+		public static NetworkPlayer AddPeer()
+		{
+			NetworkPlayer peer = new NetworkPlayer(peers.Count + 1);
+			peers.Add(peer);
+			Engine.SendToAll("OnPlayerConnected", peer);
+			return peer;
+		}
+
+		/// <summary>Host: an RPC another device sent through this view arrives here.</summary>
+		public static void Receive(NetworkPlayer sender, NetworkView view, string name, params object[] args)
+		{
+			view.Receive(sender, name, args);
+		}
+
+		/// <summary>The reply to a connection attempt comes a round trip (0.1 s) later, as over a network.</summary>
+		static void Later(string message, object value)
+		{
+			events.Add(new KeyValuePair<float, KeyValuePair<string, object>>(Time.time + 0.1f, new KeyValuePair<string, object>(message, value)));
+		}
+
+		internal static void Pump()
+		{
+			foreach (KeyValuePair<float, KeyValuePair<string, object>> e in events.ToArray())
+				if (e.Key <= Time.time && events.Remove(e))
+					Engine.SendToAll(e.Value.Key, e.Value.Value);
+		}
+
 		internal static void Reset()
 		{
 			isServer = false;
 			isClient = false;
 			peers.Clear();
+			events.Clear();
 			isMessageQueueRunning = true;
 		}
 	}
@@ -231,6 +284,12 @@ namespace UnityEngine
 		public static void AddHost(HostData host)
 		{
 			hosts.Add(host);
+		}
+
+		/// <summary>Host: another device's game closes; it leaves the master server's list.</summary>
+		public static void RemoveHost(HostData host)
+		{
+			hosts.Remove(host);
 		}
 
 		internal static bool Holds(HostData host)
