@@ -22,9 +22,9 @@ namespace Example
 
 		/// <summary>
 		/// A car: its Rigidbody and CarControl, the body with its collider, and the parts the garage's items change (Resources/&lt;car&gt;_items.json):
-		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides. For the race: the engine sound (its RPM),
-		/// the racing AI's link, the cone seen on the mini-map, the board with the driver's name, the "Label" an AI car marks, the hazard and fog lights (off);
-		/// an AI car (ai) carries SetupAICar.
+		/// the body, the tyres (stock shown, offroad hidden), and the children the garage hides; for online games a NetworkView and NetworkRigidbody.
+		/// For the race: the engine sound (its RPM), the racing AI's link, the cone seen on the mini-map, the board with the driver's name,
+		/// the "Label" an AI car marks, the hazard and fog lights (off); an AI car (ai) carries SetupAICar.
 		/// </summary>
 		public static GameObject Car(string model, bool ai = false)
 		{
@@ -32,6 +32,9 @@ namespace Example
 			{
 				go.AddComponent<Rigidbody>();
 				go.AddComponent<CarControl>();
+				// What an online game needs of a car: its view and the NetworkRigidbody that records its owner.
+				go.AddComponent<NetworkView>();
+				go.AddComponent<NetworkRigidbody>();
 				Build.Add<MeshRenderer>(go, "body").gameObject.AddComponent<Collider>();
 				GameObject tyres = Build.Obj("tyres", go);
 				Build.Add<MeshRenderer>(tyres, "stock");

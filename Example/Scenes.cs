@@ -25,6 +25,8 @@ namespace Example
 			RaceScene.Register();
 			CamelScene.Register();
 			AcademyScene.Register();
+			LobbyScene.Register();
+			MpTimeTrialScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

@@ -44,6 +44,11 @@ public class utiles
 	/// <summary>
 	/// The T of the first object named name below parent, at any depth, active or not; null if none.
 	/// </summary>
+	public static T findChildByName<T>(GameObject parent, string name) where T : Component
+	{
+		return findChildByName<T>(parent.transform, name);
+	}
+
 	public static T findChildByName<T>(Transform parent, string name) where T : Component
 	{
 		foreach(Transform child in parent)
