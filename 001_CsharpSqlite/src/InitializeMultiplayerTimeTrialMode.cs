@@ -307,7 +307,8 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 	void updateRankLabel()
 	{
 		List<NetworkLobby.PlayerInfo> ranking = netLobby.GetRanking();
-		UILabel rankLabel = rankObject.transform.FindChild("Panel/rank").GetComponent<UILabel>(); 
+		Transform rankChild = rankObject.transform.FindChild("Panel/rank");
+		UILabel rankLabel = rankChild != null ? rankChild.GetComponent<UILabel>() : null;
 		if(rankLabel == null)
 		{
 			if( Manager.Instance != null && !Manager.Instance.Release )
