@@ -47,6 +47,22 @@ namespace Example
 				server = "http://127.0.0.1:5080";
 			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "ServerUrl", server.TrimEnd('/'));
 			PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, "MoreGamesUrl", server.TrimEnd('/'));
+			bool raw = false;
+			foreach (string text in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "DeviceSettings.txt")))
+			{
+				string line = text.Trim();
+				int eq = line.IndexOf('=');
+				if (line.StartsWith("["))
+					raw = line == "[PlayerPrefs]";
+				else if (eq > 0 && !line.StartsWith("#"))
+				{
+					string key = line.Substring(0, eq).Trim(), value = line.Substring(eq + 1).Trim();
+					if (raw && !PlayerPrefs.HasKey(key))
+						PlayerPrefs.SetString(key, value);
+					else if (!raw && PlayerPrefsWrapper.GetStringFromProfile(PlayerPrefsWrapper.CommonProfile, key, null) == null)
+						PlayerPrefsWrapper.SetStringToProfile(PlayerPrefsWrapper.CommonProfile, key, value);
+				}
+			}
 		}
 
 		/// <summary>What Unity does on quit: the settings are written to disk.</summary>

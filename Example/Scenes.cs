@@ -22,6 +22,10 @@ namespace Example
 			TimeTrialScene.Register();
 			ProfilesScene.Register();
 			AccountScene.Register();
+			StoryScene.Register();
+			CrashScene.Register();
+			AboutScene.Register();
+			PerfScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)

@@ -485,7 +485,7 @@ public class DataChunk
 			
 			if(typedKey.Length != 2)
 			{
-				UnityEngine.Debug.LogError("Profile : incorrect typed key " + typedKey.ToString ());
+				UnityEngine.Debug.LogError("Profile : incorrect typed key " + pairKey[0]);
 				return ;
 			}
 			
@@ -708,7 +708,7 @@ public class DataChunk
                 {
                     // An unknown type leaves the existing value as it is and sends no
                     // notification.
-                    UnityEngine.Debug.LogError("Profile : Unknow key type " + key + " " + type.ToString ());
+                    UnityEngine.Debug.LogError("Profile : Unknow key type " + key + " " + dataType.ToString ());
                     return;
                 }
 
@@ -743,7 +743,7 @@ public class DataChunk
 				} 
 				else
 				{
-					UnityEngine.Debug.LogError("Profile : Unknow key type " + key + " " + type.ToString ());
+					UnityEngine.Debug.LogError("Profile : Unknow key type " + key + " " + dataType.ToString ());
 					return;
 				}
 

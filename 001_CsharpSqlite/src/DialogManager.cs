@@ -23,7 +23,7 @@ public class DialogManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Park the panel at local x 1024 until the delayed setup sends Show Dialog.
-		dialogPanel.transform.localPosition = new Vector3(1024, dialogPanel.transform.position.y, dialogPanel.transform.position.z);
+		dialogPanel.transform.localPosition = new Vector3(1024, dialogPanel.transform.localPosition.y, dialogPanel.transform.localPosition.z);
 		StartCoroutine("Initialize");
 	}
 	

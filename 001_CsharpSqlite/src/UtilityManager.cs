@@ -35,6 +35,7 @@ public class UtilityManager : MonoBehaviour
 		ErrorLabel.active = false;
 		// Start shows the cached list at once, and only goes to the server when no cache exists.
 		LoadLocally();
+		EnableFeatures();
 	}
 
 	public void GetMoreGames () 
@@ -303,7 +304,9 @@ public class UtilityManager : MonoBehaviour
 					CommingSoonLabel.SetActiveRecursively( false );
 				
 				// craete an image
-				reader.data[i].icon = Resources.Load<Texture2D>("MoreGamesIcon/" + reader.data[i].id.ToString());
+				reader.data[i].icon = RetrieveTexture(reader.data[i].eng_title);
+				if(reader.data[i].icon == null)
+					reader.data[i].icon = Resources.Load<Texture2D>("MoreGamesIcon/" + reader.data[i].id.ToString());
 				
 				// find the child 
 				GameObject g = utiles.findChildByName(parentOffset , i.ToString());
@@ -570,8 +573,8 @@ public class UtilityManager : MonoBehaviour
 			text = text.Replace("\n" , "%0A");
 			
 			// create mailto text
-			string mailto = "mailto: " + supportEmail  + 
-				"?subject=" + 	title		+
+			string mailto = "mailto:" + supportEmail  + 
+				"?subject=" + 	Uri.EscapeDataString(title)		+
 				"&body="	+	text		;
 			
 			// check the supportemail2

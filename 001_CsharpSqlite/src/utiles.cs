@@ -31,4 +31,20 @@ public class utiles
 				enableChildrenByName(child, enable, name);
 		}
 	}
+
+	/// <summary>
+	/// The first object named name below parent, at any depth, active or not; null when none.
+	/// </summary>
+	public static GameObject findChildByName(GameObject parent, string name)
+	{
+		foreach(Transform child in parent.transform)
+		{
+			if(child.name == name)
+				return child.gameObject;
+			GameObject found = findChildByName(child.gameObject, name);
+			if(found != null)
+				return found;
+		}
+		return null;
+	}
 }

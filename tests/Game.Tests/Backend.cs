@@ -10,7 +10,7 @@ namespace Game.Tests
 	public class Backend : IDisposable
 	{
 		public readonly string Url;
-		readonly string data = Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N"));
+		public readonly string data = Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N"));
 		readonly WebApplication app;
 
 		public Backend()
