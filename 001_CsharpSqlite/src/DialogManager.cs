@@ -48,8 +48,8 @@ public class DialogManager : MonoBehaviour {
 			return go1_i.CompareTo(go2_i);
 		});
 		
-		// Every scene restarts at DialogID 0, and the first LoadDialog raises dialogIndex from -1
-		// to 0.
+		// The story starts at the DialogID the race results left (0 when none), and the first
+		// LoadDialog raises dialogIndex from -1 to 0.
 		reset ();
 		LoadDialog();
 		
@@ -92,7 +92,6 @@ public class DialogManager : MonoBehaviour {
 	
 	void reset () {
 		dialogIndex = -1;
-		PlayerPrefsWrapper.SetString("DialogID", "0");
 		foreach (GameObject dialog in allDialogs) {
 			DialogInfo dInfo = dialog.GetComponent<DialogInfo>();
 		}

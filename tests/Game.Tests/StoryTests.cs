@@ -42,6 +42,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StoryStartsAtTheDialogTheRaceResultsChose()
+		{
+			PlayerPrefsWrapper.SetString("DialogID", "2");
+			Load("story");
+			Assert.True(Engine.RunUntil(() => Fsm().Fsm.events.Contains("Show Dialog"), 200));
+			Assert.Equal("[coach] Coach: Show him. Your race starts now. (voice coach_go)", StoryScene.Shown(Dialog()));
+		}
+
+		[Fact]
 		public void StoryWithNoMusicOrNextSceneEndsAfterItsLastLineOnTheCareerMenu()
 		{
 			Load("story_short");
