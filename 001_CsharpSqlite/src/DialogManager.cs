@@ -119,6 +119,8 @@ public class DialogManager : MonoBehaviour {
 	
 	void ChangeScene() {
 		Debug.Log("stop fly by");
+		// The story is over: the next one starts at 0 unless the race results choose its line.
+		PlayerPrefsWrapper.SetString("DialogID", "0");
 
 		Manager m = FindObjectOfType(typeof(Manager)) as Manager;
 		
