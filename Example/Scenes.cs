@@ -26,6 +26,8 @@ namespace Example
 			CrashScene.Register();
 			AboutScene.Register();
 			PerfScene.Register();
+			LobbyScene.Register();
+			MpTimeTrialScene.Register();
 		}
 
 		public static void Add(string name, string description, Action build, Action play)
