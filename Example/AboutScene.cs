@@ -62,6 +62,11 @@ namespace Example
 			Say("== About / More Games, first start: the list from " + PlayerPrefsWrapper.GetString("MoreGamesUrl") + " (this game and an unreleased one are left out)");
 			Open();
 			ShowGames();
+			if (Rows().Length == 0)
+			{
+				Say("  no games came: start the server replacement first (see README)");
+				return;
+			}
 
 			Say("== tell a friend, support and review on this desktop");
 			UtilityManager.ComposeEmail();
