@@ -25,6 +25,10 @@ namespace Example
 			RaceScene.Register();
 			CamelScene.Register();
 			AcademyScene.Register();
+			StoryScene.Register();
+			CrashScene.Register();
+			AboutScene.Register();
+			PerfScene.Register();
 			LobbyScene.Register();
 			MpTimeTrialScene.Register();
 		}

@@ -23,7 +23,7 @@ public class DialogManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Park the panel at local x 1024 until the delayed setup sends Show Dialog.
-		dialogPanel.transform.localPosition = new Vector3(1024, dialogPanel.transform.position.y, dialogPanel.transform.position.z);
+		dialogPanel.transform.localPosition = new Vector3(1024, dialogPanel.transform.localPosition.y, dialogPanel.transform.localPosition.z);
 		StartCoroutine("Initialize");
 	}
 	
@@ -48,8 +48,8 @@ public class DialogManager : MonoBehaviour {
 			return go1_i.CompareTo(go2_i);
 		});
 		
-		// Every scene restarts at DialogID 0, and the first LoadDialog raises dialogIndex from -1
-		// to 0.
+		// The story starts at the DialogID the race results left (0 when none), and the first
+		// LoadDialog raises dialogIndex from -1 to 0.
 		reset ();
 		LoadDialog();
 		
@@ -92,7 +92,6 @@ public class DialogManager : MonoBehaviour {
 	
 	void reset () {
 		dialogIndex = -1;
-		PlayerPrefsWrapper.SetString("DialogID", "0");
 		foreach (GameObject dialog in allDialogs) {
 			DialogInfo dInfo = dialog.GetComponent<DialogInfo>();
 		}
@@ -120,6 +119,8 @@ public class DialogManager : MonoBehaviour {
 	
 	void ChangeScene() {
 		Debug.Log("stop fly by");
+		// The story is over: the next one starts at 0 unless the race results choose its line.
+		PlayerPrefsWrapper.SetString("DialogID", "0");
 
 		Manager m = FindObjectOfType(typeof(Manager)) as Manager;
 		
