@@ -275,7 +275,7 @@ namespace Example
 		public static void DriveFrame(List<Driver> drivers)
 		{
 			foreach (Driver d in drivers)
-				if (d.car.GetComponent<CheckPointChecker>().enabled && System().aiCars.Contains(d.car) || d.car == System().carObject && !System().raceFinished)
+				if ((d.car.GetComponent<CheckPointChecker>().enabled && System().aiCars.Contains(d.car)) || (d.car == System().carObject && !System().raceFinished))
 					d.Move(d.step);
 			Engine.Frame();
 		}
