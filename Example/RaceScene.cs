@@ -408,7 +408,7 @@ namespace Example
 			Engine.Run(80);
 			Results();
 
-			Say("== practice: no rivals, nothing earned");
+			Say("== practice: no rivals and no prize (the XP is achievement A52, three podiums in a row)");
 			Start("practice", 1, 3);
 			Countdown0();
 			DriveToResults(Drivers(0.6f), 400);
