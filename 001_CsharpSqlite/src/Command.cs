@@ -212,6 +212,27 @@ public class Command : MonoBehaviour {
 
     #endregion
 
+    /// <summary>
+    /// A command of this command's type on a new "commandClone" object under the persistent
+    /// CommandsRoot (created if missing), with the base state copied; subclasses copy their own
+    /// fields.
+    /// </summary>
+    protected Command CloneOnRoot()
+    {
+        CommandsRoot commandsRoot = FindObjectOfType(typeof(CommandsRoot)) as CommandsRoot;
+        if(commandsRoot == null) {
+            GameObject go = new GameObject();
+            go.name = "commandsRoot";
+            commandsRoot = go.AddComponent<CommandsRoot>();
+        }
+        GameObject clonedGameObject = new GameObject();
+        clonedGameObject.name = "commandClone";
+        clonedGameObject.transform.parent = commandsRoot.transform;
+        Command clone = (Command)clonedGameObject.AddComponent(GetType());
+        clone.CloneBaseFrom(this);
+        return clone;
+    }
+
     #region Private Methods
 
     private void Init()

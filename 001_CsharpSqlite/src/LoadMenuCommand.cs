@@ -82,19 +82,7 @@ public class LoadMenuCommand : Command
 
 	public override Command Clone()
 	{
-		CommandsRoot root = FindObjectOfType(typeof(CommandsRoot)) as CommandsRoot;
-		if(root == null)
-		{
-			GameObject go = new GameObject();
-			go.name = "commandsRoot";
-			root = go.AddComponent<CommandsRoot>();
-		}
-
-		GameObject clone = new GameObject();
-		clone.name = "commandClone";
-		clone.transform.parent = root.transform;
-		LoadMenuCommand command = (LoadMenuCommand)clone.AddComponent(GetType());
-		command.CloneBaseFrom(this);
+		LoadMenuCommand command = (LoadMenuCommand)CloneOnRoot();
 		command.menuScene = menuScene;
 		command.currentScene = currentScene;
 		command.loadAdditive = loadAdditive;

@@ -31,19 +31,7 @@ public class LoadMultiplayerLevelCommand : Command
 
 	public override Command Clone()
 	{
-		CommandsRoot root = FindObjectOfType(typeof(CommandsRoot)) as CommandsRoot;
-		if(root == null)
-		{
-			GameObject go = new GameObject();
-			go.name = "commandsRoot";
-			root = go.AddComponent<CommandsRoot>();
-		}
-
-		GameObject clone = new GameObject();
-		clone.name = "commandClone";
-		clone.transform.parent = root.transform;
-		LoadMultiplayerLevelCommand command = clone.AddComponent<LoadMultiplayerLevelCommand>();
-		command.CloneBaseFrom(this);
+		LoadMultiplayerLevelCommand command = (LoadMultiplayerLevelCommand)CloneOnRoot();
 		command.level = level;
 		return command;
 	}

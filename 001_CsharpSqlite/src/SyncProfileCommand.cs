@@ -20,19 +20,6 @@ public class SyncProfileCommand : Command
 
 	public override Command Clone()
 	{
-		CommandsRoot root = FindObjectOfType(typeof(CommandsRoot)) as CommandsRoot;
-		if(root == null)//create root if not avalibale 
-		{
-			GameObject go = new GameObject();
-			go.name = "commandsRoot";
-			root = go.AddComponent<CommandsRoot>();
-		}
-
-		GameObject clone = new GameObject();
-		clone.name = "commandClone";
-		clone.transform.parent = root.transform;
-		SyncProfileCommand newCommand = clone.AddComponent<SyncProfileCommand>();
-		newCommand.CloneBaseFrom(this);
-		return newCommand;
+		return CloneOnRoot();
 	}
 }
