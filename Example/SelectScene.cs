@@ -6,7 +6,7 @@ namespace Example
 {
 	/// <summary>
 	/// The pre-race screens: buttons that cycle difficulty, game type, laps, round time, AI count
-	/// and a car; path-mode radio buttons; grids of arenas (with arrows), time-trial difficulties and
+	/// and a car; difficulty presets; path-mode radio buttons; grids of arenas (with arrows), time-trial difficulties and
 	/// flags whose choice is saved and shown.
 	/// </summary>
 	public static class SelectScene
@@ -22,6 +22,11 @@ namespace Example
 			// The keys the race and the lobby read: difficulty (RaceResults, lobby), selected_gameType (race).
 			Cycle(panel, "difficulty", "difficulty", "easy", "medium", "hard");
 			Cycle(panel, "gameType", "selected_gameType", "lap", "elimination", "checkpoint", "practice");
+			// Difficulty presets (radio buttons): each writes its laps, rivals and rewards.
+			GameObject presets = Obj("presets", panel);
+			Preset(presets, "easy", 1, 1, 100);
+			Preset(presets, "medium", 2, 3, 200);
+			Preset(presets, "hard", 3, 5, 300);
 			Add<telvabex_changeLapButton>(panel, "laps", b => { b.times = new[] { 1, 2, 3, 5 }; b.timeLabel = Label(b.gameObject, "Label"); });
 			Add<telvabex_changeTimeButton>(panel, "roundTime", b => { b.times = new[] { 3, 5, 10 }; b.timeLabel = Label(b.gameObject, "Label"); });
 			Add<telvabex_changeAIPlayerButton>(panel, "aiPlayers", b => { b.aiPlayers = new[] { 1, 3, 5 }; b.aiLabel = Label(b.gameObject, "Label"); });
@@ -70,6 +75,21 @@ namespace Example
 			info.gameTypeLabel = label;
 		}
 
+		static void Preset(GameObject parent, string difficulty, int laps, int rivals, int money)
+		{
+			UIRadioButton button = Build.Radio(Obj("preset(" + difficulty + ")", parent));
+			button.trigger = UIRadioButton.Trigger.OnClick;
+			button.myGroup = 3;
+			difficultyInfo info = button.gameObject.AddComponent<difficultyInfo>();
+			info.clearPrefsOnStart = false;
+			info.diffValue = difficulty;
+			info.lapValue = laps;
+			info.oppValue = rivals;
+			info.moneyValue = money;
+			info.xpValue = money / 10;
+			info.starValue = laps * 5;
+		}
+
 		static UIGridSelected Grid(string name, params string[] items)
 		{
 			UIGridSelected grid = Obj(name).AddComponent<UIGridSelected>();
@@ -89,6 +109,10 @@ namespace Example
 			foreach (string button in new[] { "difficulty", "gameType", "laps", "roundTime", "aiPlayers", "carDebug" })
 				Click("raceSetup/" + button);
 			ShowChoices();
+
+			Say("== the hard difficulty preset: its laps, rivals and rewards");
+			Click("presets/preset(hard)");
+			ShowSettings("difficulty", "LapNumber", "gameAIPlayers", "quickMoney", "quickXP", "quickStar");
 
 			Say("== laps clicked three more times: 3, 5, then back to 1");
 			for (int i = 0; i < 3; i++)

@@ -46,6 +46,12 @@ namespace Game.Tests
 			Assert.Equal("2", Label("laps"));
 			Assert.Equal("10", Label("roundTime"));
 			Assert.Equal("3", Label("aiPlayers"));
+
+			Host.Click("presets/preset(hard)");
+			Assert.Equal("hard", PlayerPrefsWrapper.GetString("difficulty"));
+			Assert.Equal(3, PlayerPrefsWrapper.GetInt("LapNumber"));
+			Assert.Equal(5, PlayerPrefsWrapper.GetInt("gameAIPlayers"));
+			Assert.Equal(300, PlayerPrefsWrapper.GetInt("quickMoney"));
 		}
 
 		[Fact]
