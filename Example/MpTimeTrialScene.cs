@@ -22,8 +22,8 @@ namespace Example
 		static void Build()
 		{
 			GameObject camera = PathScene.BuildCamera();
+			camera.name = "MainCamera";
 			camera.AddComponent<CamMouseOrbit>();
-			Obj("MainCamera").AddComponent<LookAtTheTarget>();
 			GameObject main = PathScene.BuildMain(camera);
 			main.AddComponent<NetworkView>();
 			main.GetComponent<RelayGUIInput>().enableControls = true;

@@ -180,7 +180,7 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		{
 			// Only the server reads the configured round length; clients keep DefaultTime and are
 			// brought in line through updateTimer.
-			DefaultTime = PlayerPrefsWrapper.GetInt("gameTime", 1000);
+			DefaultTime = PlayerPrefsWrapper.GetInt("gameTime", 300);
 		}
 		
 		timeLeft = DefaultTime;
@@ -478,7 +478,7 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		}
 		camLookAt.pos	= playerCar.transform;
 		camLookAt.target = nextCone.transform;
-		GameObject.Find("Main Camera").SendMessage("SwitchToPathLook", SendMessageOptions.DontRequireReceiver);
+		GameObject.Find("MainCamera").SendMessage("SwitchToPathLook", SendMessageOptions.DontRequireReceiver);
 	}
 		
 	public void spawnCone()
@@ -575,7 +575,7 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		
 		CamMouseOrbit cmo = (CamMouseOrbit) CamMouseOrbit.FindObjectOfType(typeof(CamMouseOrbit));
 		cmo.target = winnerGO.transform;
-		GameObject.Find("Main Camera").SendMessage("SwitchToMouseOrbit", SendMessageOptions.DontRequireReceiver);
+		GameObject.Find("MainCamera").SendMessage("SwitchToMouseOrbit", SendMessageOptions.DontRequireReceiver);
 		
 		winnerGO.SendMessage("setFlagOut", true, SendMessageOptions.DontRequireReceiver);
 	}
@@ -596,6 +596,10 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		}
 		
 		timeLeftLabel.gameObject.SetActiveRecursively(false);
+		
+		string levelScoreKey = Application.loadedLevelName + "_Score";
+		if(count > PlayerPrefsWrapper.GetInt(levelScoreKey, 0))
+			PlayerPrefsWrapper.SetInt(levelScoreKey, count);
 		
 		List<NetworkLobby.PlayerInfo> ranking = netLobby.GetRanking();
 		gameOverLabel.text = ranking[ranking.Count-1].username + " WINS!!!";
@@ -622,7 +626,7 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		UnityEngine.Object[] cones = FindObjectsOfType(typeof(pickableObject));
 		foreach(UnityEngine.Object cone in cones)
 		{
-			Destroy(cone);
+			Destroy(((Component)cone).gameObject);
 		}
 	}
 	

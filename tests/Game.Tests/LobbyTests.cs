@@ -138,6 +138,14 @@ namespace Game.Tests
 			Assert.Equal("Sam WINS!!!", Host.Text("GameOver/title"));
 			Assert.Equal(samCar.transform, Object.FindObjectOfType<CamMouseOrbit>().target);
 			Assert.False(main.GetComponent<RelayGUIInput>().enableControls);
+			Assert.Equal(1, PlayerPrefsWrapper.GetInt(Application.loadedLevelName + "_Score"));
+		}
+
+		[Fact]
+		public void AnUnsetRoundTimeIsTheMenusFiveMinutes()
+		{
+			MpTimeTrialScene.StartGame("Alex", "Sam");
+			Assert.Equal("Time Left: 5:0:0", Host.Text("HUD/timeLeft"));
 		}
 
 		[Fact]
