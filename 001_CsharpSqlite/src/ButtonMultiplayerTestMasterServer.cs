@@ -86,7 +86,7 @@ public class ButtonMultiplayerTestMasterServer : MonoBehaviour {
 		else
 		{
 			// Shows the event together with the master server address and port for 7 s.
-			gui.ShowMessage("OnMasterServerEvent : "+msEvent.ToString() + lobby.MasterServerIP+" \n "+lobby.MasterServerPort, 7f, Color.red);
+			gui.ShowMessage("OnMasterServerEvent : "+msEvent.ToString() + " " + lobby.MasterServerIP+" \n "+lobby.MasterServerPort, 7f, Color.red);
 			StartCoroutine("deactivate");
 		}
 		m.HideLoading ("Testing MasterServer");
@@ -103,7 +103,7 @@ public class ButtonMultiplayerTestMasterServer : MonoBehaviour {
 		{
 			gui = FindObjectOfType(typeof(GuiManager)) as GuiManager;
 		}
-		gui.ShowMessage("failed to connect masterserver"+lobby.MasterServerIP+" \n "+lobby.MasterServerPort, 7f, Color.red);
+		gui.ShowMessage("failed to connect masterserver "+lobby.MasterServerIP+" \n "+lobby.MasterServerPort, 7f, Color.red);
 	
 		if(Manager.Instance != null && !Manager.Instance.Release)
 		{

@@ -20,16 +20,13 @@ public class telvabex_selectCarDebug : MonoBehaviour
 	
 	}
 	
-	/// <summary>
-	/// val is always list[0], so the match always succeeds and the else branch never runs.
-	/// </summary>
 	void OnEnable()
 	{
 		// try find the current value in list
 		if( list.Length > 0 )
 		{
 			bool hadVal = false;
-			string val = list[0];
+			string val = PlayerPrefsWrapper.GetString( prefKey, list[0] );
 			foreach( string s in list )
 			{
 				if( s == val )
@@ -59,7 +56,7 @@ public class telvabex_selectCarDebug : MonoBehaviour
 		
 	}
 	/// <summary>
-	/// Cycles the label and forwards the value, but never writes prefKey.
+	/// Cycles the label, saves it under prefKey and forwards the value.
 	/// </summary>
 	void OnClick()
 	{
@@ -74,6 +71,7 @@ public class telvabex_selectCarDebug : MonoBehaviour
 					newIndex = 0;
 				}
 				label.text = list[newIndex];
+				PlayerPrefsWrapper.SetString( prefKey, label.text );
 				if( forwardTo && function != string.Empty )
 				{
 					forwardTo.SendMessage( function, label.text );

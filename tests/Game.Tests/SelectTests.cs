@@ -27,6 +27,8 @@ namespace Game.Tests
 			Assert.Equal(2, PlayerPrefsWrapper.GetInt("LapNumber"));
 			Assert.Equal(600, PlayerPrefsWrapper.GetInt("gameTime"));
 			Assert.Equal(3, PlayerPrefsWrapper.GetInt("gameAIPlayers"));
+			Host.Click("raceSetup/carDebug");
+			Assert.Equal("Hummer", PlayerPrefsWrapper.GetString("car_body_model"));
 
 			Host.Click("Button(drift)");
 			Assert.Equal("drift", PlayerPrefsWrapper.GetString("gameType"));
@@ -46,6 +48,7 @@ namespace Game.Tests
 			Assert.Equal("2", Label("laps"));
 			Assert.Equal("10", Label("roundTime"));
 			Assert.Equal("3", Label("aiPlayers"));
+			Assert.Equal("Hummer", Label("carDebug"));
 
 			Host.Click("presets/preset(hard)");
 			Assert.Equal("hard", PlayerPrefsWrapper.GetString("difficulty"));
