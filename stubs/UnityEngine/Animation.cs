@@ -52,11 +52,6 @@ namespace UnityEngine
 			get { return current != null && (current.clip.loop || Time.time - current.startTime < current.clip.length / System.Math.Max(current.speed, 0.001f)); }
 		}
 
-		public bool IsPlaying(string name)
-		{
-			return isPlaying && current.name == name;
-		}
-
 		public bool Play()
 		{
 			return clip != null && Play(clip.name);

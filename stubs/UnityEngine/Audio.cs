@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool mute;
 		public bool loop;
-		public bool playOnAwake = true;
 		public AudioClip clip;
 		bool playing;
 
@@ -23,7 +22,6 @@ namespace UnityEngine
 
 		public void Play() { playing = clip != null; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale) { lastOneShot = oneShot; }
 	}

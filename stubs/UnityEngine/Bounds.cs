@@ -4,12 +4,5 @@ namespace UnityEngine
 	public struct Bounds
 	{
 		public Vector3 center;
-		public Vector3 size;
-
-		public Bounds(Vector3 center, Vector3 size)
-		{
-			this.center = center;
-			this.size = size;
-		}
 	}
 }

@@ -5,9 +5,7 @@ namespace UnityEngine
 	{
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public float depth;
 		public float fieldOfView = 60f;
-		public int cullingMask = -1;
 
 		public static Camera main
 		{

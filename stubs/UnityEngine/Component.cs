@@ -65,7 +65,5 @@ namespace UnityEngine
 					Engine.Call(this, value ? "OnEnable" : "OnDisable");
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; } }
 	}
 }

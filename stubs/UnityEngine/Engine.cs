@@ -607,17 +607,6 @@ namespace UnityEngine
 					Deliver(go, name, value);
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
-
 		internal static bool TypeNamed(Type t, string name)
 		{
 			for (; t != null; t = t.BaseType)
@@ -658,14 +647,12 @@ namespace UnityEngine
 		internal class InvokeTimer
 		{
 			public readonly string method;
-			public float due;
-			public readonly float repeat;
+			public readonly float due;
 
-			public InvokeTimer(string method, float due, float repeat)
+			public InvokeTimer(string method, float due)
 			{
 				this.method = method;
 				this.due = due;
-				this.repeat = repeat;
 			}
 		}
 
@@ -676,10 +663,7 @@ namespace UnityEngine
 				{
 					if (timer.due > Time.time || !Live(mb) || !mb.invokes.Contains(timer))
 						continue;
-					if (timer.repeat > 0f)
-						timer.due += timer.repeat;
-					else
-						mb.invokes.Remove(timer);
+					mb.invokes.Remove(timer);
 					Call(mb, timer.method);
 				}
 		}

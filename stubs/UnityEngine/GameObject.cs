@@ -93,12 +93,6 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component AddComponent(string className)
-		{
-			Type t = Engine.FindType(className);
-			return t == null ? null : AddComponent(t);
-		}
-
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
@@ -266,14 +260,6 @@ namespace UnityEngine
 				if (t != null && t.gameObject.activeInHierarchy)
 					return t.gameObject;
 			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.SceneObjects())
-				if (go.tag == tag && go.activeInHierarchy)
-					return go;
 			return null;
 		}
 	}

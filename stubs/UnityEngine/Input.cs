@@ -11,8 +11,6 @@ namespace UnityEngine
 		public static Vector3 acceleration;
 		public static Touch[] touches = new Touch[0];
 
-		public static int touchCount { get { return touches.Length; } }
-		public static Vector3 mousePosition;
 
 		/// <summary>Host: sets an axis ("Horizontal", "Vertical", "Jump") as a keyboard or pad would.</summary>
 		public static void SetAxis(string name, float value)
@@ -35,13 +33,7 @@ namespace UnityEngine
 			return axes.TryGetValue(name, out v) ? v : 0f;
 		}
 
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
-
-		public static Touch GetTouch(int index)
-		{
-			return touches[index];
-		}
 
 		internal static void EndFrame()
 		{
@@ -60,7 +52,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}

@@ -7,7 +7,6 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
-		public Vector3[] normals = new Vector3[0];
 
 		public void Clear()
 		{
@@ -15,14 +14,10 @@ namespace UnityEngine
 			uv = new Vector2[0];
 			triangles = new int[0];
 			colors = new Color[0];
-			normals = new Vector3[0];
 		}
 
 		public void RecalculateNormals()
 		{
-			normals = new Vector3[vertices.Length];
-			for (int i = 0; i < normals.Length; i++)
-				normals[i] = Vector3.up;
 		}
 	}
 

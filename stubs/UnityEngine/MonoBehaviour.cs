@@ -10,8 +10,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<Engine.InvokeTimer> invokes = new List<Engine.InvokeTimer>();
 
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine, null);
@@ -56,12 +54,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			invokes.Add(new Engine.InvokeTimer(methodName, Time.time + time, -1f));
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new Engine.InvokeTimer(methodName, Time.time + time, repeatRate));
+			invokes.Add(new Engine.InvokeTimer(methodName, Time.time + time));
 		}
 
 		public void CancelInvoke()
@@ -72,11 +65,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			invokes.RemoveAll(i => i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return invokes.Exists(i => i.method == methodName);
 		}
 
 		public static void print(object message)

@@ -266,9 +266,7 @@ namespace UnityEngine
 		public int playerLimit;
 		public string[] ip = new string[] { "127.0.0.1" };
 		public int port;
-		public bool passwordProtected;
 		public string comment = string.Empty;
-		public string guid = string.Empty;
 	}
 
 	public static class MasterServer

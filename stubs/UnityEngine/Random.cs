@@ -12,8 +12,6 @@ namespace UnityEngine
 			set { seedValue = value; generator = new System.Random(value); }
 		}
 
-		public static float value { get { return (float)generator.NextDouble(); } }
-
 		public static float Range(float min, float max)
 		{
 			return min + (float)generator.NextDouble() * (max - min);

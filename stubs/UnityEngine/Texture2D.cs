@@ -23,12 +23,6 @@ namespace UnityEngine
 			pixels[y * width + x] = color;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			Color c;
-			return pixels.TryGetValue(y * width + x, out c) ? c : Color.clear;
-		}
-
 		public void Apply()
 		{
 		}

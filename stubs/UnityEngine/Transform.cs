@@ -106,14 +106,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == other)
-					return true;
-			return false;
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return ChildList().GetEnumerator();
@@ -179,52 +171,12 @@ namespace UnityEngine
 			return rotation * d;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
 		public void LookAt(Transform target)
 		{
-			LookAt(target.position);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 dir = worldPosition - position;
+			Vector3 dir = target.position - position;
 			if (dir.sqrMagnitude > 0f)
 				rotation = Quaternion.LookRotation(dir);
 		}
 
-		public void Rotate(Vector3 eulers)
-		{
-			localRotation = localRotation * Quaternion.Euler(eulers);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-				Rotate(eulers);
-			else
-				rotation = Quaternion.Euler(eulers) * rotation;
-		}
-
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z));
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-				Translate(translation);
-			else
-				position += translation;
-		}
 	}
 }
