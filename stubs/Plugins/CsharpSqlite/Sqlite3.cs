@@ -8,12 +8,10 @@ namespace Community.CsharpSqlite
 		public const int SQLITE_OK = 0;
 		public const int SQLITE_MISUSE = 21;
 		public const int SQLITE_ROW = 100;
-		public const int SQLITE_DONE = 101;
 		public const int SQLITE_INTEGER = 1;
 		public const int SQLITE_FLOAT = 2;
 		public const int SQLITE_TEXT = 3;
 		public const int SQLITE_BLOB = 4;
-		public const int SQLITE_NULL = 5;
 
 		static Sqlite3()
 		{
