@@ -65,10 +65,10 @@ namespace Example
 			}
 		}
 
-		/// <summary>What Unity does on quit: the settings are written to disk.</summary>
+		/// <summary>The player ends the game: the engine's quit (OnApplicationQuit, OnDisable, PlayerPrefs written to disk).</summary>
 		public static void Quit()
 		{
-			PlayerPrefs.Save();
+			Application.Quit();
 		}
 	}
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The game's settings store. Values live in DataChunks kept in memory; Save writes each chunk's
-/// Dump text into PlayerPrefs under the chunk's name, and a chunk is read back with Set.
+/// The game's settings store. Values live in DataChunks kept in memory; a change, and Save, writes
+/// the chunk's Dump text into PlayerPrefs under the chunk's name, and a chunk is read back with Set.
 /// The normal Get/Set act on the selected profile's chunk (Profile1 to Profile3); a key the
 /// profile does not hold is read from the "Common" chunk, which keeps the selection and the
 /// device's settings.
@@ -45,6 +45,18 @@ public class PlayerPrefsWrapper
 		get { return Chunk(GetCurrentProfile()); }
 	}
 
+	/// <summary>
+	/// Puts a changed chunk into PlayerPrefs at once, so what the game set is kept when it quits;
+	/// while Lock is on the change stays in memory until a Save.
+	/// </summary>
+	static void Changed(string name)
+	{
+		if(Lock)
+			return;
+		chunks[name].Save();
+		loadedFrom[name] = PlayerPrefs.GetString(name);
+	}
+
 	static object Value(string key, object defaultValue)
 	{
 		object val = Current.GetValue(key, null);
@@ -61,11 +73,13 @@ public class PlayerPrefsWrapper
 	public static void DeleteKey(string key)
 	{
 		Current.DeleteKey(key);
+		Changed(GetCurrentProfile());
 	}
 
 	public static void DeleteAll()
 	{
 		Current.DeleteAll();
+		Changed(GetCurrentProfile());
 	}
 
 	public static int GetInt(string key)
@@ -85,6 +99,7 @@ public class PlayerPrefsWrapper
 	public static void SetInt(string key, int value)
 	{
 		Current.SetInt(key, value);
+		Changed(GetCurrentProfile());
 	}
 
 	public static float GetFloat(string key)
@@ -101,6 +116,7 @@ public class PlayerPrefsWrapper
 	public static void SetFloat(string key, float value)
 	{
 		Current.SetFloat(key, value);
+		Changed(GetCurrentProfile());
 	}
 
 	/// <summary>
@@ -120,6 +136,7 @@ public class PlayerPrefsWrapper
 	public static void SetString(string key, string value)
 	{
 		Current.SetString(key, value ?? string.Empty);
+		Changed(GetCurrentProfile());
 	}
 
 	/// <summary>
@@ -144,7 +161,7 @@ public class PlayerPrefsWrapper
 	const string CurrentProfileKey = "CurrentProfile";
 
 	/// <summary>
-	/// True while a profile sync runs: Save then writes nothing.
+	/// True while a profile sync runs: neither a change nor Save is then written into PlayerPrefs.
 	/// </summary>
 	public static bool Lock = false;
 
@@ -189,6 +206,7 @@ public class PlayerPrefsWrapper
 	public static void SelectProfile(string profile)
 	{
 		Chunk(CommonProfile).SetString(CurrentProfileKey, profile);
+		Changed(CommonProfile);
 	}
 
 	public static int GetIntFromProfile(string profile, string key, int defaultValue)
@@ -206,16 +224,19 @@ public class PlayerPrefsWrapper
 	public static void SetStringToProfile(string profile, string key, string value)
 	{
 		Chunk(profile).SetString(key, value ?? string.Empty);
+		Changed(profile);
 	}
 
 	public static void DeleteKeyFromProfile(string profile, string key)
 	{
 		Chunk(profile).DeleteKey(key);
+		Changed(profile);
 	}
 
 	public static void DeleteAll(string profile)
 	{
 		Chunk(profile).DeleteAll();
+		Changed(profile);
 	}
 
 	/// <summary>
@@ -240,6 +261,7 @@ public class PlayerPrefsWrapper
 	public static void Set(string profile, string data)
 	{
 		Chunk(profile).Set(data);
+		Changed(profile);
 	}
 
 	#endregion

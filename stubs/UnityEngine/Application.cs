@@ -83,9 +83,11 @@ namespace UnityEngine
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
+		/// <summary>As Unity's quit: OnApplicationQuit to the live scripts, then the scene ends (OnDisable, OnDestroy) and PlayerPrefs are written to disk.</summary>
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
+			Engine.Quit();
 		}
 	}
 }

@@ -155,6 +155,17 @@ namespace UnityEngine
 			Random.seed = 0;
 		}
 
+		internal static void Quit()
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+				if (Live(mb))
+					Call(mb, "OnApplicationQuit");
+			foreach (GameObject go in objects.ToArray())
+				if (go.transform.parent == null && !go.destroyed)
+					DestroyNow(go);
+			PlayerPrefs.Save();
+		}
+
 		// ---------------- scenes ----------------
 
 		internal static void RequestLoad(string name, bool additive)

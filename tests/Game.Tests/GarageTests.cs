@@ -152,17 +152,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DumpReadsBackTheSavedPartsAfterARestart()
+		public void BoughtPartsAndTheDriverChoiceSurviveQuittingTheGame()
 		{
 			OpenGarage(20000);
 			PlayerPrefsWrapper.SetInt("Star", 3);
 			Buy("LandCruiser_offroad");
-			PlayerPrefsWrapper.Save();
+			Host.Find("driver").SendMessage("ChangeFace");
+			Host.Find("driver").SendMessage("ChangeFlag");
+			Program.Quit();
 			Program.Start();
 			string dump = RaceCar().Dump();
 			Assert.Contains("landcruiser;tyreMesh=offroad-", dump);
 			Assert.Contains("landcruiser;tyreTexture=gold-", dump);
 			Assert.Contains("landcruiser;physics=-", dump);
+			Assert.Equal(17700, PlayerPrefsWrapper.GetInt("Money"));
+			Assert.Equal("driver_face_2", PlayerPrefsWrapper.GetString("driver_face_texture"));
+			Assert.Equal("flag_uk", PlayerPrefsWrapper.GetString("driver_flag_texture"));
 		}
 
 		[Fact]

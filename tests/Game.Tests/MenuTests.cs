@@ -153,15 +153,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SettingsSurviveARestartOnceSaved()
+		public void SettingsSurviveQuittingTheGame()
 		{
 			PlayerPrefsWrapper.SetInt("Money", 42);
 			PlayerPrefsWrapper.SetString("saved", "no");
 			PlayerPrefsWrapper.Save();
 			PlayerPrefsWrapper.SetString("saved", "yes");
+			Example.Program.Quit();
 			Example.Program.Start();
 			Assert.Equal(42, PlayerPrefsWrapper.GetInt("Money"));
-			Assert.Equal("no", PlayerPrefsWrapper.GetString("saved"));
+			Assert.Equal("yes", PlayerPrefsWrapper.GetString("saved"));
 			Assert.Equal(string.Empty, PlayerPrefsWrapper.GetString("missing"));
 		}
 	}
