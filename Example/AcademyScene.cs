@@ -126,7 +126,7 @@ namespace Example
 			driveAcademyInterface.addNewFine(name, cash, blackPoints);
 			levelDAManager.showLevelMessage(FinesMessagesDataBase.eMessageType.start);
 			Drive(0.3f, 60);
-			Say("  fine \"" + name + "\" (" + cash + ", " + blackPoints + " BP), message \"" + messageShowSystem.lastMessage + "\"");
+			Say("  fine \"" + name + "\" (" + cash + ", " + blackPoints + " BP), message \"" + Find("messages").GetComponent<GuiManager>().lastMessage + "\"");
 		}
 
 		/// <summary>The lesson's finish trigger: the score from the fines, saved, and the stars shown.</summary>
@@ -166,11 +166,11 @@ namespace Example
 			GameObject car = Find("MAIN").GetComponent<CarMain>().getSelectedCar().gameObject;
 			car.GetComponent<OutOfRoadChecking>().isOutOfRoad = true;
 			Drive(0.3f, 10);
-			Say("  fines this lesson " + driveAcademyInterface.currentDAInt.finesCount + ", message: \"" + messageShowSystem.lastMessage + "\" (the road message plays at most once every 20 s)");
+			Say("  fines this lesson " + driveAcademyInterface.currentDAInt.finesCount + ", message: \"" + Find("messages").GetComponent<GuiManager>().lastMessage + "\" (the road message plays at most once every 20 s)");
 			car.GetComponent<OutOfRoadChecking>().isOutOfRoad = false;
 			Say("  the car turns round and drives the wrong way");
 			Drive(-0.3f, 20);
-			Say("  message: \"" + messageShowSystem.lastMessage + "\"");
+			Say("  message: \"" + Find("messages").GetComponent<GuiManager>().lastMessage + "\"");
 			Hud();
 			Say("== the light switches");
 			Click(Find("academyHUD/Head Light"));

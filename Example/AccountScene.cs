@@ -117,9 +117,6 @@ namespace Example
 				Say("  " + Message() + "; form open: " + Find("PasswordForm/send").activeInHierarchy);
 			}
 			MenuScene.Back();
-
-			Say("== a harmless mistake: logging in the empty slot Profile3");
-			PRMGR.Instance.LoginProfile(2, account, "secret1", r => Say("  logged in: " + r), r => Say("  refused: " + r));
 		}
 
 		/// <summary>The device's data folder, the game started afresh on it, and the account screen with its start-up sync.</summary>

@@ -58,8 +58,6 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 		}
 	}
 	
-	public bool isEnabled;
-
 	/// <summary>
 	/// While a level loads, the whole UI root is hidden. Otherwise the button is enabled only while
 	/// the lobby has players.
@@ -73,7 +71,7 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 		}
 		else
 		{
-			isEnabled = lobby.hasPlayers;
+			this.enabled = lobby.hasPlayers;
 		}
 	}
 	

@@ -228,7 +228,7 @@ public class NetworkLobby : MonoBehaviour
 	
 	void Awake ()
 	{
-		if (instance == null) instance = this;
+		instance = this;
 		playerList = new List<PlayerInfo> ();
 		hostList = new List<HostData> ();
 		window = new Rect(0, Screen.height - height + 5, Screen.width, height); 

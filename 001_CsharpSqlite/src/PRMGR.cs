@@ -229,7 +229,7 @@ public class PRMGR : MonoBehaviour
     public void LoginProfile(int profileIndex, string login, string password, CallbackParam succeed, CallbackParam failed)
     {
         // The callbacks are stored even when the index is invalid or the slot is empty, in which
-        // case no request is sent and failed runs with "empty profile".
+        // case no request is sent and neither callback runs.
         this.succeed = succeed;
         this.failed = failed;
 		if ( IsValidProfileIndex(profileIndex) && !profileList[profileIndex].Empty )
@@ -243,7 +243,6 @@ public class PRMGR : MonoBehaviour
                 new Dictionary<string, string>() { { "uuid", uuid }, { "login", login }, { "password", password } },
                 null);
         }
-        else if (failed != null) failed("empty profile");
     }
 
 	// login into the backend servers called after server replied
@@ -439,7 +438,7 @@ public class PRMGR : MonoBehaviour
             this.uuid = logininfo[1];
 			if ( string.IsNullOrEmpty(this.uuid) ) {
                 Debug.LogError("uuid is null");
-                if (failed != null) failed("uuid is null");
+                failed("uuid is null");
                 PRMGR._instance.Invoke("quit", 1);
                 return;
             }
@@ -603,7 +602,7 @@ public class PRMGR : MonoBehaviour
 						// second later instead of running with no identity.
 						if(string.IsNullOrEmpty(uuid) ) {
                             Debug.LogError("uuid is null");
-                            if (failed != null) failed("uuid is null");
+                            failed("uuid is null");
                             PRMGR._instance.Invoke("quit", 1);
                             return;
                         }

@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class messageShowSystem
 {
-	/// <summary>
-	/// The text shown last.
-	/// </summary>
-	public static string lastMessage = string.Empty;
-
 	public static void ShowMessage(float showTime, float fadeTime, AudioClip sound, GameObject onEnd, FinesMessagesDataBase.MessageIndecator message)
 	{
 		FinesMessagesDataBase db = FinesMessagesDataBase.loadInstance();
@@ -19,7 +14,6 @@ public class messageShowSystem
 		{
 			return;
 		}
-		lastMessage = db.GetText(message);
-		GuiManager._ShowMessage(lastMessage, showTime + fadeTime, Color.white);
+		GuiManager._ShowMessage(db.GetText(message), showTime + fadeTime, Color.white);
 	}
 }

@@ -84,7 +84,7 @@ namespace Game.Tests
 			Assert.Equal(3, academy.finesCount);
 			Assert.Equal(1200, academy.finesMoney);
 			Assert.Equal(7, academy.blackPoints);
-			Assert.Equal("You are driving the wrong way", messageShowSystem.lastMessage);
+			Assert.Equal("You are driving the wrong way", Host.Find("messages").GetComponent<GuiManager>().lastMessage);
 
 			GameObject car = Host.Find("MAIN").GetComponent<CarMain>().getSelectedCar().gameObject;
 			Host.Click(Host.Find("academyHUD/Head Light"));

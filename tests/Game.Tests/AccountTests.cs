@@ -85,10 +85,6 @@ namespace Game.Tests
 			Assert.True(undone);
 			Assert.False(PRMGR.Instance.IsProfileLogged(1));
 
-			string failed = null;
-			PRMGR.Instance.LoginProfile(2, "sam", "secret1", null, r => failed = r);
-			Assert.Equal("empty profile", failed);
-
 			MenuScene.Back();
 			foreach (string email in new[] { "sam@example.com", "nobody@example.com" })
 			{
