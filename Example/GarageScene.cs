@@ -69,7 +69,7 @@ namespace Example
 				{
 					CarItemCommand command = Obj(data.model + "_" + button[0], panel).AddComponent<CarItemCommand>();
 					command.owner = data.model;
-					command.forwards = new GameObject[0];
+					command.forwards = new[] { panel };
 					command.items = new List<Item>();
 					for (int i = 1; i < button.Length; i++)
 						command.items.Add(table.GetItem(button[i].Split('/')[0], button[i].Split('/')[1]));

@@ -1,7 +1,7 @@
 /// <summary>
 /// A car of the garage (one entry of the carsList table): its model (the car prefab's name under
-/// Resources), price in Money and the Stars it needs. A car is owned once "&lt;model&gt;_locked_status"
-/// holds "false", as the main menu marks the car in use.
+/// Resources), price in Money and the Stars it needs. A car is owned once bought ("&lt;model&gt;_purchased"
+/// holds "true"); the free one always is.
 /// </summary>
 [System.Serializable]
 public class CarData
@@ -12,7 +12,7 @@ public class CarData
 
 	public bool IsPurchased()
 	{
-		return (price <= 0 && xp <= 0) || PlayerPrefsWrapper.GetString(model + "_locked_status", "true") == "false";
+		return (price <= 0 && xp <= 0) || PlayerPrefsWrapper.GetString(model + "_purchased") == "true";
 	}
 
 	/// <summary>
@@ -21,7 +21,7 @@ public class CarData
 	public void DoPurshase()
 	{
 		PlayerPrefsWrapper.SetInt("Money", PlayerPrefsWrapper.GetInt("Money", 0) - price);
-		PlayerPrefsWrapper.SetString(model + "_locked_status", "false");
+		PlayerPrefsWrapper.SetString(model + "_purchased", "true");
 	}
 
 	/// <summary>

@@ -35,4 +35,12 @@ public class GarageGui : MonoBehaviour
 			label.text = inUse ? "In use" : (owned ? "Owned" : price.ToString());
 		}
 	}
+
+	/// <summary>
+	/// A parts button pressed (a CarItemCommand forwards here): its parts may now be in use.
+	/// </summary>
+	void OnItemPressed()
+	{
+		UpdateItemsGui();
+	}
 }

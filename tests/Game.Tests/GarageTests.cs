@@ -10,11 +10,10 @@ namespace Game.Tests
 
 		static bool DialogOpen { get { return Dialog.GetComponentInChildren<Camera>().enabled; } }
 
-		/// <summary>The garage as the menu leaves it: 10000 Money, the LandCruiser in use; the cars loaded.</summary>
+		/// <summary>The garage as the menu leaves it: 10000 Money; the cars loaded.</summary>
 		static void OpenGarage(int money = 10000)
 		{
 			PlayerPrefsWrapper.SetInt("Money", money);
-			PlayerPrefsWrapper.SetString("LandCruiser_locked_status", "false");
 			Load("garage");
 			Assert.True(Engine.RunUntil(() => Host.Text("carSelector/loading") == "loading done", 20));
 		}
@@ -96,6 +95,39 @@ namespace Game.Tests
 			Assert.Equal(1.05f, control.SidewaysWheelFriction.grip, 3);
 			Assert.Equal("LandCruiser_red", car.transform.Find("body").renderer.material.mainTexture.name);
 			Assert.True(car.transform.Find("tyres/stock").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void EquippingAnOwnedPartRelabelsThePanel()
+		{
+			OpenGarage(20000);
+			PlayerPrefsWrapper.SetInt("Star", 3);
+			Buy("LandCruiser_race");
+			Buy("LandCruiser_sport");
+			Host.Click("garageGui/LandCruiser_race");
+			Assert.Equal("race", PlayerPrefsWrapper.GetString("landcruiser;physics"));
+			Assert.Equal("In use", Host.Text("garageGui/LandCruiser_race/Label"));
+			Assert.Equal("Owned", Host.Text("garageGui/LandCruiser_sport/Label"));
+		}
+
+		[Fact]
+		public void ACarOnlyShownStaysUnownedAndABoughtOneStaysOwned()
+		{
+			OpenGarage();
+			GarageScene.ClickCar();
+			Load("menu");
+			OpenGarage();
+			CarData hummer = Host.Find("CarSelection/Hummer").GetComponent<CarInformations>().CarInfo;
+			Assert.False(hummer.IsPurchased());
+			PlayerPrefsWrapper.SetInt("Star", 5);
+			Dialog.items = new System.Collections.Generic.List<Item>();
+			Dialog.car = hummer;
+			Dialog.Show("Buy");
+			Dialog.Buy();
+			Program.Quit();
+			Program.Start();
+			Assert.True(hummer.IsPurchased());
+			Assert.Equal(2000, PlayerPrefsWrapper.GetInt("Money"));
 		}
 
 		[Fact]
