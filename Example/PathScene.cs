@@ -201,9 +201,11 @@ namespace Example
 			Say("  " + second + " s: " + Text("HUD/currentScore") + " | " + Text("HUD/currentTime"));
 		}
 
+		/// <summary>The car the mode spawned: its own playerCar.</summary>
 		public static GameObject PlayerCar()
 		{
-			return Find("LandCruiser(Clone)");
+			InitializeSystem path = Find("MAIN").GetComponent<InitializeSystem>();
+			return path != null ? path.playerCar : Find("MAIN").GetComponent<InitializeTimeTrialMode>().playerCar;
 		}
 
 		static void ShowLocks()
@@ -226,7 +228,8 @@ namespace Example
 			Engine.Run(2);
 			ShowLocks();
 
-			Say("== start without choosing a path: the game takes its default path, Curve");
+			Say("== choose Curve and start");
+			Click("pathsGrid/Curve");
 			Click("Button(start)");
 			Engine.Run(2);
 			Say("  car " + PlayerCar().name + " at " + PlayerCar().transform.position + ", path sprite " + Find("HUD/pathSprite").GetComponent<UISprite>().spriteName + ", " + Text("HUD/highScore"));
