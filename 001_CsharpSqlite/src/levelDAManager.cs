@@ -143,6 +143,7 @@ public class levelDAManager : MonoBehaviour {
         PlayerPrefsWrapper.SetInt("DriveAcademy_Percentage", currentLevelMan.currentLevel * 100 / driveAcademyInterface.currentDAInt.levels.levels.Length);
         if (currentLevelMan.currentLevel >= currentLevelMan.levels.Length - 1){
             PlayerPrefsWrapper.SetInt(RaceResults.LicenseInvalidKey, 0);
+            PlayerPrefsWrapper.SetInt(RaceResults.LicenseValidKey, 1);
 
         }
 

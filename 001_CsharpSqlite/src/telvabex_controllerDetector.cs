@@ -307,6 +307,8 @@ public class telvabex_controllerDetector : MonoBehaviour {
 				vol.SetVolume(val);
 			}
 		}
+		foreach(ControlAudioVolumeJava vol in FindObjectsOfType(typeof(ControlAudioVolumeJava)) as ControlAudioVolumeJava[])
+			vol.SetVolume(val);
 	}
 	
 	void OnMusicVolumeChange(float val)

@@ -165,6 +165,7 @@ namespace Game.Tests
 			Open(1);
 			Finish();
 			Assert.Equal(0, PlayerPrefsWrapper.GetInt("LicenseInvalid"));
+			Assert.Equal(1, PlayerPrefsWrapper.GetInt("LicenseValid"));
 		}
 	}
 }
