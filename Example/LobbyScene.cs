@@ -22,6 +22,7 @@ namespace Example
 			Scenes.Add("lobby", "multiplayer lobby: host (name, settings, create, chat, shout, end, start), then join hosts of other devices", BuildLobby, Play);
 			Scenes.Add("multiplayer_hosts2", null, BuildHosts, null);
 			Scenes.Add("multiplayer_players", null, BuildRoom, null);
+			Scenes.Add("garage_menu", null, BuildGarageMenu, null);
 		}
 
 		public static NetworkLobby Lobby
@@ -117,6 +118,13 @@ namespace Example
 			end.AddComponent<LoadLevelCommand>().menuScene = "lobby";
 		}
 
+		/// <summary>The garage the room's Garage button loads over the room: the car picker under the root its Back destroys.</summary>
+		static void BuildGarageMenu()
+		{
+			CarSelector selector = Obj("carSelector", Obj("garage_menu")).AddComponent<CarSelector>();
+			selector.loadingLabel = Label(selector.gameObject, "loading");
+		}
+
 		/// <summary>The list builder's part: a row of HostInformation in the grid for each host the lobby lists.</summary>
 		public static HostInformation[] HostRows()
 		{
@@ -189,11 +197,13 @@ namespace Example
 			Engine.Run(5);
 		}
 
-		/// <summary>Another device joins this server: its connection, then the player it adds.</summary>
+		/// <summary>Another device joins this server: its connection, then, if the server kept it, the player it adds.</summary>
 		public static NetworkPlayer PeerJoins(string name)
 		{
-			NetworkPlayer peer = Network.AddPeer();
-			Network.Receive(peer, Lobby.networkView, "addPlayer", peer, name, false);
+			NetworkPlayer peer;
+			Network.AddPeer(out peer);
+			if (Array.IndexOf(Network.connections, peer) >= 0)
+				Network.Receive(peer, Lobby.networkView, "addPlayer", peer, name, false);
 			return peer;
 		}
 
@@ -279,6 +289,14 @@ namespace Example
 			ShowLobby();
 			ShowChat();
 
+			Say("== Alex's Garage button: the garage over the room, a click on the car, then Back");
+			Click("garageButton");
+			Engine.RunUntil(() => Text("garage_menu/carSelector/loading") == "loading done", 20);
+			Say("  garage: " + Text("garage_menu/carSelector/loading") + ", showing " + GarageScene.ShowCar() + "; players: " + Players());
+			GarageScene.ClickCar();
+			MenuScene.Back();
+			Say("  garage open: " + (GameObject.Find("garage_menu") != null) + ", car_body_model = " + PlayerPrefsWrapper.GetString("car_body_model") + "; players: " + Players());
+
 			Say("== Shout (after 1.1 s it posts to the backend), then the backend's list of shouts");
 			Click("Button(shout)");
 			Engine.Run(60);
@@ -309,6 +327,9 @@ namespace Example
 			Engine.RunUntil(() => Application.loadedLevelName == "mp-timetrial", 200);
 			Engine.Run(5);
 			Say("  level loaded: " + Application.loadedLevelName + "; level loaded for " + string.Join(", ", Lobby.playerList.Where(p => p.levelIsLoaded).Select(p => p.username)));
+			Say("== Lou's device joins after the start: the lobby drops it, and Sam stays");
+			PeerJoins("Lou");
+			Say("  connected: " + string.Join(", ", Network.connections.Select(p => "player " + p + " at " + p.ipAddress)));
 			Network.Disconnect();
 			Engine.Run(5);
 

@@ -49,6 +49,8 @@ namespace Example
 			init.timeLeftLabel = Label(hud, "timeLeft");
 			init.countLabel = Label(hud, "count");
 			init.startMultButton = Add<UIImageButton>(hud, "startMult");
+			// Outside the game-over window, which opens for every player: the host alone gets Restart.
+			init.restartButton = Add<UIImageButton>(hud, "restart");
 			init.rankObject = Add<UIAnchor>(hud, "rank");
 			GameObject panel = Obj("Panel", init.rankObject.gameObject);
 			foreach (string column in new[] { "rank", "name", "count" })
@@ -59,7 +61,6 @@ namespace Example
 			init.totalTimeLabel = Label(window, "totalTime");
 			init.difficultyLabel = Label(window, "difficulty");
 			init.continueButton = Add<UIImageButton>(window, "continue");
-			init.restartButton = Add<UIImageButton>(window, "restart");
 		}
 
 		static InitializeMultiplayerTimeTrialMode Mode
@@ -156,7 +157,7 @@ namespace Example
 			Engine.RunUntil(() => Mode.isGameOver, 10000);
 			Say("  " + Text("GameOver/title") + " | " + Text("HUD/count") + " | leaderboard: " + Leaderboard());
 			Say("  camera orbits " + Object.FindObjectOfType<CamMouseOrbit>().target.name + (Object.FindObjectOfType<CamMouseOrbit>().target == samCar.transform ? " (Sam's car)" : "")
-				+ ", Alex's controls on: " + Find("MAIN").GetComponent<RelayGUIInput>().enableControls + ", restart shown: " + Find("GameOver/restart").activeInHierarchy + ", time scale " + Time.timeScale);
+				+ ", Alex's controls on: " + Find("MAIN").GetComponent<RelayGUIInput>().enableControls + ", restart shown: " + Find("HUD/restart").activeInHierarchy + ", time scale " + Time.timeScale);
 
 			Say("== a cone touched after the time is up counts for nobody");
 			GameObject late = (GameObject)Object.Instantiate(Mode.conePrefab[0], Mode.playerCar.transform.position, Quaternion.identity);
@@ -190,6 +191,9 @@ namespace Example
 			PickUp();
 			Network.Receive(host, view, "updateTimer", 179);
 			Hud();
+			Say("== Sam's clock runs out: the game-over window on Robin's side");
+			Network.Receive(host, view, "showMultiGameOver");
+			Say("  " + Text("GameOver/title") + ", restart shown: " + Find("HUD/restart").activeInHierarchy);
 			Say("== Sam's game closes: Robin goes back to the multiplayer menu");
 			Network.Disconnect();
 			Engine.Run(2);

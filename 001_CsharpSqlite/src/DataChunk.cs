@@ -355,9 +355,6 @@ public class DataChunk
 	{
 		if (type == SaveType.SaveMemory && memoryData.ContainsKey (key))         
             memoryData.Remove(key);
-
-		// Logs this error on every call, even after a key has been removed.
-		UnityEngine.Debug.LogError("not implementet");
     }
 
 	/// <summary>

@@ -31,6 +31,8 @@ public class Manager : MonoBehaviour
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
 		}
+		else
+			Destroy(gameObject);
 		if(loadingIndicator)
 			loadingIndicator.SetActiveRecursively(false);
 	}

@@ -20,7 +20,8 @@ namespace UnityEngine
 			this.id = id;
 		}
 
-		public string ipAddress { get { return "127.0.0.1"; } }
+		/// <summary>Each device its own loopback address: the server (0) 127.0.0.1, player 1 127.0.0.2...</summary>
+		public string ipAddress { get { return "127.0.0." + (id + 1); } }
 		public int port { get { return Network.port; } }
 
 		public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.id == b.id; }
@@ -97,6 +98,7 @@ namespace UnityEngine
 	{
 		internal static int port;
 		static List<NetworkPlayer> peers = new List<NetworkPlayer>();
+		static int nextPeer;
 		static bool closing;
 		static readonly List<KeyValuePair<float, KeyValuePair<string, object>>> events = new List<KeyValuePair<float, KeyValuePair<string, object>>>();
 
@@ -128,6 +130,7 @@ namespace UnityEngine
 			port = listenPort;
 			maxConnections = connections;
 			player = new NetworkPlayer(0);
+			nextPeer = 1;
 			Engine.SendToAll("OnServerInitialized", null);
 			return NetworkConnectionError.NoError;
 		}
@@ -140,6 +143,11 @@ namespace UnityEngine
 			if (!MasterServer.Holds(host))
 			{
 				Later("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+				return NetworkConnectionError.NoError;
+			}
+			if (host.connectedPlayers >= host.playerLimit)
+			{
+				Later("OnFailedToConnect", NetworkConnectionError.TooManyConnectedPlayers);
 				return NetworkConnectionError.NoError;
 			}
 			isClient = true;
@@ -219,13 +227,16 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>Host: another device connects to this server; returns its player.</summary>
-		public static NetworkPlayer AddPeer()
+		/// <summary>Host: another device connects to this server and gets a number never given before; past maxConnections it is refused with what that device hears.</summary>
+		public static NetworkConnectionError AddPeer(out NetworkPlayer peer)
 		{
-			NetworkPlayer peer = new NetworkPlayer(peers.Count + 1);
+			peer = new NetworkPlayer(-1);
+			if (peers.Count >= maxConnections)
+				return NetworkConnectionError.TooManyConnectedPlayers;
+			peer = new NetworkPlayer(nextPeer++);
 			peers.Add(peer);
 			Engine.SendToAll("OnPlayerConnected", peer);
-			return peer;
+			return NetworkConnectionError.NoError;
 		}
 
 		/// <summary>Host: an RPC another device sent through this view arrives here.</summary>

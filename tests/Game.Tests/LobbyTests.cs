@@ -103,6 +103,15 @@ namespace Game.Tests
 			Assert.Equal(shouts, Shouts().Length);
 		}
 
+		[Fact]
+		public void AGameForTwoRefusesAThirdDeviceAndKeepsItsRacer()
+		{
+			NetworkPlayer sam = MpTimeTrialScene.StartGame("Alex", "Sam");
+			NetworkPlayer lou;
+			Assert.Equal(NetworkConnectionError.TooManyConnectedPlayers, Network.AddPeer(out lou));
+			Assert.Equal(new[] { sam }, Network.connections);
+		}
+
 		static string[] Shouts()
 		{
 			WWW shouts = new WWW(PlayerPrefsWrapper.GetString("ServerUrl") + "/shout");
