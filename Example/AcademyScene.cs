@@ -228,7 +228,7 @@ namespace Example
 
 			Say("== lesson 2 is the last: next ends the academy");
 			levelDAManager.nextLevel();
-			ShowSettings("DriveAcademyRoadTestDone", "DriveAcademy_Percentage", "LicenseInvalid");
+			ShowSettings("DriveAcademyRoadTestDone", "DriveAcademy_Percentage", "LicenseInvalid", "LicenseValid");
 		}
 	}
 }
