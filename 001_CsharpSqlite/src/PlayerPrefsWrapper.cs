@@ -147,10 +147,7 @@ public class PlayerPrefsWrapper
 		if(Lock)
 			return;
 		foreach(string name in new List<string>(chunks.Keys))
-		{
-			chunks[name].Save();
-			loadedFrom[name] = PlayerPrefs.GetString(name);
-		}
+			Changed(name);
 		PlayerPrefs.Save();
 	}
 	
