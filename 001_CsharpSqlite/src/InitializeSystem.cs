@@ -61,7 +61,7 @@ public class InitializeSystem : MonoBehaviour {
 		}
 
 		// An empty stored name falls back to defaultPath; a name matching none of
-		// pfPathScript.paths leaves pathToLoad null, so pathComponent and spawnPosition keep their
+		// pfPathScript.paths leaves pathToLoad null, so pfPathScript.path and spawnPosition keep their
 		// earlier values.
 		string pathName = PlayerPrefsWrapper.GetString("PathToLoad");
 		if(pathName == string.Empty)
@@ -99,7 +99,8 @@ public class InitializeSystem : MonoBehaviour {
 		// InitCar must run after the SpawnPoint lookup, because it instantiates the car at
 		// spawnPosition.
 		InitCar();
-		pfPathScript.path = pathComponent;
+		if(pathComponent != null)
+			pfPathScript.path = pathComponent;
 		pfPathScript.playerTransform = playerCar.transform;
 		
 		CarMain main = (CarMain)GetComponent("CarMain");

@@ -148,7 +148,7 @@ public class wayPPMeshFlame : MonoBehaviour
 			// The score is inverted so good segments give a taller flame. Values under 0.9 are
 			// halved, then averaged with the previous size: score 0.3 gives 0.7, halved to 0.35,
 			// then Lerp(0, 0.35, 0.5) = 0.175.
-			float playerOri = checkScore ? 1 - wpp.getLineScore( pathIndex - 1 ) : 1;
+			float playerOri = checkScore && wpp != null ? 1 - wpp.getLineScore( pathIndex - 1 ) : 1;
 			if ( playerOri < 0.9 )
 			{
 				playerOri /= 2;
@@ -272,6 +272,9 @@ public class wayPPMeshFlame : MonoBehaviour
 			U1 = U2;
 		}
 		
+		// The waypoints are world positions; the mesh is drawn in this object's space.
+		for ( int v = 0 ; v < vertexIndex ; ++ v )
+			vertices[ v ] = transform.InverseTransformPoint( vertices[ v ] );
 		mesh.vertices = vertices;
         mesh.uv = uv;
         mesh.triangles = triangles;

@@ -238,6 +238,9 @@ public class wayPointsPathMesh : MonoBehaviour
         }
 
 
+        // The waypoints are world positions; the mesh is drawn in this object's space.
+        for (int v = 0; v < m; v++)
+            vert[v] = transform.InverseTransformPoint(vert[v]);
         mesh.vertices = vert;
         mesh.uv = uv;
         mesh.triangles = tri;

@@ -169,5 +169,30 @@ namespace Game.Tests
 			Assert.Equal(4 * 12, flame.vertices.Length);
 			Assert.DoesNotContain(Vector3.zero, flame.vertices);
 		}
+
+		[Fact]
+		public void TheEditorPreviewDrawsTheWholeFlameOnAPathAwayFromTheOrigin()
+		{
+			Application.LoadLevel("Desert");
+			Transform path = Path("Curve").transform;
+			path.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
+			path.position = new Vector3(0, 0, 5);
+			path.SendMessage("OnDrawGizmos");
+			Vector3[] flame = path.GetComponent<MeshFilter>().mesh.vertices;
+			Assert.Equal(4 * 12, flame.Length);
+			Assert.Equal(path.GetChild(0).localPosition, flame[2]);
+		}
+
+		[Fact]
+		public void AStoredPathThisLevelLacksKeepsThePathTheLevelSet()
+		{
+			PlayerPrefsWrapper.SetString("PathToLoad", "Canyon");
+			Application.LoadLevel("Desert");
+			Follower().path = Path("Hill").gameObject;
+			Host.Find("MAIN").GetComponent<InitializeSystem>().spawnPosition = Host.Find("Hill/SpawnPoint").transform;
+			Engine.Run(2);
+			Assert.Equal("Hill Path", Follower().path.name);
+			Assert.Equal("Highest Score: 0", Host.Text("HUD/highScore"));
+		}
 	}
 }
