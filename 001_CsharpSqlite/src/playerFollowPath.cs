@@ -157,7 +157,7 @@ public class playerFollowPath : MonoBehaviour
 		
 		for ( int i = 0 ;i < paths.Length ; ++i  )
 		{
-			if ( paths[ i ] == crntPath || paths[ i ].transform == crntPath.transform.parent )
+			if ( paths[ i ] == crntPath || paths[ i ] != null && paths[ i ].transform == crntPath.transform.parent )
 			{
 				return getNextPath( i );
 			}
@@ -176,7 +176,7 @@ public class playerFollowPath : MonoBehaviour
 			{
 				break;
 			}
-			else if ( paths[ i ].transform == aPath.transform.parent )
+			else if ( paths[ i ] != null && paths[ i ].transform == aPath.transform.parent )
 			{
 				aPath = paths[ i ];
 			}

@@ -167,7 +167,7 @@ public class wayPointsPath : MonoBehaviour
 		for ( int pathIndex = 1 ; pathIndex < transform.childCount ; ++ pathIndex )
 		{
 			Transform point2 = transform.GetChild( pathIndex );
-			float pan = getPanValue( pathIndex );
+			float pan = getPanValue( pathIndex - 1 );
 			lineColor = getLineColor( pathIndex - 1 );
 			
 			drawLine( point1.position, point2.position );
