@@ -22,8 +22,8 @@ public class CrashReport : MonoBehaviour
 		public string loadedScene;
 		public LogType type;
 		/// <summary>
-		/// Holds the capture time when built from a log entry; after a reload it holds the time
-		/// written by ToString.
+		/// Holds the capture time when built from a log entry; after a reload it holds the capture
+		/// time written by ToString.
 		/// </summary>
 		public string time;
 		public string condition;
@@ -62,10 +62,9 @@ public class CrashReport : MonoBehaviour
 		
 		public string ToString()
 		{
-			// The second field is the time of writing, not the time of capture, so each save moves
-			// the stored time forward.
+			// The second field is the time of capture, kept across saves.
 			return type.ToString () + sperator
-					+ DateTime.Now.ToString() + sperator
+					+ time + sperator
 					+ loadedScene + sperator
 					+ condition + sperator
 					+ stacktrace+ sperator

@@ -50,8 +50,8 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	/// <summary>
 	/// Cached positions must be captured before UpdateControlSettings, because that applies
-	/// flipControls, which reads them. Calling this again after a flip would cache the mirrored
-	/// positions.
+	/// flipControls, which reads them. Calling this again after a flip first puts the controls back
+	/// unflipped, so the originals are cached.
 	/// </summary>
 	public void callStart(){
 		
@@ -62,6 +62,8 @@ public class RelayGUIInput : MonoBehaviour {
 		currentCarObject=currentCarControl.gameObject;
 		mStick = gameObject.GetComponents<motionsStick>();
 		
+		if(controlFlip)
+			flipControls(false);
 		CACHEaccelerateButton = accelerateButton.transform.localPosition;
 		CACHEreverseButton = reverseButton.transform.localPosition;
 		CACHEleftButton = leftButton.transform.localPosition;
