@@ -231,10 +231,11 @@ public class CheckPointChecker : MonoBehaviour
     /// </summary>
     public void AddToFinishListFromLast()
     {
-        // Pads the list with empty slots so there is room to fill from the end.
+        // Pads the list with empty slots up to one per car (the rivals and the player), so there
+        // is room to fill from the end.
         if (system.finishedCars.Count <= system.maxJointedCars)
         {
-            for (int i = 0; i < system.maxJointedCars; i++)
+            for (int i = system.finishedCars.Count; i <= system.maxJointedCars; i++)
             {
                 system.finishedCars.Add(null);
             }
