@@ -1046,6 +1046,7 @@ public class RacingSystem : MonoBehaviour
 				PlayerPrefsWrapper.SetInt("A0", 1);
 				int win = PlayerPrefsWrapper.GetInt("WonRace", 0);
 				win += 1;
+				PlayerPrefsWrapper.SetInt("WonRace", win);
 				if (win>=5)
 				{
 					PlayerPrefsWrapper.SetInt("A16", 1);
@@ -1055,6 +1056,7 @@ public class RacingSystem : MonoBehaviour
 			{
 				int lose = PlayerPrefsWrapper.GetInt("LostRace", 0);
 				lose += 1;
+				PlayerPrefsWrapper.SetInt("LostRace", lose);
 				if (lose>=5)
 				{
 					PlayerPrefsWrapper.SetInt("A15", 1);
