@@ -126,6 +126,8 @@ public class RaceResults : MonoBehaviour
 	/// if true, came from championship.
 	/// </summary>
 	private bool cameBackFromChampionship = false;
+	// Set when Start credits the base prize, which updateMoney's multiplier builds on.
+	private bool prizeCredited = false;
 	
 	/// <summary>
 	/// The main menu panel for quickrace.
@@ -641,6 +643,7 @@ public class RaceResults : MonoBehaviour
 							int money = PlayerPrefsWrapper.GetInt("Money", 0);
 							earnedMoney = money + (int)(currentGame.money / (leftPositions+1));
 							PlayerPrefsWrapper.SetInt("Money", earnedMoney);
+							prizeCredited = true;
 							
 							int totalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
 							// The XP reward is divided by the place factor: for 1000 XP, 2nd place
@@ -705,6 +708,7 @@ public class RaceResults : MonoBehaviour
 							int money = PlayerPrefsWrapper.GetInt("Money", 0);
 							earnedMoney = money + currentGame.money / (leftPositions+1);
 							PlayerPrefsWrapper.SetInt("Money", earnedMoney);
+							prizeCredited = true;
 							
 							int totalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
 							int earnedXP = (int)(currentGame.earnedXP / difficultyValue) + totalXP;
@@ -1427,8 +1431,9 @@ public class RaceResults : MonoBehaviour
 			multiImages[raceRank].SendMessage("Play", true, SendMessageOptions.DontRequireReceiver);
 			
 			// cameBackFromChampionship is set by ShowRaceResult, so repeated displays from there
-			// never credit the bonus a second time. Like the prize shown, it is for the top three.
-			if(racingSystem.carObject == playerCar && !cameBackFromChampionship && raceRank <= 2)
+			// never credit the bonus a second time. Like the prize shown, it is for the top three,
+			// and only when Start credited the base prize (not on a repeated career event).
+			if(racingSystem.carObject == playerCar && !cameBackFromChampionship && raceRank <= 2 && prizeCredited)
 			{
 				int money = PlayerPrefsWrapper.GetInt("Money", 0);
 				// The base prize was already credited in Start, so only the multiplier's extra

@@ -103,6 +103,15 @@ namespace Game.Tests
 			Assert.Equal(3, PlayerPrefsWrapper.GetInt("XP"));
 			Assert.Equal(2, PlayerPrefsWrapper.GetInt("Rashid_Event 1_Rating"));
 			Assert.Equal(0, PlayerPrefsWrapper.GetInt("Event 0_Status"));
+
+			// An event missing from the list: no rivals nor prize, but the results are still shown and counted.
+			PlayerPrefsWrapper.SetString("EventID", "Event 9");
+			Go("lap", 1, 0, "career");
+			DriveUntilResults(RaceScene.Drivers(0.6f));
+			Engine.Run(5);
+			Assert.Equal("1 Nadia 0", Row(0, "pos") + " " + Row(0, "driver") + " " + Row(0, "stars"));
+			Assert.Equal(2, PlayerPrefsWrapper.GetInt("S1"));
+			Assert.Equal(1500, PlayerPrefsWrapper.GetInt("Money"));
 		}
 
 		[Fact]
