@@ -39,10 +39,11 @@ public class GameInfo
         this.gameType = gInfo.gameType;
         this.difficulty = gInfo.difficulty;
         this.laps = gInfo.laps;
-        // Shares the same opponent list and not a copy; startTime and eliminationTime are not
-        // copied and stay 0.
+        // Shares the same opponent list and not a copy.
         this.oppList = gInfo.oppList;
         this.time = gInfo.time;
+        this.startTime = gInfo.startTime;
+        this.eliminationTime = gInfo.eliminationTime;
         this.preScene = gInfo.preScene;
         this.postScene = gInfo.postScene;
         this.lostScene = gInfo.lostScene;

@@ -12,6 +12,7 @@ public class RacingPerformanceChecker : MonoBehaviour
     List<GameObject> deactivatedCars;
     GameObject teamChannel;
     List<Material> convertedMaterials;
+    Dictionary<Material, Shader> originalShaders;
     List<GameObject> sideObjects;
     List<GameObject> roadObjects;
     List<Renderer> allHidenObjects;
@@ -52,6 +53,7 @@ public class RacingPerformanceChecker : MonoBehaviour
         deactivatedCars = new List<GameObject>();
         teamChannel = GameObject.Find("teamChannel");
         convertedMaterials = new List<Material>();
+        originalShaders = new Dictionary<Material, Shader>();
         sideObjects = new List<GameObject>();
         roadObjects = new List<GameObject>();
         allHidenObjects = new List<Renderer>();
@@ -191,16 +193,16 @@ public class RacingPerformanceChecker : MonoBehaviour
     }
     void ConvertMaterials()
     {
-        // Restoring gives every stored material the "Diffuse" shader, whatever its shader was
-        // before conversion.
+        // Restoring gives every stored material back the shader it had before conversion.
         if (convertedMaterials.Count > 0)
         {
             materialsLabel.text = "Convert Materials To Mobile";
             foreach (Material m in convertedMaterials)
             {
-                m.shader = Shader.Find("Diffuse");
+                m.shader = originalShaders[m];
             }
             convertedMaterials.Clear();
+            originalShaders.Clear();
         }
         else
         {
@@ -216,6 +218,7 @@ public class RacingPerformanceChecker : MonoBehaviour
                     // converted.
                     if (m.shader.name.Contains("Diffuse"))
                     {
+                        originalShaders[m] = m.shader;
                         m.shader = Shader.Find("Mobile/VertexLit");
                         convertedMaterials.Add(m);
                     }
