@@ -766,7 +766,7 @@ public class NetworkLobby : MonoBehaviour
 			NetworkConnectionError error = NetworkConnectionError.ConnectionFailed; 
 			while(error != NetworkConnectionError.NoError )
 			{
-				port = UnityEngine.Random.Range(11111 , 99999);
+				port = UnityEngine.Random.Range(11111 , 65536);
 				error = Network.InitializeServer(maxPlayers - 1 , port,useNat);
 			
 				if(error != NetworkConnectionError.NoError )
@@ -1215,7 +1215,7 @@ public class NetworkLobby : MonoBehaviour
 	
 	public void SetPlayerInfo (NetworkPlayer player , string state)
 	{
-		networkView.RPC("setPlayerInfo", RPCMode.AllBuffered, Network.player, state);
+		networkView.RPC("setPlayerInfo", RPCMode.AllBuffered, player, state);
 	}
 	
 	[RPC]
@@ -1574,7 +1574,7 @@ public class NetworkLobby : MonoBehaviour
 			MasterServer.RegisterHost(gameType,serverName,comment);
 			for(int i =0 ;i < Network.connections.Length;i++)
 			{
-				if (player.ipAddress == Network.connections[i].ipAddress)
+				if (player == Network.connections[i])
 				{
 					Network.CloseConnection(Network.connections[i],true);
 				}

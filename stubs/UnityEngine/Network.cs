@@ -14,14 +14,20 @@ namespace UnityEngine
 	public struct NetworkPlayer
 	{
 		readonly int id;
+		readonly string ip;
 
 		public NetworkPlayer(int id)
 		{
 			this.id = id;
 		}
 
-		/// <summary>Each device its own loopback address: the server (0) 127.0.0.1, player 1 127.0.0.2...</summary>
-		public string ipAddress { get { return "127.0.0." + (id + 1); } }
+		public NetworkPlayer(int id, string ip) : this(id)
+		{
+			this.ip = ip;
+		}
+
+		/// <summary>Each device its own loopback address: the server (0) 127.0.0.1, player 1 127.0.0.2...; unless it shares another's network (and so its address).</summary>
+		public string ipAddress { get { return ip ?? "127.0.0." + (id + 1); } }
 		public int port { get { return Network.port; } }
 
 		public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.id == b.id; }
@@ -227,13 +233,13 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>Host: another device connects to this server and gets a number never given before; past maxConnections it is refused with what that device hears.</summary>
-		public static NetworkConnectionError AddPeer(out NetworkPlayer peer)
+		/// <summary>Host: another device connects to this server and gets a number never given before (and its own address, or the one given, of a device on its network); past maxConnections it is refused with what that device hears.</summary>
+		public static NetworkConnectionError AddPeer(out NetworkPlayer peer, string ipAddress = null)
 		{
 			peer = new NetworkPlayer(-1);
 			if (peers.Count >= maxConnections)
 				return NetworkConnectionError.TooManyConnectedPlayers;
-			peer = new NetworkPlayer(nextPeer++);
+			peer = new NetworkPlayer(nextPeer++, ipAddress);
 			peers.Add(peer);
 			Engine.SendToAll("OnPlayerConnected", peer);
 			return NetworkConnectionError.NoError;

@@ -112,6 +112,19 @@ namespace Game.Tests
 			Assert.Equal(new[] { sam }, Network.connections);
 		}
 
+		[Fact]
+		public void ALateDeviceOnARacersNetworkIsDroppedAlone()
+		{
+			CreateServer("Alex", "Cone Hunt", "Alex's cones", "maxPlayers");
+			NetworkPlayer sam = PeerJoins("Sam");
+			Host.Click("Button(start)");
+			Network.Receive(sam, Lobby.networkView, "playerIsReadyToStart", sam);
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "mp-timetrial", 200));
+			NetworkPlayer lou;
+			Network.AddPeer(out lou, sam.ipAddress);
+			Assert.Equal(new[] { sam }, Network.connections);
+		}
+
 		static string[] Shouts()
 		{
 			WWW shouts = new WWW(PlayerPrefsWrapper.GetString("ServerUrl") + "/shout");
@@ -174,6 +187,10 @@ namespace Game.Tests
 			Assert.Equal("CreateHostState", Lobby.state);
 			Assert.True(Network.isServer);
 			Assert.Single(Registered());
+			Lobby.NextState("CreateHostState");
+			Engine.Run(200);
+			Assert.Equal("AlreadyConnectedToServer", Object.FindObjectOfType<GuiManager>().lastMessage);
+			Assert.Null(GameObject.Find("messageBox"));
 			Lobby.NextState("EndState");
 			Engine.Run(10);
 			Assert.False(Network.isServer);
@@ -197,6 +214,7 @@ namespace Game.Tests
 			HostInformation row = new GameObject("row").AddComponent<HostInformation>();
 			row.hostData = OtherHost("Sam's race", "True track1 elimination hard", 4, 4);
 			Assert.Equal(new object[] { true, "track1", "elimination", "hard" }, new object[] { row.started, row.level, row.mode, row.difficulty });
+			Assert.Equal("127.0.0.1", row.ping.ip);
 			row.hostData = OtherHost("Sam's race", "False Desert", 1, 4);
 			Assert.Equal(new object[] { true, "track1", "hard" }, new object[] { row.started, row.level, row.difficulty });
 			row.hostData = OtherHost("Sam's race", "False Desert lap easy", 4, 4);
