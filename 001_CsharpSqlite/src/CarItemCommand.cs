@@ -89,7 +89,7 @@ public class CarItemCommand : MonoBehaviour {
             bool allPurchased = true;
             foreach (Item item in items)
             {
-                if (!item.IsPurchased())
+                if (!customizeCar.Data.GetReferneceItem(item).IsPurchased())
                 {
                     allPurchased = false;
                     break;
@@ -117,8 +117,8 @@ public class CarItemCommand : MonoBehaviour {
                     
                     Item referenceItem = customizeCar.Data.GetReferneceItem(item);
                     referenceItem.Change(carObj.GetComponentInChildren<CustomizeCar>().gameObject);
-                    // The button's own item, not the reference copy, is handed to the dialog.
-                    buyMsg.items.Add(item);
+                    // The reference copy, the car's own item, is handed to the dialog.
+                    buyMsg.items.Add(referenceItem);
                 }                
                 buyMsg.Show("Buy");
             }

@@ -28,7 +28,7 @@ public class GarageGui : MonoBehaviour
 			foreach (Item item in button.items)
 			{
 				Item reference = customizeCar.Data.GetReferneceItem(item);
-				owned = owned && item.IsPurchased();
+				owned = owned && reference != null && reference.IsPurchased();
 				inUse = inUse && reference != null && customizeCar.Data.GetSelectedItem(item.category) == reference;
 				price += item.price;
 			}

@@ -203,6 +203,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PartsOfButtonsNamingNoOwnerAreBoughtForTheSelectedCarAndNotSoldTwice()
+		{
+			OpenGarage(20000);
+			PlayerPrefsWrapper.SetInt("Star", 3);
+			foreach (CarItemCommand button in Object.FindObjectsOfType<CarItemCommand>())
+				foreach (Item item in button.items)
+					item.owner = string.Empty;
+			Buy("LandCruiser_sport");
+			Buy("LandCruiser_race");
+			Assert.Equal("race", PlayerPrefsWrapper.GetString("landcruiser;physics"));
+			Assert.Equal("Owned", Host.Text("garageGui/LandCruiser_sport/Label"));
+			Host.Click("garageGui/LandCruiser_sport");
+			Assert.False(DialogOpen);
+			Assert.Equal(12000, PlayerPrefsWrapper.GetInt("Money"));
+		}
+
+		[Fact]
 		public void TheRewardTableGivesAKnownKeyAndADefault()
 		{
 			EconomyDataBase.EconomyData known = EconomyManager.Instance.GetDataForKey("A9");
