@@ -24,7 +24,7 @@ public class CarSelector : MonoBehaviour {
         loadingLabel.text = "start Loading Cars";
         extension = "assetBundle";
         extension = "assetBundle_android";
-        string streamingAssetsPath = Application.dataPath + "/StreamingAssets/";
+        string streamingAssetsPath = Application.streamingAssetsPath + "/";
         if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.IPhonePlayer && !streamingAssetsPath.Contains("://"))
         {
             streamingAssetsPath = "file://" + streamingAssetsPath;
@@ -32,7 +32,6 @@ public class CarSelector : MonoBehaviour {
         loadingLabel.text = "befor get files of cars " + streamingAssetsPath;
         WWW www = new WWW(streamingAssetsPath + "cars/allCars." + extension);
 
-        while (!www.isDone)
         {
             // Yielding the WWW waits until it finishes, so this body runs once, after the download
             // completes.
@@ -69,7 +68,6 @@ public class CarSelector : MonoBehaviour {
     loadingLabel.text  = "loading " + file;
             
             www = new WWW(file);
-            while (!www.isDone)
             {
                 yield return www;
                 body_models[i] = (GameObject)www.assetBundle.mainAsset;

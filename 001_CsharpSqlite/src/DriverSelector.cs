@@ -30,7 +30,7 @@ public class DriverSelector : MonoBehaviour {
 		// The android bundle extension is used on every platform.
 		extension = "assetBundle_android" ;				
 		
-		string streamingAssetsPath =  Application.dataPath + "/StreamingAssets/";
+		string streamingAssetsPath =  Application.streamingAssetsPath + "/";
 		
 	   if (Application.platform != RuntimePlatform.Android && 
 		    Application.platform != RuntimePlatform.IPhonePlayer && 
@@ -43,10 +43,13 @@ public class DriverSelector : MonoBehaviour {
 		loadingLabel.text = "befor get files of drivers " + streamingAssetsPath;
 		// A list bundle supplies the skin names; each name is then loaded as its own bundle.
 		WWW allBodyTexturesWWW  = new WWW(streamingAssetsPath+"drivers/allBodyTextures."+extension);
-		while (!allBodyTexturesWWW.isDone) {
+		{
 			yield return allBodyTexturesWWW;
 			
 			GameObject allBodyTextures = ( GameObject )allBodyTexturesWWW.assetBundle.mainAsset;
+			// Unload(false) frees the bundle but keeps what was loaded from it.
+			allBodyTexturesWWW.assetBundle.Unload(false);
+			allBodyTexturesWWW.Dispose();
 			if(allBodyTextures == null) 
 			{
 				loadingLabel.text ="all driver body textures is null";
@@ -75,11 +78,13 @@ public class DriverSelector : MonoBehaviour {
 			loadingLabel.text = "loading "+file ;
 			WWW www = new WWW(file);
 	        // wait until the download is done
-	        while (!www.isDone) {
+	        {
 	            yield return www;	
 				
 				
 				body_textures[i] = ( Texture2D )www.assetBundle.mainAsset;
+				www.assetBundle.Unload(false);
+				www.Dispose();
 			}
 		}
 		
@@ -116,7 +121,7 @@ public class DriverSelector : MonoBehaviour {
 	/// Clicking cycles to the next skin and saves it right away.
 	/// </summary>
 	void OnMouseDown(){
-		
+		if(body_textures_names == null || body_textures_names.Length == 0) return ;
 		current_body_texture = getBodyTextureNextTo(current_body_texture);
 		bodyMesh.renderer.material.mainTexture = getBodyTexture(current_body_texture);
 		

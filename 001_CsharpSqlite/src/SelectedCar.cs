@@ -32,7 +32,7 @@ public class SelectedCar : MonoBehaviour {
 		// The android bundle extension is used on every platform.
 		extension = "assetBundle_android" ;				
 		
-		string streamingAssetsPath =  Application.dataPath + "/StreamingAssets/";
+		string streamingAssetsPath =  Application.streamingAssetsPath + "/";
 		
 	   if (Application.platform != RuntimePlatform.Android && 
 		    Application.platform != RuntimePlatform.IPhonePlayer && 
@@ -42,10 +42,15 @@ public class SelectedCar : MonoBehaviour {
 		
 		string file = streamingAssetsPath  + selected + "."+ extension;
 		WWW www = new WWW(file );
-		while (!www.isDone) {
+		{
 			
 			yield return www;	
 			
+			if(www.assetBundle == null)
+			{
+				Debug.LogError("car " + file + " not loaded: " + www.error);
+				yield break;
+			}
 			if(car != null) Destroy(car );
 			
 			GameObject model = ( GameObject )www.assetBundle.mainAsset;

@@ -220,6 +220,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReopenedGarage2LoadsTheDriverSkinBundlesAgain()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Load("garage2");
+				Assert.True(Engine.RunUntil(() => Host.Text("driverSelector/loading") == "loading done", 20));
+			}
+		}
+
+		[Fact]
 		public void TheRewardTableGivesAKnownKeyAndADefault()
 		{
 			EconomyDataBase.EconomyData known = EconomyManager.Instance.GetDataForKey("A9");
