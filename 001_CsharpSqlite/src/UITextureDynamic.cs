@@ -157,6 +157,8 @@ public class UITextureDynamic : MonoBehaviour
 	
 	public void SetMaterial(Material m)
 	{
+		if (texture == null)
+			texture = gameObject.GetComponent<UITexture>();
 		texture.material = m;
 	}
 	
@@ -174,7 +176,7 @@ public class UITextureDynamic : MonoBehaviour
 		if (t != null)
 		{
 			// Unlike Set, this material is not cached, so each UITextureDynamic gets its own.
-			if (texture.material == null) texture.material = new Material (Shader.Find ("Unlit/Transparent Colored"));
+			if (texture.material == null || sharedMaterials.ContainsValue(texture.material)) texture.material = new Material (Shader.Find ("Unlit/Transparent Colored"));
 			texture.material.mainTexture = t;
 		}
 
@@ -186,7 +188,8 @@ public class UITextureDynamic : MonoBehaviour
 	
 	void OnEnable() { 
 
-		// OnDisable clears texture, so each re-enable runs Set again and reloads the texture.
+		// OnDisable clears texture, so each re-enable runs Set again and reloads the texture,
+		// unless SetTexture or SetMaterial was called while disabled.
 		if(texture == null)	
 			Set ();
 		texture.enabled = true;

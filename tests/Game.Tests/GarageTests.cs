@@ -230,6 +230,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATextureSetOnOneWidgetLeavesItsFilesOtherWidgetsAndAHiddenOneTakesAMaterial()
+		{
+			OpenGarage();
+			UITexture background = Host.Find("background").GetComponent<UITexture>();
+			GameObject other = (GameObject)Object.Instantiate(background.gameObject);
+			other.GetComponent<UITextureDynamic>().SetTexture(new Texture2D(1, 1) { name = "photo" });
+			Assert.Equal("garage_bg", background.material.mainTexture.name);
+			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
+			background.GetComponent<UITextureDynamic>().enabled = false;
+			background.GetComponent<UITextureDynamic>().SetMaterial(m);
+			Assert.Same(m, background.material);
+		}
+
+		[Fact]
 		public void TheRewardTableGivesAKnownKeyAndADefault()
 		{
 			EconomyDataBase.EconomyData known = EconomyManager.Instance.GetDataForKey("A9");
