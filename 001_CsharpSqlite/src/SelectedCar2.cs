@@ -143,7 +143,6 @@ public class SelectedCar2 : MonoBehaviour {
 				{
 					racer =  (GameObject)Instantiate( racerPrefab, racerPrefab.transform.position,
 						              					racerPrefab.transform.rotation );
-				}
 				racer.transform.parent = seatPosition.transform ;
 				// The prefab's world position and rotation are reused as the offset inside the
 				// seat.
@@ -155,6 +154,7 @@ public class SelectedCar2 : MonoBehaviour {
 				if(racerPrepare != null)
 				{
 					racerPrepare.vehicleType = "Buggy";
+				}
 				}
 				
 				

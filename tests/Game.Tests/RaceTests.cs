@@ -85,6 +85,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACarWithASeatButNoRacerPrefabIsStillThePlayersCar()
+		{
+			Engine.Prefab("RacerSeatPosition", null).transform.parent = ((GameObject)Resources.Load("LandCruiser")).transform;
+			RacingSystem system = Go("lap", 1, 0);
+			Assert.Same(Host.Find("MAIN").GetComponent<CarMain>().getSelectedCar().gameObject, system.carObject);
+		}
+
+		[Fact]
 		public void ACareerEventBringsItsOpponentsAndRewardsAndWinningCompletesIt()
 		{
 			PlayerPrefsWrapper.SetString("EventID", "Event 1");
