@@ -203,6 +203,47 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PartsOfButtonsNamingNoOwnerAreBoughtForTheSelectedCarAndNotSoldTwice()
+		{
+			OpenGarage(20000);
+			PlayerPrefsWrapper.SetInt("Star", 3);
+			foreach (CarItemCommand button in Object.FindObjectsOfType<CarItemCommand>())
+				foreach (Item item in button.items)
+					item.owner = string.Empty;
+			Buy("LandCruiser_sport");
+			Buy("LandCruiser_race");
+			Assert.Equal("race", PlayerPrefsWrapper.GetString("landcruiser;physics"));
+			Assert.Equal("Owned", Host.Text("garageGui/LandCruiser_sport/Label"));
+			Host.Click("garageGui/LandCruiser_sport");
+			Assert.False(DialogOpen);
+			Assert.Equal(12000, PlayerPrefsWrapper.GetInt("Money"));
+		}
+
+		[Fact]
+		public void ReopenedGarage2LoadsTheDriverSkinBundlesAgain()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Load("garage2");
+				Assert.True(Engine.RunUntil(() => Host.Text("driverSelector/loading") == "loading done", 20));
+			}
+		}
+
+		[Fact]
+		public void ATextureSetOnOneWidgetLeavesItsFilesOtherWidgetsAndAHiddenOneTakesAMaterial()
+		{
+			OpenGarage();
+			UITexture background = Host.Find("background").GetComponent<UITexture>();
+			GameObject other = (GameObject)Object.Instantiate(background.gameObject);
+			other.GetComponent<UITextureDynamic>().SetTexture(new Texture2D(1, 1) { name = "photo" });
+			Assert.Equal("garage_bg", background.material.mainTexture.name);
+			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
+			background.GetComponent<UITextureDynamic>().enabled = false;
+			background.GetComponent<UITextureDynamic>().SetMaterial(m);
+			Assert.Same(m, background.material);
+		}
+
+		[Fact]
 		public void TheRewardTableGivesAKnownKeyAndADefault()
 		{
 			EconomyDataBase.EconomyData known = EconomyManager.Instance.GetDataForKey("A9");
