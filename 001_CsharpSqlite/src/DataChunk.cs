@@ -332,9 +332,8 @@ public class DataChunk
 	/// </summary>
 	public Texture2D GetIcon (string key, Texture2D defaultValue)
 	{
-		// Stored textures are strings, so this cast throws once the key exists; it works only by
-		// returning the default.
-		return (Texture2D)GetValue(key, defaultValue);        
+		// Stored textures are strings, so a stored key is read back through GetIcon (key).
+		return HasKey (key) ? GetIcon (key) : defaultValue;        
 	}
 	#endregion
     #region Tranverse value
@@ -395,7 +394,7 @@ public class DataChunk
 								keyTypeSeperator + 
 								dataVal.type + 
 								keyValueSeperator + 
-								dataVal.value.ToString () + 
+								Convert.ToString (dataVal.value) + 
 								typedKeysSeperator;
             }
         }
@@ -593,9 +592,7 @@ public class DataChunk
 
                     string imageData = utiles.getStringData(image);
 
-                    // Object comparison is by reference, so equal boxed numbers or equal strings
-                    // built separately still count as a change and notify.
-                    if (memoryData[key].value != imageData)
+                    if (!object.Equals (memoryData[key].value, imageData))
                     {
 						memoryData[key].value = imageData; 
 						dataChanged = true;
@@ -606,7 +603,7 @@ public class DataChunk
                 }
                 else
                 {
-                    if (memoryData[key].value != val)
+                    if (!object.Equals (memoryData[key].value, val))
                     {
 						memoryData[key].value = val;
 						dataChanged = true;
@@ -675,8 +672,8 @@ public class DataChunk
 						
 						dataChanged = true;
 						
-						// Listeners receive the raw text, not the parsed number.
-						NotifyListeners (key, val);
+						// Listeners receive the parsed number, as from SetInt.
+						NotifyListeners (key, memoryData[key].value);
                     }
                 }
                 else if (dataType == DataType.FloatType) 
@@ -687,7 +684,7 @@ public class DataChunk
 						
 						dataChanged = true;
 						
-						NotifyListeners (key, val);
+						NotifyListeners (key, memoryData[key].value);
                     }
                 } 
                 else if (dataType == DataType.TextureType)
@@ -748,7 +745,7 @@ public class DataChunk
                 memoryData[key] = dataVal;
                 dataChanged = true;
 				
-				NotifyListeners (key, val);
+				NotifyListeners (key, dataVal.value);
             }
         }
 	}
