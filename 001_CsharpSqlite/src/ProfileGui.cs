@@ -89,7 +89,8 @@ public class ProfileGui : MonoBehaviour
 				}
 				PlayerPrefsWrapper.Save();
 				
-				//select other profile if there is one
+				//select other profile if there is one (only when the pointer was cleared above)
+				if(PlayerPrefsWrapper.GetStringFromProfile("Common", "CurrentProfile", string.Empty) == string.Empty)
 				if(PlayerPrefsWrapper.GetStringFromProfile("Profile1", "LastPlayed", string.Empty) != string.Empty)
 				{
 					// Falls back to the first slot that still has a LastPlayed stamp. If none has
