@@ -60,9 +60,10 @@ public class ShowLoginCommand : Command
 		clone.transform.parent = root.transform;
 		ShowLoginCommand newCommand = clone.AddComponent<ShowLoginCommand>();
 		newCommand.CloneBaseFrom(this);
-		// Only profileIndex is copied besides the base state. clear and the login callbacks keep
-		// their defaults in the clone.
 		newCommand.profileIndex = profileIndex;
+		newCommand.clear = clear;
+		newCommand.onLoginSucceed = onLoginSucceed;
+		newCommand.onLoginSFailed = onLoginSFailed;
 		return newCommand;
 	}
 }
