@@ -87,7 +87,8 @@ public class ProfileManager : MonoBehaviour {
 	
 	public void CheckForLogInAndSync()
 	{
-		// Adds a new sync on every call, so repeated calls run several syncs after one login.
+		// The sync an earlier call added is replaced, so one login runs one sync.
+		OnLogInSucceedCommand.RemoveAll(c => c is SyncProfileCommand);
 		OnLogInSucceedCommand.Add(new SyncProfileCommand());
 		CheckForLogIn();
 	}
@@ -384,6 +385,7 @@ public class ProfileManager : MonoBehaviour {
 			if(Manager.Instance != null)
 			if(!Manager.Instance.Release)
 				Debug.Log("url is : " + ServerUrl + "/profiles/" + uuid + "/download");
+			OnSyncFailed(request.error);
 		}
 		else
 		{
@@ -443,6 +445,7 @@ public class ProfileManager : MonoBehaviour {
 				else
 				{
 					gui.ShowMessage("on conflict : wrong data base from server",4,Color.red);
+					OnSyncFailed("on conflict : wrong data base from server");
 				}
 				reader.Cleanup();
 				db.CloseDatabase();
@@ -454,6 +457,7 @@ public class ProfileManager : MonoBehaviour {
 				Debug.LogError("exception in requesting on conflict\n" + e.Message);
 				if(db != null)
 					db.CloseDatabase();
+				OnSyncFailed(e.Message);
 			}
 			
 		}
