@@ -435,13 +435,13 @@ public class PRMGR : MonoBehaviour
             string[] logininfo = replay.Split(',');
             // The server uuid replaces the local one, so later requests and syncs use the server's
             // identity for this profile.
-            this.uuid = logininfo[1];
-			if ( string.IsNullOrEmpty(this.uuid) ) {
+			if ( string.IsNullOrEmpty(logininfo[1]) ) {
                 Debug.LogError("uuid is null");
-                failed("uuid is null");
+                if (failed != null) failed("uuid is null");
                 PRMGR._instance.Invoke("quit", 1);
                 return;
             }
+            this.uuid = logininfo[1];
 			login = logininfo[0];
 			// The player name is overwritten with the login name.
 			name = logininfo[0];
@@ -602,7 +602,7 @@ public class PRMGR : MonoBehaviour
 						// second later instead of running with no identity.
 						if(string.IsNullOrEmpty(uuid) ) {
                             Debug.LogError("uuid is null");
-                            failed("uuid is null");
+                            if (failed != null) failed("uuid is null");
                             PRMGR._instance.Invoke("quit", 1);
                             return;
                         }
@@ -865,6 +865,7 @@ public class PRMGR : MonoBehaviour
 									    UserChoice userChoice = new UserChoice(this, local_md5, data);
 									    this.whatToDo(userChoice);
 									}
+									else failed("both the local and the server copy changed");
                                 }
                             }
                             else if (local_md5 != this.md5)
@@ -912,7 +913,7 @@ public class PRMGR : MonoBehaviour
         // called after the file has been uploaded
         private void OnCreate(SDNet.ReturnCode code, string res, byte[] bytes) {
             // On failure the stored md5 stays unchanged, so the next sync still sees the server as
-            // unknown or stale; succeed is called either way.
+            // unknown or stale; failed is called then.
             if (code == SDNet.ReturnCode.OK) {
                 md5 = res;
                 using (FileStream fs = new FileStream(filename + ".md5", FileMode.Create, FileAccess.Write, FileShare.None))
@@ -920,6 +921,10 @@ public class PRMGR : MonoBehaviour
                     byte []data = System.Text.Encoding.ASCII.GetBytes(md5);
                     fs.Write(data, 0, data.Length);
                 }
+            }
+            else {
+                failed(res);
+                return;
             }
 
             succeed(string.Empty);
@@ -970,6 +975,8 @@ public class PRMGR : MonoBehaviour
                 succeed(string.Empty);
             }
             else {
+                // reopen the database OnSync closed before asking for the server copy
+                OpenDatabase();
                 failed(res);
             }
         }
