@@ -51,6 +51,30 @@ namespace Game.Tests
 			WaitForServer();
 		}
 
+		/// <summary>Another device uploads its own copy of slot 0 to the server; the bytes it uploaded.</summary>
+		static byte[] ChangeServerCopy(string dataPath)
+		{
+			WWWForm other = new WWWForm();
+			byte[] bytes = File.ReadAllBytes(Path.Combine(dataPath, "profile_0.sqlite"));
+			bytes[bytes.Length - 1] ^= 1;
+			other.AddField("md5", SDUtil.Md5Sum(bytes));
+			other.AddBinaryData("sqlite", bytes);
+			WWW upload = new WWW(PlayerPrefsWrapper.GetString("ServerUrl") + "/profiles/" + PRMGR.Instance.GetProfileUUID(0) + "/update", other);
+			Engine.Frame();
+			Assert.Null(upload.error);
+			return bytes;
+		}
+
+		/// <summary>The server answers the sync's first request, then its address stops answering until the sync ends.</summary>
+		static void SyncWhileTheServerGoesDown(Action sync)
+		{
+			string url = PlayerPrefsWrapper.GetString("ServerUrl");
+			sync();
+			PlayerPrefsWrapper.SetString("ServerUrl", url + "/down");
+			WaitForServer();
+			PlayerPrefsWrapper.DeleteKey("ServerUrl");
+		}
+
 		[Fact]
 		public void AccountRegistersLogsInRefusesAWrongPasswordAndLogsOut()
 		{
@@ -145,14 +169,7 @@ namespace Game.Tests
 			Assert.Equal(string.Empty, result);
 			Assert.Equal(md5, File.ReadAllText(Path.Combine(dataPath, "profile_0.sqlite.md5")));
 
-			WWWForm other = new WWWForm();
-			byte[] bytes = File.ReadAllBytes(Path.Combine(dataPath, "profile_0.sqlite"));
-			bytes[bytes.Length - 1] ^= 1;
-			other.AddField("md5", SDUtil.Md5Sum(bytes));
-			other.AddBinaryData("sqlite", bytes);
-			WWW upload = new WWW(PlayerPrefsWrapper.GetString("ServerUrl") + "/profiles/" + PRMGR.Instance.GetProfileUUID(0) + "/update", other);
-			Engine.Frame();
-			Assert.Null(upload.error);
+			byte[] bytes = ChangeServerCopy(dataPath);
 			PRMGR.Instance.SetProfileName(0, "Alexa");
 			result = null;
 			PRMGR.Instance.ProfilesSync(0, done, done, c => choice = c);
@@ -164,6 +181,42 @@ namespace Game.Tests
 			WaitForServer();
 			Assert.NotEqual(SDUtil.Md5Sum(bytes), result);
 			Assert.Equal(result, File.ReadAllText(Path.Combine(dataPath, "profile_0.sqlite.md5")));
+		}
+	
+		[Fact]
+		public void ASyncWhoseNextRequestFailsEndsAsFailedWithTheProfileStillOpen()
+		{
+			Open("account");
+			string result = null;
+			PRMGR.CallbackParam done = r => result = r;
+			PRMGR.Instance.CreateProfile(1, "Sam");
+			SyncWhileTheServerGoesDown(() => PRMGR.Instance.ProfilesSync(1, done, done));
+			Assert.NotEqual(string.Empty, result);
+
+			ChangeServerCopy(dataPath);
+			SyncWhileTheServerGoesDown(() => PRMGR.Instance.ProfilesSync(0, done, done));
+			PRMGR.Instance.PushProfileScore(0, "desert", 40);
+			Assert.Equal(40f, PRMGR.Instance.GetProfileScore(0));
+
+			SyncWhileTheServerGoesDown(UnityEngine.Object.FindObjectOfType<ProfileManager>().DoProfileSync);
+			Assert.StartsWith("sync failed", Message());
+			Assert.False(PlayerPrefsWrapper.Lock);
+		}
+
+		[Fact]
+		public void AClonedLoginCommandKeepsItsCallbacksAndClear()
+		{
+			Open("account");
+			ProfileManager manager = UnityEngine.Object.FindObjectOfType<ProfileManager>();
+			Command stale = new GameObject("stale").AddComponent<Command>();
+			manager.OnLogInFailedCommand.Add(stale);
+			ShowLoginCommand show = new GameObject("show").AddComponent<ShowLoginCommand>();
+			show.profileIndex = 0;
+			show.clear = true;
+			show.onLoginSucceed = new GameObject("then").AddComponent<Command>();
+			show.Clone().Do();
+			Assert.Equal(new[] { show.onLoginSucceed }, manager.OnLogInSucceedCommand);
+			Assert.Empty(manager.OnLogInFailedCommand);
 		}
 	}
 }

@@ -58,6 +58,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DeletingASlotThatIsNotSelectedKeepsTheSelection()
+		{
+			Open("profiles");
+			Create("Profile1", "Alex");
+			Create("Profile3", "Temp");
+			Create("Profile2", "Sam");
+			View("Profile3");
+			Press("ProfileInfo/delete");
+			Host.Click("okCancelBox/OK");
+			Assert.Equal("Empty", Slot(3));
+			Assert.Equal("Profile2", PlayerPrefsWrapper.GetCurrentProfile());
+		}
+
+		[Fact]
+		public void AChunkReadsBackAStoredIconAndGivesAnImportedNumberToItsListener()
+		{
+			DataChunk chunk = new DataChunk("Profile1", DataChunk.SaveType.SaveMemory);
+			Texture2D icon = new Texture2D(1, 1);
+			icon.LoadImage(new byte[] { 1, 2, 3 });
+			chunk.SetIcon("face", icon);
+			Assert.Equal(new byte[] { 1, 2, 3 }, chunk.GetIcon("face", null).EncodeToPNG());
+
+			object money = null;
+			chunk.AddValueChangeCallBack("Money", (sender, val) => money = val, null);
+			chunk.Set("Money.type.2=value=10-key-");
+			Assert.Equal(10, money);
+			chunk.Set("Money.type.2=value=20-key-");
+			Assert.Equal(20, money);
+		}
+
+		[Fact]
 		public void PushedScoresGiveTheAverageOfEachLevelsBest()
 		{
 			Open("profiles");
