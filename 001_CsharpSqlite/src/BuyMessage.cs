@@ -75,7 +75,7 @@ public class BuyMessage : MonoBehaviour {
 					Item[] handlings = car.Data.GetItems("physics");
 					// Achievement A14 applies only to the third physics item, at index 2. A
 					// positive return is added to TotalXP: 50 on top of 200 gives 250.
-					if(handlings[2] == car.Data.GetReferneceItem(i))
+					if(handlings[2] == car.Data.GetReferenceItem(i))
 					{
 						int A = AchievementsManager.Instance.AchievementCompleted("A14");
 						if(A > 0)

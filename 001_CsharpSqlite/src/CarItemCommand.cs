@@ -74,7 +74,7 @@ public class CarItemCommand : MonoBehaviour {
                 {
                     // Items on this button are looked up against the car's own data, and the
                     // reference copy is what gets changed and selected.
-                    Item referenceItem = customizeCar.Data.GetReferneceItem(item);                 
+                    Item referenceItem = customizeCar.Data.GetReferenceItem(item);                 
                     referenceItem.Change(customizeCar.gameObject);
                      
                 }               
@@ -89,7 +89,7 @@ public class CarItemCommand : MonoBehaviour {
             bool allPurchased = true;
             foreach (Item item in items)
             {
-                if (!customizeCar.Data.GetReferneceItem(item).IsPurchased())
+                if (!customizeCar.Data.GetReferenceItem(item).IsPurchased())
                 {
                     allPurchased = false;
                     break;
@@ -101,7 +101,7 @@ public class CarItemCommand : MonoBehaviour {
             {
                 foreach (Item item in items)
                 {
-                    Item referenceItem = customizeCar.Data.GetReferneceItem(item);
+                    Item referenceItem = customizeCar.Data.GetReferenceItem(item);
                     referenceItem.Select();
                     referenceItem.Change(carObj.GetComponentInChildren<CustomizeCar>().gameObject);                   
                 }
@@ -115,7 +115,7 @@ public class CarItemCommand : MonoBehaviour {
                 foreach(Item item in items)
                 {
                     
-                    Item referenceItem = customizeCar.Data.GetReferneceItem(item);
+                    Item referenceItem = customizeCar.Data.GetReferenceItem(item);
                     referenceItem.Change(carObj.GetComponentInChildren<CustomizeCar>().gameObject);
                     // The reference copy, the car's own item, is handed to the dialog.
                     buyMsg.items.Add(referenceItem);

@@ -61,7 +61,7 @@ public class CarItemsData : ScriptableObject
 	/// <summary>
 	/// This table's own item with the same category and id as the given one.
 	/// </summary>
-	public Item GetReferneceItem(Item item)
+	public Item GetReferenceItem(Item item)
 	{
 		return GetItem(item.category, item.id);
 	}
@@ -74,7 +74,7 @@ public class CarItemsData : ScriptableObject
 		return GetItem(category, PlayerPrefsWrapper.GetString(Item.Key(owner, category), string.Empty));
 	}
 
-	public Item getFirsFreeItem(string category)
+	public Item getFirstFreeItem(string category)
 	{
 		foreach (Item item in GetItems(category))
 		{

@@ -91,7 +91,7 @@ public class CustomizeCar : MonoBehaviour
         Item item = data.GetSelectedItem(category);
         if (item == null)
         {
-            item = data.getFirsFreeItem(category);
+            item = data.getFirstFreeItem(category);
         }
         return item;
     }
@@ -164,7 +164,7 @@ public class CustomizeCar : MonoBehaviour
         }
         if (isAI || item == null)
         {
-            item = data.getFirsFreeItem("exhaust");
+            item = data.getFirstFreeItem("exhaust");
         }
         if (item != null)
         {
@@ -179,7 +179,7 @@ public class CustomizeCar : MonoBehaviour
         }
         if (isAI || item == null)
         {
-            item = data.getFirsFreeItem("bodyTexture");
+            item = data.getFirstFreeItem("bodyTexture");
         }
         if (item != null)
         {
@@ -194,7 +194,7 @@ public class CustomizeCar : MonoBehaviour
         }
         if (isAI || item == null)
         {
-            item = data.getFirsFreeItem("racer");
+            item = data.getFirstFreeItem("racer");
         }
         if (item != null)
         {
@@ -212,7 +212,7 @@ public class CustomizeCar : MonoBehaviour
         if (isAI && upgrade != -1) item = getItem("physics", upgrade);
         else if (item == null)
         {
-            item = data.getFirsFreeItem("physics");
+            item = data.getFirstFreeItem("physics");
             upgrade = 0;
         }
         if (item != null)
@@ -244,7 +244,7 @@ public class CustomizeCar : MonoBehaviour
         if (isAI && upgrade != -1) item = getItem("tyreMesh", upgrade);
         else if (item == null)
         {
-            item = data.getFirsFreeItem("tyreMesh");
+            item = data.getFirstFreeItem("tyreMesh");
         }
         if (item != null)
         {
@@ -259,7 +259,7 @@ public class CustomizeCar : MonoBehaviour
         }
         if (isAI || item == null)
         {
-            item = data.getFirsFreeItem("tyreTexture");
+            item = data.getFirstFreeItem("tyreTexture");
         }
         if (item != null)
         {
@@ -274,7 +274,7 @@ public class CustomizeCar : MonoBehaviour
         }
         if (isAI || item == null)
         {
-            item = data.getFirsFreeItem("lights");
+            item = data.getFirstFreeItem("lights");
         }
         if (item != null)
         {
@@ -290,7 +290,7 @@ public class CustomizeCar : MonoBehaviour
         if (isAI && upgrade != -1) item = getItem("engineMesh", upgrade);
         else if (item == null)
         {
-            item = data.getFirsFreeItem("engineMesh");
+            item = data.getFirstFreeItem("engineMesh");
         }
         if (item != null)
         {
@@ -420,7 +420,7 @@ public class CustomizeCar : MonoBehaviour
 
             if (val == string.Empty)
             {
-                Item item = data.getFirsFreeItem(category);
+                Item item = data.getFirstFreeItem(category);
                 if (item != null)
                 {
                     item.Change(gameObject);

@@ -27,7 +27,7 @@ public class GarageGui : MonoBehaviour
 			int price = 0;
 			foreach (Item item in button.items)
 			{
-				Item reference = customizeCar.Data.GetReferneceItem(item);
+				Item reference = customizeCar.Data.GetReferenceItem(item);
 				owned = owned && reference != null && reference.IsPurchased();
 				inUse = inUse && reference != null && customizeCar.Data.GetSelectedItem(item.category) == reference;
 				price += item.price;

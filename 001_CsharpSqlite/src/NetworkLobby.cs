@@ -1128,8 +1128,8 @@ public class NetworkLobby : MonoBehaviour
 			Debug.Log("network player is " + Network.player.ToString());
 		}
 		Network.SetLevelPrefix (levelPrefix);
-		string reselution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
-		if (reselution == "SD" && Application.CanStreamedLevelBeLoaded(level + "SD"))
+		string resolution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
+		if (resolution == "SD" && Application.CanStreamedLevelBeLoaded(level + "SD"))
 		{
 			level += "SD";
 		}

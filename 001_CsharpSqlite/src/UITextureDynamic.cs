@@ -90,7 +90,7 @@ public class UITextureDynamic : MonoBehaviour
 		// Resource path is theme/resolution/file, e.g. "theme1/HD/bg", or "theme1/HD/bg_" plus the
 		// language when localize is set.
 		string theme = PlayerPrefs.GetString("gui_theme", "theme1");
-		string reselution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
+		string resolution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
 		
 		texture = gameObject.GetComponent<UITexture>();
 		if(texture == null)
@@ -104,9 +104,9 @@ public class UITextureDynamic : MonoBehaviour
 
 		texture.color = color;
 		
-		string tmp = theme + "/" + reselution + "/" + file;
+		string tmp = theme + "/" + resolution + "/" + file;
 		if(localize)
-			tmp = theme + "/" + reselution + "/" + file + "_" + Language.CurrentLanguage();
+			tmp = theme + "/" + resolution + "/" + file + "_" + Language.CurrentLanguage();
 		if(isVideo)
 		{
 			texture.material = renderer.sharedMaterial;

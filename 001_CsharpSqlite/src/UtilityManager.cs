@@ -22,7 +22,7 @@ public class UtilityManager : MonoBehaviour
 
 	// local theoma info
 	string theme = string.Empty;
-	string reselution = string.Empty;
+	string resolution = string.Empty;
 
 	void Start ()
 	{
@@ -30,7 +30,7 @@ public class UtilityManager : MonoBehaviour
 		theme = PlayerPrefs.GetString( "gui_theme" ,"theme1" );
 		// The defaults "theme1" and "HD" are used when nothing is stored, and they are part of
 		// every font path.
-		reselution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
+		resolution = PlayerPrefs.GetString("gui_theme_reselution", "HD");
 
 		ErrorLabel.active = false;
 		// Start shows the cached list at once, and only goes to the server when no cache exists.
@@ -153,7 +153,7 @@ public class UtilityManager : MonoBehaviour
 					// Fonts are loaded from theme/resolution/font, for example
 					// "theme1/HD/911_porscha_regular_50" with the defaults from Start. If the font
 					// is not found, the labels keep their current font.
-					UIFont f = (UIFont)Resources.Load( theme + "/" + reselution + "/" + EngFont , typeof(UIFont));
+					UIFont f = (UIFont)Resources.Load( theme + "/" + resolution + "/" + EngFont , typeof(UIFont));
 					if(f!=null)
 					{
 						utiles.findChildByName(g , "Label - Title"		).GetComponent<UILabel>().font = f;
@@ -166,7 +166,7 @@ public class UtilityManager : MonoBehaviour
 				// if this arabic language
 				else if(Language.CurrentLanguage()==LanguageCode.AR)
 				{
-					UIFont f = (UIFont)Resources.Load( theme + "/" + reselution + "/" + ArFont , typeof(UIFont));
+					UIFont f = (UIFont)Resources.Load( theme + "/" + resolution + "/" + ArFont , typeof(UIFont));
 					if(f!=null)
 					{
 						utiles.findChildByName(g , "Label - Title"		).GetComponent<UILabel>().font = f;
@@ -340,7 +340,7 @@ public class UtilityManager : MonoBehaviour
 				// if this enlgish language
 				if(Language.CurrentLanguage()==LanguageCode.EN)
 				{
-					UIFont f = (UIFont)Resources.Load( theme + "/" + reselution + "/" + EngFont , typeof(UIFont));
+					UIFont f = (UIFont)Resources.Load( theme + "/" + resolution + "/" + EngFont , typeof(UIFont));
 					if(f!=null)
 					{
 						utiles.findChildByName(g , "Label - Title").GetComponent<UILabel>().font = f;
@@ -353,7 +353,7 @@ public class UtilityManager : MonoBehaviour
 				// if this arabic language
 				else if(Language.CurrentLanguage()==LanguageCode.AR)
 				{
-					UIFont f = (UIFont)Resources.Load( theme + "/" + reselution + "/" + ArFont , typeof(UIFont));
+					UIFont f = (UIFont)Resources.Load( theme + "/" + resolution + "/" + ArFont , typeof(UIFont));
 					if(f!=null)
 					{
 						utiles.findChildByName(g , "Label - Title").GetComponent<UILabel>().font = f;

@@ -305,7 +305,7 @@ public class playerFollowPath : MonoBehaviour
 		lastPlayerPos = playerTransform.position;
 		
 		
-		Vector3 point1 = wpp.GetClosetLine( currentPlace , playerTransform );
+		Vector3 point1 = wpp.GetClosestLine( currentPlace , playerTransform );
 
 		Vector3 point2;
 		
@@ -313,7 +313,7 @@ public class playerFollowPath : MonoBehaviour
 		// needs child currentPlace+2.
 		if ( currentPlace + 2 < path.transform.childCount && isInsidePath)
 		{
-			point2 = wpp.GetClosetLine( currentPlace + 1, playerTransform ); 
+			point2 = wpp.GetClosestLine( currentPlace + 1, playerTransform ); 
 			if ( Vector3.Distance( point2, playerTransform.position ) < Vector3.Distance( point1, playerTransform.position )  )
 			{
 				currentPlace ++;

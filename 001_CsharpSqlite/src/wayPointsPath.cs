@@ -398,7 +398,7 @@ public class wayPointsPath : MonoBehaviour
 	/// <summary>
 	/// Projects P onto line AB. With segmentClamp the result stays between A and B.
 	/// </summary>
-	public static Vector3 GetClosetPoint( Vector3 A, Vector3 B, Vector3 P, bool segmentClamp )
+	public static Vector3 GetClosestPoint( Vector3 A, Vector3 B, Vector3 P, bool segmentClamp )
 	{
 	    Vector3 AP = P - A;       //Vector from A to P   
 	    Vector3 AB = B - A;       //Vector from A to B  
@@ -427,13 +427,13 @@ public class wayPointsPath : MonoBehaviour
 	/// <summary>
 	/// lineIndex must be below childCount - 1.
 	/// </summary>
-	public Vector3 GetClosetLine( int lineIndex, Transform player )
+	public Vector3 GetClosestLine( int lineIndex, Transform player )
 	{
 		Transform point1 = transform.GetChild( lineIndex );
       
         Transform point2 = transform.GetChild( lineIndex + 1 );
 
-		return GetClosetPoint( point1.position, point2.position, player.position, true );
+		return GetClosestPoint( point1.position, point2.position, player.position, true );
 	}
 	
 	public void drawLine( int lineIndex)
