@@ -42,18 +42,18 @@ public class BackFollowCamera : MonoBehaviour {
         acfollower = new SmoothFollower(smoothingPosTime);
     }
     /// <summary>
-    /// Moves destVec toward srcVec by at most maxStp units per second. With maxStp 10 and a 0.02 s
+    /// Moves currentVec toward targetVec by at most maxStp units per second. With maxStp 10 and a 0.02 s
     /// frame, it moves at most 0.2 units.
     /// </summary>
-    private Vector3 lerpVecByTime(Vector3 srcVec, Vector3 destVec, float maxStp)
+    private Vector3 lerpVecByTime(Vector3 targetVec, Vector3 currentVec, float maxStp)
     {
-        Vector3 tVec = srcVec - destVec;
+        Vector3 tVec = targetVec - currentVec;
         maxStp = maxStp * Time.deltaTime;
         if(tVec.sqrMagnitude > maxStp * maxStp)
         {
             tVec = Vector3.ClampMagnitude(tVec, maxStp);
         }
-        return destVec + tVec;
+        return currentVec + tVec;
     }
 	// Update is called once per frame
 	void LateUpdate () {
@@ -66,11 +66,11 @@ public class BackFollowCamera : MonoBehaviour {
         if (useBounds)
         {
             Renderer r = target.GetComponentInChildren(typeof(Renderer)) as Renderer;
-            Vector3 btarpos = r.bounds.center;
+            Vector3 boundsCenter = r.bounds.center;
             // Falls back to the transform position when the bounds centre is NaN or 10000 or more
             // units away.
-            if (!float.IsNaN(btarpos.x) && btarpos.magnitude < 10000)
-                targetPos = btarpos;
+            if (!float.IsNaN(boundsCenter.x) && boundsCenter.magnitude < 10000)
+                targetPos = boundsCenter;
         }
 
         // Runs in LateUpdate so the target has already moved this frame before the camera follows

@@ -69,14 +69,14 @@ public class CamelAnimation : MonoBehaviour
 		}
 		
 		
-		float forwardVelocity;
+		float horizontalSpeed;
         Vector2 hvel;
         // Uses only the forward and right velocity components, so vertical motion is ignored.
         hvel = new Vector2(Vector3.Dot(rigidbody.velocity, transform.forward), Vector3.Dot(rigidbody.velocity, transform.right));
         
-		forwardVelocity = hvel.magnitude;
+		horizontalSpeed = hvel.magnitude;
 		// Converts m/s to km/h, e.g. 10 m/s is 36.
-		Speed = forwardVelocity * 3.6f;
+		Speed = horizontalSpeed * 3.6f;
 		
 		 
 		// Before half the track is done, speeds between 1 and 30 play Run while forward input is
@@ -243,50 +243,50 @@ public class CamelAnimation : MonoBehaviour
 	string GetRandomAnimation(string type)
 	{
 		type = type.ToLower();
-		string a = string.Empty;
+		string clip = string.Empty;
 		switch(type)
 		{
 			case "idle":
 				if(Idle.Length > 0)
-					a = Idle[Random.Range(0, Idle.Length)];
+					clip = Idle[Random.Range(0, Idle.Length)];
 			break;
 			
 			case "walk":
 				if(Walk.Length > 0)
-					a = Walk[Random.Range(0, Walk.Length)];
+					clip = Walk[Random.Range(0, Walk.Length)];
 			break;
 			
 			case "run":
 				if(Run.Length > 0)
-					a = Run[Random.Range(0, Run.Length)];
+					clip = Run[Random.Range(0, Run.Length)];
 			break;
 			
 			case "jump":
 				if(Jump.Length > 0)
-					a = Jump[Random.Range(0, Jump.Length)];
+					clip = Jump[Random.Range(0, Jump.Length)];
 			break;
 			
 			case "slide":
 				if(Slide.Length > 0)
-					a = Slide[Random.Range(0, Slide.Length)];
+					clip = Slide[Random.Range(0, Slide.Length)];
 			break;
 			
 			case "boostup":
 				if(BoostUp.Length > 0)
-					a = BoostUp[Random.Range(0, BoostUp.Length)];
+					clip = BoostUp[Random.Range(0, BoostUp.Length)];
 			break;
 			
 			case "boostdown":
 				if(BoostDown.Length > 0)
-					a = BoostDown[Random.Range(0, BoostDown.Length)];
+					clip = BoostDown[Random.Range(0, BoostDown.Length)];
 			break;
 			
 			default:
 				Debug.LogError("No Anim found : " + type);
-				a = "No Animation Exists";
+				clip = "No Animation Exists";
 			break;
 		}
 		
-		return a;
+		return clip;
 	}
 }

@@ -43,8 +43,8 @@ public class CarSelector2 : MonoBehaviour {
 		GameObject cars = GameObject.Find("cars");
 		if(cars != null ) {
 			car.transform.parent = cars.transform ;
-			UIPanel up = car.GetComponent<UIPanel>();
-			if (up){Destroy(up );}
+			UIPanel panel = car.GetComponent<UIPanel>();
+			if (panel){Destroy(panel );}
 			
 		}
 		
@@ -118,8 +118,8 @@ public class CarSelector2 : MonoBehaviour {
 		GameObject cars = GameObject.Find("cars");
 		if(cars != null ) {
 			car.transform.parent = cars.transform ;
-			UIPanel up = car.GetComponent<UIPanel>();
-			if (up){Destroy(up );}
+			UIPanel panel = car.GetComponent<UIPanel>();
+			if (panel){Destroy(panel );}
 			
 		}
 		

@@ -291,10 +291,10 @@ public class CheckPointChecker : MonoBehaviour
             LicenseValid = PlayerPrefsWrapper.GetInt("LicenseValid", 0);
             LicenseInvalid = PlayerPrefsWrapper.GetInt("LicenseInvalid", 0);
             blackPoints = PlayerPrefsWrapper.GetInt("BlackPoints", 0);
-            int w = PlayerPrefsWrapper.GetInt("wrongwayCount");
-            int c = PlayerPrefsWrapper.GetInt("crashFinesCount");
-            int o = PlayerPrefsWrapper.GetInt("outOfTrackCount");
-            totalFines = w + c + o;
+            int wrongwayCount = PlayerPrefsWrapper.GetInt("wrongwayCount");
+            int crashFinesCount = PlayerPrefsWrapper.GetInt("crashFinesCount");
+            int outOfTrackCount = PlayerPrefsWrapper.GetInt("outOfTrackCount");
+            totalFines = wrongwayCount + crashFinesCount + outOfTrackCount;
             playerName = CheckPlayerName(gameObject, system.carObject == gameObject);
             if (NetworkLobby.IsMultiplayer())
             {

@@ -165,11 +165,11 @@ public class RaceResults : MonoBehaviour
 	/// </summary>
 	public void OnFacebookButton()
 	{
-		GameObject goIcon = GameObject.Find("FacebookUIManager");
+		GameObject facebookUIManager = GameObject.Find("FacebookUIManager");
 				
-		if(goIcon != null)
+		if(facebookUIManager != null)
 		{
-			goIcon.SendMessage ("PostScore", SendMessageOptions.DontRequireReceiver);
+			facebookUIManager.SendMessage ("PostScore", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
@@ -346,12 +346,12 @@ public class RaceResults : MonoBehaviour
 			carControl = carMain.getSelectedCar();
 		}
 		
-		int leftPositions = 0;
+		int finishOrder = 0;
 		
 		if(racingSystem != null)
 		{
 			CheckPointChecker checker = racingSystem.carObject.GetComponent<CheckPointChecker>();
-			leftPositions = checker.order;
+			finishOrder = checker.order;
 		}
 		
 		if(selectedGameMode.ToLower() == "multiplayer")
@@ -444,10 +444,10 @@ public class RaceResults : MonoBehaviour
 		if(racingSystem != null && racingSystem.raceFinished)
 		{
 			/// leader-board
-			labelPosition.TextKey = (leftPositions+1).ToString();
-			// leftPositions is the zero-based finishing order: 0 is 1st. Places 1 to 3 reset the
+			labelPosition.TextKey = (finishOrder+1).ToString();
+			// finishOrder is the zero-based finishing order: 0 is 1st. Places 1 to 3 reset the
 			// loss streak and extend the win streak; any other place does the reverse.
-			if(leftPositions == 0)
+			if(finishOrder == 0)
 			{
 				labelPositionTextA.TextKey = "st";
 				audio.Play();
@@ -463,7 +463,7 @@ public class RaceResults : MonoBehaviour
 					PlayerPrefsWrapper.SetString("LostScene", currentGame.postScene );
 				}
 			}
-			else if(leftPositions == 1)
+			else if(finishOrder == 1)
 			{
 				labelPositionTextA.TextKey = "nd";
 				audio.Play();
@@ -479,7 +479,7 @@ public class RaceResults : MonoBehaviour
 					PlayerPrefsWrapper.SetString("LostScene", currentGame.postScene );
 				}
 			}
-			else if(leftPositions == 2)
+			else if(finishOrder == 2)
 			{
 				labelPositionTextA.TextKey = "rd";
 				audio.Play();
@@ -554,7 +554,7 @@ public class RaceResults : MonoBehaviour
 			}
 			
 			/// update score
-			int raceScore = 3 - leftPositions;
+			int raceScore = 3 - finishOrder;
 			int raceStar = 0;
 			int earnedMoney = 0;
 			
@@ -563,32 +563,32 @@ public class RaceResults : MonoBehaviour
 			XPInfo[] xpInfoList = xpInfoData.xpInfoList;
 			// Divisor for earned XP per finishing place, starting at 0 for the winner. A place
 			// above 5 keeps 1.0.
-			float difficultyValue = 1.0f;
+			float placeXPDivisor = 1.0f;
 			
 			
-			if(leftPositions == 0)
+			if(finishOrder == 0)
 			{
-				difficultyValue = 1.0f;
+				placeXPDivisor = 1.0f;
 			}
-			else if(leftPositions == 1)
+			else if(finishOrder == 1)
 			{
-				difficultyValue = 1.25f;
+				placeXPDivisor = 1.25f;
 			}
-			else if(leftPositions == 2)
+			else if(finishOrder == 2)
 			{
-				difficultyValue = 2.0f;
+				placeXPDivisor = 2.0f;
 			}
-			else if(leftPositions == 3)
+			else if(finishOrder == 3)
 			{
-				difficultyValue = 4.0f;
+				placeXPDivisor = 4.0f;
 			}
-			else if(leftPositions == 4)
+			else if(finishOrder == 4)
 			{
-				difficultyValue = 10.0f;
+				placeXPDivisor = 10.0f;
 			}
-			else if(leftPositions == 5)
+			else if(finishOrder == 5)
 			{
-				difficultyValue = 20.0f;
+				placeXPDivisor = 20.0f;
 			}
 			
 			if(currentGame != null)
@@ -600,7 +600,7 @@ public class RaceResults : MonoBehaviour
 					// Career progress, stars, money and XP are credited only the first time this
 					// event is beaten with a better rating. A repeat at the same or a worse place
 					// only counts in statistic S8 or S9.
-					if(leftPositions >= 0 && leftPositions <= 2)
+					if(finishOrder >= 0 && finishOrder <= 2)
 					{
 						PlayerPrefsWrapper.SetInt(currentGame.gameID + "_Status", 1);
 						int gameStatus = PlayerPrefsWrapper.GetInt(currentGame.gameID + "_Status");
@@ -614,23 +614,23 @@ public class RaceResults : MonoBehaviour
 							int braveScore = PlayerPrefsWrapper.GetInt("Brave_Points");
 							// For 9 earned stars, 1st place gives 3 * 3 = 9 brave points and 3rd
 							// gives 3.
-							int levelScore = (int)(currentGame.earnedStar / 3) * raceScore;
+							int levelScore = (currentGame.earnedStar / 3) * raceScore;
 							PlayerPrefsWrapper.SetInt("Brave_Points", levelScore + braveScore);
 							
 							/// earn star money
 							
 							int star = PlayerPrefsWrapper.GetInt("Star", 0);
-							if(leftPositions == 0)
+							if(finishOrder == 0)
 							{
 								raceStar = currentGame.earnedStar;
 							}
-							else if(leftPositions == 1)
+							else if(finishOrder == 1)
 							{
 								// 2nd place loses a third of the stars. For 9 stars that leaves 6,
 								// and for 10 stars 7, because 10 / 3 is 3.
 								raceStar = currentGame.earnedStar - currentGame.earnedStar / 3;	
 							}
-							else if(leftPositions == 2)
+							else if(finishOrder == 2)
 							{
 								// 3rd place loses two thirds. For 9 stars that leaves 3, and for
 								// 10 stars 4.
@@ -641,14 +641,14 @@ public class RaceResults : MonoBehaviour
 							
 							
 							int money = PlayerPrefsWrapper.GetInt("Money", 0);
-							earnedMoney = money + (int)(currentGame.money / (leftPositions+1));
+							earnedMoney = money + currentGame.money / (finishOrder+1);
 							PlayerPrefsWrapper.SetInt("Money", earnedMoney);
 							prizeCredited = true;
 							
 							int totalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
 							// The XP reward is divided by the place factor: for 1000 XP, 2nd place
 							// gets 800 (1000 / 1.25) and 3rd gets 500.
-							int earnedXP = (int)(currentGame.earnedXP / difficultyValue) + totalXP;
+							int earnedXP = (int)(currentGame.earnedXP / placeXPDivisor) + totalXP;
 							PlayerPrefsWrapper.SetInt("TotalXP", earnedXP);
 							
 							int lastLevel = 0;
@@ -683,21 +683,21 @@ public class RaceResults : MonoBehaviour
 				else if(selectedGameMode.ToLower() == "multiplayer" || selectedGameMode.ToLower() == "quickrace")
 				{
 					// both game mode basically has same updates
-					if(leftPositions >= 0 && leftPositions <= 2)
+					if(finishOrder >= 0 && finishOrder <= 2)
 					{
 						if(currentGame.gameType.ToLower() != "practice")
 						{
 							//money
 							int star = PlayerPrefsWrapper.GetInt("Star", 0);
-							if(leftPositions == 0)
+							if(finishOrder == 0)
 							{
 								raceStar = currentGame.earnedStar;
 							}
-							else if(leftPositions == 1)
+							else if(finishOrder == 1)
 							{
 								raceStar = currentGame.earnedStar - currentGame.earnedStar / 3;	
 							}
-							else if(leftPositions == 2)
+							else if(finishOrder == 2)
 							{
 								raceStar = currentGame.earnedStar - 2 * (currentGame.earnedStar / 3);	
 							}
@@ -706,12 +706,12 @@ public class RaceResults : MonoBehaviour
 							
 							
 							int money = PlayerPrefsWrapper.GetInt("Money", 0);
-							earnedMoney = money + currentGame.money / (leftPositions+1);
+							earnedMoney = money + currentGame.money / (finishOrder+1);
 							PlayerPrefsWrapper.SetInt("Money", earnedMoney);
 							prizeCredited = true;
 							
 							int totalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
-							int earnedXP = (int)(currentGame.earnedXP / difficultyValue) + totalXP;
+							int earnedXP = (int)(currentGame.earnedXP / placeXPDivisor) + totalXP;
 							PlayerPrefsWrapper.SetInt("TotalXP", earnedXP);
 							
 							int lastLevel = 0;
@@ -757,9 +757,9 @@ public class RaceResults : MonoBehaviour
 				labelFineOutOfTrack.TextKey = outOfTrackCount.ToString();
 			}
 			
-			int totalCash = wrongWayCount + crashFineCount + outOfTrackCount;
+			int totalFineCount = wrongWayCount + crashFineCount + outOfTrackCount;
 			int penaltyNumber = PlayerPrefsWrapper.GetInt("S6");
-			StatisticsManager.Instance.UpdateStatistic("S6", penaltyNumber + totalCash);
+			StatisticsManager.Instance.UpdateStatistic("S6", penaltyNumber + totalFineCount);
 			
 			// carControl must be set by now: this call and the row code dereference it.
 			UpdateLeaderboardFor(carControl.gameObject);
@@ -772,7 +772,7 @@ public class RaceResults : MonoBehaviour
 			
 			string missionLevelName = Application.loadedLevelName+"_"+gameType+"_"+difficulty;
 			
-			if(leftPositions >= 0 && leftPositions <= 2)
+			if(finishOrder >= 0 && finishOrder <= 2)
 			{
 				
 				/// achievements
@@ -1003,8 +1003,8 @@ public class RaceResults : MonoBehaviour
 							{	
 								if(isLicenseValid(racingSystem.finishedCars[index].obj))
 								{
-									CheckPointChecker cpcn = racingSystem.finishedCars[index].obj.GetComponent<CheckPointChecker>();
-									updateMoney(racingSystem.finishedCars[index].obj, cpcn.totalFines);
+									CheckPointChecker aiChecker = racingSystem.finishedCars[index].obj.GetComponent<CheckPointChecker>();
+									updateMoney(racingSystem.finishedCars[index].obj, aiChecker.totalFines);
 								}
 							}
 						}
@@ -1366,7 +1366,7 @@ public class RaceResults : MonoBehaviour
     		// finePerBlackPoint, both integer divisions. With 24 and 5 the divisor is 4, so 7
     		// violations give 1 point and 3 violations give none. A finePerBlackPoint above
     		// maxBlackPoints makes the divisor 0 and throws.
-    		int carFinePoints = (int) ( violationCounts / (maxBlackPoints / finePerBlackPoint));
+    		int carFinePoints = violationCounts / (maxBlackPoints / finePerBlackPoint);
 						
 			if ((Manager.Instance != null) && (!Manager.Instance.Release)) 
 			{

@@ -61,7 +61,7 @@ public class RacingSystem : MonoBehaviour
 	public bool sparkFlag = true;
 	public ProRacingAI mainCarAi;
 	public CheckPointChecker checkPointChecker;
-	protected ProRacingAI.InputParameters p;
+	protected ProRacingAI.InputParameters inputParameters;
 	public string exitLevelName;
 	public GameObject[] disableAtFinish;
 	
@@ -74,7 +74,7 @@ public class RacingSystem : MonoBehaviour
 	float lastTime;
 	bool startElimination;
 	
-	private List<CheckPointChecker> temp;
+	private List<CheckPointChecker> rankedCheckers;
 	
 	public int finalOrder;
 	public float finalTime;
@@ -103,7 +103,7 @@ public class RacingSystem : MonoBehaviour
         set
         {
             carObject = value;
-            p = new ProRacingAI.InputParameters();
+            inputParameters = new ProRacingAI.InputParameters();
             AI4EdyVehiclePhysics physics = carObject.GetComponent<AI4EdyVehiclePhysics>();
             if (physics)
             {
@@ -218,7 +218,7 @@ public class RacingSystem : MonoBehaviour
 		aiCars = new List<GameObject>();
 		aiCars.Clear();		
 
-		p = new ProRacingAI.InputParameters();
+		inputParameters = new ProRacingAI.InputParameters();
 		if(carObject!=null){
 			AI4EdyVehiclePhysics physics = carObject.GetComponent<AI4EdyVehiclePhysics>();
 			if (physics)
@@ -374,9 +374,9 @@ public class RacingSystem : MonoBehaviour
     [RPC]
     void receiveDoCount(int count)
     {
-        foreach (GameObject pm in forwardCountingTo)
+        foreach (GameObject target in forwardCountingTo)
         {
-            pm.SendMessage("Count", count);
+            target.SendMessage("Count", count);
         }
 
         // At "go", AI input comes on, stuck timers reset, respawn after 2 s stuck is restored and
@@ -428,17 +428,17 @@ public class RacingSystem : MonoBehaviour
             {
                 carControl.enabled = true;
             }
-            foreach (GameObject pm in aiCars)
+            foreach (GameObject aiCar in aiCars)
             {
-                CarControl c = pm.GetComponent<CarControl>();
+                CarControl c = aiCar.GetComponent<CarControl>();
                 c.enabled = true;
 
-                AI4EdyVehiclePhysics pys = pm.GetComponent<AI4EdyVehiclePhysics>();
-                if (pys)
+                AI4EdyVehiclePhysics carPhysics = aiCar.GetComponent<AI4EdyVehiclePhysics>();
+                if (carPhysics)
                 {
-                    pys.proRacingAI.commonParameters.respawn.respawnOnStuck = true;
-                    pys.proRacingAI.commonParameters.respawn.respawnOutOfLimits = true;
-                    pys.proRacingAI.commonParameters.respawn.respawnOnWrongWay = true;
+                    carPhysics.proRacingAI.commonParameters.respawn.respawnOnStuck = true;
+                    carPhysics.proRacingAI.commonParameters.respawn.respawnOutOfLimits = true;
+                    carPhysics.proRacingAI.commonParameters.respawn.respawnOnWrongWay = true;
                 }
             }
 
@@ -646,8 +646,8 @@ public class RacingSystem : MonoBehaviour
 			}
 			AI4EdyVehiclePhysics physics = aiCars[i].GetComponent<AI4EdyVehiclePhysics>();
 			ProRacingAI path = physics.GetProRacingAI();
-			CheckPointChecker tp = aiCars[i].GetComponent<CheckPointChecker>();
-			orderList.Add (tp.TotalTrackPercentage);
+			CheckPointChecker aiChecker = aiCars[i].GetComponent<CheckPointChecker>();
+			orderList.Add (aiChecker.TotalTrackPercentage);
 		}
 		float mainPercent = checkPointChecker.TotalTrackPercentage;
 		orderList.Add(checkPointChecker.TotalTrackPercentage);
@@ -701,8 +701,7 @@ public class RacingSystem : MonoBehaviour
 			} 
 		}
 		// Unity velocity is in metres per second; times 3.6 gives km/h.
-		float rSpeed = carObject.rigidbody.velocity.magnitude;
-		carSpeed = rSpeed*3.6f;
+		carSpeed = carObject.rigidbody.velocity.magnitude*3.6f;
 		if(carSpeed>maxCarSpeed){
 			maxCarSpeed = carSpeed;	
 		}
@@ -715,12 +714,12 @@ public class RacingSystem : MonoBehaviour
 		{
 			wrongWayTime += 1;
 		}
-		bool old = isInWrongWay;
+		bool wasInWrongWay = isInWrongWay;
 		// wrongWayTime counts fixed steps of going backwards, not seconds; more than 5 backward
 		// steps in a row flag wrong way, and any forward step clears it.
 		isInWrongWay = wrongWayTime>5;
 		// A fine is counted only on the change into wrong way, not on every step spent there.
-		if (old==false && isInWrongWay==true)
+		if (wasInWrongWay==false && isInWrongWay==true)
 		{
 			wrongWayFinesNumber += 1;
 			
@@ -811,8 +810,8 @@ public class RacingSystem : MonoBehaviour
 		
 			if (carControl!=null)
 			{
-				foreach(GameObject pm in disableAtFinish){
-					pm.SetActiveRecursively(false);
+				foreach(GameObject obj in disableAtFinish){
+					obj.SetActiveRecursively(false);
 				}
 				raceFinished = true;
 				PlayerPrefsWrapper.SetString("RaceStatus", "RaceFinished");
@@ -839,8 +838,8 @@ public class RacingSystem : MonoBehaviour
 						GameObject go = aiCars[i];
 						go.SendMessage("AddToFinishList", SendMessageOptions.DontRequireReceiver);
 						
-						AI4EdyVehiclePhysics pys = go.GetComponent<AI4EdyVehiclePhysics>();
-						pys.applyInput = false;
+						AI4EdyVehiclePhysics carPhysics = go.GetComponent<AI4EdyVehiclePhysics>();
+						carPhysics.applyInput = false;
 						CarControl ctl = go.GetComponent<CarControl>();
 						if ( ctl ){
 							ctl.motorInput = 0.0f;
@@ -851,8 +850,8 @@ public class RacingSystem : MonoBehaviour
 					}
 					foreach ( PlayerInfo val in finishedCars ){
 						if ( val == null ) continue;
-						AI4EdyVehiclePhysics pys = val.obj.GetComponent<AI4EdyVehiclePhysics>();
-						pys.applyInput = false;
+						AI4EdyVehiclePhysics carPhysics = val.obj.GetComponent<AI4EdyVehiclePhysics>();
+						carPhysics.applyInput = false;
 						CarControl ctl = val.obj.GetComponent<CarControl>();
 						if ( ctl ){
 							ctl.motorInput = 0.0f;
@@ -920,9 +919,8 @@ public class RacingSystem : MonoBehaviour
 					if (achievementScore > 0)
 					{
 						int totalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
-						int resXP = achievementScore+totalXP;
 						
-						PlayerPrefsWrapper.SetInt("TotalXP", resXP);
+						PlayerPrefsWrapper.SetInt("TotalXP", achievementScore+totalXP);
 					}		
 				}
 				if (finalSpeedFinesCount == 0 
@@ -1126,8 +1124,8 @@ public class RacingSystem : MonoBehaviour
         // RacingLine, Right is RacingLine3, or index 0 if no spawn is known.
         for (int i = 0; i < aiCars.Count; i++)
         {
-            AI4EdyVehiclePhysics p = aiCars[i].GetComponent<AI4EdyVehiclePhysics>();
-            p.proRacingAI.Init(aiCars[i].rigidbody);
+            AI4EdyVehiclePhysics physics = aiCars[i].GetComponent<AI4EdyVehiclePhysics>();
+            physics.proRacingAI.Init(aiCars[i].rigidbody);
             lineIndex = 0;
             MySpawnPointIs mySpawn = aiCars[i].GetComponent<MySpawnPointIs>();
             if (mySpawn != null)
@@ -1135,18 +1133,18 @@ public class RacingSystem : MonoBehaviour
                 switch (mySpawn.spawn.GetComponent<OtherCarSpawner>().spawnAtLine)
                 {
                     case OtherCarSpawner.LineType.Left:
-                        lineIndex = p.proRacingAI.IndexOfRacingLine(line2);
+                        lineIndex = physics.proRacingAI.IndexOfRacingLine(line2);
                         break;
                     case OtherCarSpawner.LineType.Center:
-                        lineIndex = p.proRacingAI.IndexOfRacingLine(line);
+                        lineIndex = physics.proRacingAI.IndexOfRacingLine(line);
                         break;
                     case OtherCarSpawner.LineType.Right:
-                        lineIndex = p.proRacingAI.IndexOfRacingLine(line3);
+                        lineIndex = physics.proRacingAI.IndexOfRacingLine(line3);
                         break;
                 }
             }
 
-            p.proRacingAI.currentRacingLine = lineIndex;
+            physics.proRacingAI.currentRacingLine = lineIndex;
         }
     }
 	private int maxLapReached = 0;
@@ -1162,8 +1160,8 @@ public class RacingSystem : MonoBehaviour
 		{
 			// The number of lobby laps is read again each step online, so it follows the lobby
 			// setting.
-			foreach(GameObject pm in forwardCountingTo){
-				pm.SendMessage("ShowFinalLap", 2.0f);
+			foreach(GameObject target in forwardCountingTo){
+				target.SendMessage("ShowFinalLap", 2.0f);
 			}
 		}
 		if (mode==GameMode.Lap
@@ -1193,22 +1191,22 @@ public class RacingSystem : MonoBehaviour
 	/// finished.
 	/// </summary>
 	void eliminateLastCar(){
-		if ( temp == null ) temp = new List<CheckPointChecker>();
-		temp.Clear();
+		if ( rankedCheckers == null ) rankedCheckers = new List<CheckPointChecker>();
+		rankedCheckers.Clear();
 		foreach(GameObject go in aiCars ){
-			temp.Add( go.GetComponent<CheckPointChecker>() );
+			rankedCheckers.Add( go.GetComponent<CheckPointChecker>() );
 		}
-		temp.Add( carObject.GetComponent<CheckPointChecker>() );
+		rankedCheckers.Add( carObject.GetComponent<CheckPointChecker>() );
 		
-		for (int i=0; i<temp.Count-1; i++)
+		for (int i=0; i<rankedCheckers.Count-1; i++)
 		{
-			for (int j=i+1; j<temp.Count; j++)
+			for (int j=i+1; j<rankedCheckers.Count; j++)
 			{
-				if (temp[i].TotalTrackPercentage<temp[j].TotalTrackPercentage)
+				if (rankedCheckers[i].TotalTrackPercentage<rankedCheckers[j].TotalTrackPercentage)
 				{
-					CheckPointChecker checker = temp[i];
-					temp[i] = temp[j];
-					temp[j] = checker;
+					CheckPointChecker checker = rankedCheckers[i];
+					rankedCheckers[i] = rankedCheckers[j];
+					rankedCheckers[j] = checker;
 				}
 			}
 		}
@@ -1216,30 +1214,30 @@ public class RacingSystem : MonoBehaviour
 		// finishedCars is filled with one null per car so AddToFinishListFromLast can fill places
 		// from the back.
 		if ( finishedCars.Count == 0 ){
-			foreach(CheckPointChecker t in temp){
+			foreach(CheckPointChecker t in rankedCheckers){
 				finishedCars.Add(null);	
 			}
 		}
 		
-		int massIndex = temp.Count-1;
+		int rearIndex = rankedCheckers.Count-1;
 		// Stops at index 0, so the leader is never picked by this loop even if all others have
 		// finished.
-		while( massIndex > 0 ){
-			if ( IsPlayerFinish(temp[massIndex].gameObject) == false  ){
+		while( rearIndex > 0 ){
+			if ( IsPlayerFinish(rankedCheckers[rearIndex].gameObject) == false  ){
 				break;
 			}
-			massIndex--;
+			rearIndex--;
 		}
 		
-		if ( massIndex >= 0 ){
-			Eliminate(temp[massIndex].gameObject);
-			temp.RemoveAt(massIndex);
+		if ( rearIndex >= 0 ){
+			Eliminate(rankedCheckers[rearIndex].gameObject);
+			rankedCheckers.RemoveAt(rearIndex);
 		}
 		
 		// When only one car is left after the removal, it is the winner and is put out as well to
 		// end the race.
-		if ( temp.Count == 1 && massIndex != 0 ){
-			Eliminate(temp[0].gameObject);
+		if ( rankedCheckers.Count == 1 && rearIndex != 0 ){
+			Eliminate(rankedCheckers[0].gameObject);
 		}
 	}
 	
@@ -1370,10 +1368,10 @@ public class RacingSystem : MonoBehaviour
         {
             GameObject car = list[i];
 
-            CarVisuals ui = car.GetComponent<CarVisuals>();
-            if (ui)
+            CarVisuals visuals = car.GetComponent<CarVisuals>();
+            if (visuals)
             {
-                ui.enabled = state;
+                visuals.enabled = state;
             }
 
             CarCameras cameras = car.GetComponent<CarCameras>();
@@ -1430,10 +1428,10 @@ public class RacingSystem : MonoBehaviour
                 avoid.enabled = state;
             }
 
-            KeepCarAroundMainPlayer main = car.GetComponent<KeepCarAroundMainPlayer>();
-            if (main)
+            KeepCarAroundMainPlayer keepAround = car.GetComponent<KeepCarAroundMainPlayer>();
+            if (keepAround)
             {
-                main.enabled = state;
+                keepAround.enabled = state;
             }
 
             CarSpeedFines fin = car.GetComponent<CarSpeedFines>();
@@ -1497,8 +1495,8 @@ public class RacingSystem : MonoBehaviour
     void ToggleOptimize()
     {
         bool state = !carObject.GetComponent<CarVisuals>().enabled;
-        GameObject o = GameObject.Find("optimizeButton");
-        o.transform.GetChild(0).gameObject.active = state;
+        GameObject optimizeButton = GameObject.Find("optimizeButton");
+        optimizeButton.transform.GetChild(0).gameObject.active = state;
         EnableBehaviors(state);
     }
 

@@ -126,12 +126,12 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	
 	
-	private bool someLeftBool = false ;
-	private bool someRightBool = false ;
-	private bool someForwardBool = false ;
-	private bool someReverseBool = false ;
-	private bool someHandbrakeBool = false ;
-	private bool someBoostBool = false ;
+	private bool leftHeld = false ;
+	private bool rightHeld = false ;
+	private bool forwardHeld = false ;
+	private bool reverseHeld = false ;
+	private bool handbrakeHeld = false ;
+	private bool boostHeld = false ;
 	
 	public float keyBoardSteeringSensitivity = 1 ;
 	
@@ -162,8 +162,8 @@ public class RelayGUIInput : MonoBehaviour {
 	{
 		if (Manager.Instance != null && !Manager.Instance.Release) Debug.Log ("update controls....");
 		
-		string flag = PlayerPrefsWrapper.GetString("ControlFlip", "false");
-		if (flag == "true")
+		string controlFlipSetting = PlayerPrefsWrapper.GetString("ControlFlip", "false");
+		if (controlFlipSetting == "true")
 		{
 			controlFlip = true;
 		}
@@ -172,8 +172,8 @@ public class RelayGUIInput : MonoBehaviour {
 			controlFlip = false;
 		}
 		
-		string aFlag = PlayerPrefsWrapper.GetString("AutoAccelerate", "false");
-		if (aFlag == "true")
+		string autoAccelerateSetting = PlayerPrefsWrapper.GetString("AutoAccelerate", "false");
+		if (autoAccelerateSetting == "true")
 		{
 			autoAccelerate = true;
 		}
@@ -656,39 +656,39 @@ public class RelayGUIInput : MonoBehaviour {
 		reverseValue = 0 ;
 		handbrakeValue = 0 ;
 		
-		someLeftBool = false ;
-		someRightBool = false ;
-		someForwardBool = false ;
-		someReverseBool = false ;
-		someHandbrakeBool = false ;
-		someBoostBool = false ;
+		leftHeld = false ;
+		rightHeld = false ;
+		forwardHeld = false ;
+		reverseHeld = false ;
+		handbrakeHeld = false ;
+		boostHeld = false ;
 		
 		
 	}
 	
 	void getKeyboardInput()
 	{
-		if (!someLeftBool && !someRightBool)
+		if (!leftHeld && !rightHeld)
 		{
 			steerValue = Mathf.Clamp(Input.GetAxis("Horizontal"), -1f, 1f);
 		}
 		
 		// Keyboard input only writes a value when no button, slider or stick has claimed it
-		// through the some*Bool flags. This stops the keyboard from overwriting touch input each
+		// through the *Held flags. This stops the keyboard from overwriting touch input each
 		// frame.
-		if (!someForwardBool && !someBoostBool && !m_autoAccelerate)
+		if (!forwardHeld && !boostHeld && !m_autoAccelerate)
 		{
 			forwardValue = Mathf.Clamp(Input.GetAxis("Vertical") , 0, 1);	
 		}
 		
-		if (!someReverseBool)
+		if (!reverseHeld)
 		{
 			// The negative half of the Vertical axis is flipped to a positive reverse amount. For
 			// example, -0.7 becomes 0.7 and +0.7 becomes 0.
 			reverseValue = (-1 * Mathf.Clamp(Input.GetAxis("Vertical") , -1, 0));	
 		}
 		
-		if (!someHandbrakeBool)
+		if (!handbrakeHeld)
 		{
 			handbrakeValue = Mathf.Clamp(Input.GetAxis("Jump") , 0 , 1);	
 		}
@@ -734,21 +734,21 @@ public class RelayGUIInput : MonoBehaviour {
 		Vector3 curAcceleration = new Vector3(accelerationSnapshot.x, Input.acceleration.y, Input.acceleration.z);
 		filteredVector = lowPassFilter (curAcceleration, 0.5f);
 
-		if (!someLeftBool && !someRightBool )
+		if (!leftHeld && !rightHeld )
 		{
 			// Tilt is doubled before sensitivity is applied. With sensitivity 1, a tilt of 0.3
 			// gives a steer of 0.6, and any tilt of 0.5 or more clamps to full lock.
-			steerValue = Mathf.Clamp(((float)filteredVector.x) * (accelerometerSensitivity * 2), -1f , 1f);
+			steerValue = Mathf.Clamp(filteredVector.x * (accelerometerSensitivity * 2), -1f , 1f);
 		}
 		
 	}
 	
 	void DoGetDeviceRoll() {
 		
-		Vector3 easo = Input.acceleration;
+		Vector3 acceleration = Input.acceleration;
 		
-		float uX = easo.x, 
-		      uY = easo.y ,
+		float uX = acceleration.x, 
+		      uY = acceleration.y ,
 			roll = 0.0f, 
 			maxAngle = 45 ,
 			smooth = 1;
@@ -857,7 +857,7 @@ public class RelayGUIInput : MonoBehaviour {
 
 		filteredVector = lowPassFilter (nguiSteering.position, 0.1f);
 		
-		if (!someLeftBool && !someRightBool )
+		if (!leftHeld && !rightHeld )
 		{
 			steerValue = Mathf.Clamp(filteredVector.x, -1f, 1f);
 		}
@@ -1053,11 +1053,11 @@ public class RelayGUIInput : MonoBehaviour {
 	{
 		if (aValue > 0)
 		{
-            someForwardBool = true;
+            forwardHeld = true;
 		}
 		else
 		{
-			someForwardBool = false;
+			forwardHeld = false;
 		}
 		
 		forwardValue = aValue;
@@ -1066,7 +1066,7 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	public void doAccelerate(bool flag)
 	{
-		someForwardBool = flag;
+		forwardHeld = flag;
 		
 		if (flag == true)
 		{
@@ -1096,11 +1096,11 @@ public class RelayGUIInput : MonoBehaviour {
 		
 		if (aValue > 0)
 		{
-			someReverseBool = true;
+			reverseHeld = true;
 		}
 		else
 		{
-			someReverseBool = false;
+			reverseHeld = false;
 		}
 		
 		reverseValue = aValue;
@@ -1120,7 +1120,7 @@ public class RelayGUIInput : MonoBehaviour {
 			m_autoAccelerate = autoAccelerate;
 		}
 		
-		someReverseBool = flag;
+		reverseHeld = flag;
 		
 		if (flag == true)
 		{
@@ -1136,7 +1136,7 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	public void doTurnLeft(bool flag)
 	{
-		someLeftBool = flag;
+		leftHeld = flag;
 		
 		if (flag == true)
 		{
@@ -1152,18 +1152,18 @@ public class RelayGUIInput : MonoBehaviour {
 	{
 		if (aValue > 0)
 		{
-			someLeftBool = false;
-			someRightBool = true;
+			leftHeld = false;
+			rightHeld = true;
 		}
 		else if (aValue < 0)
 		{
-			someRightBool = false;
-			someLeftBool = true;
+			rightHeld = false;
+			leftHeld = true;
 		}
 		else
 		{
-			someRightBool = false;
-			someLeftBool = false;
+			rightHeld = false;
+			leftHeld = false;
 		}
 		
 		steerValue = aValue;
@@ -1171,7 +1171,7 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	public void doTurnRight(bool flag)
 	{
-		someRightBool = flag;
+		rightHeld = flag;
 		
 		if (flag == true)
 		{
@@ -1193,16 +1193,16 @@ public class RelayGUIInput : MonoBehaviour {
 		
 		if (curSteer < 0)
 		{
-			someLeftBool = true;
+			leftHeld = true;
 		}
 		else if (curSteer > 0)
 		{
-			someRightBool = true;
+			rightHeld = true;
 		}
 		else
 		{
-			someLeftBool = false;
-			someRightBool = false;
+			leftHeld = false;
+			rightHeld = false;
 		}
 				
 		steerValue = curSteer;
@@ -1227,7 +1227,7 @@ public class RelayGUIInput : MonoBehaviour {
 			m_autoAccelerate = autoAccelerate;
 		}
 		
-		someHandbrakeBool = flag;
+		handbrakeHeld = flag;
 		
 		if (flag == true)
 		{
@@ -1241,7 +1241,7 @@ public class RelayGUIInput : MonoBehaviour {
 	
 	public void doBoost(bool flag)
 	{
-		someBoostBool = flag;
+		boostHeld = flag;
 		
 		// The message is optional, so a car without an applyBoost receiver is ignored.
 		// currentCarObject must already be set.

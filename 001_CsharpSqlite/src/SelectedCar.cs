@@ -93,9 +93,9 @@ public class SelectedCar : MonoBehaviour {
 			// relay racingHUD to new one 
 			GameObject racingHud = GameObject.Find("racingHUD"); 
 			if(racingHud){
-				RacingHUD systemScript = racingHud.GetComponent<RacingHUD>();
-				if(systemScript){
-					systemScript.Car = car ;
+				RacingHUD hud = racingHud.GetComponent<RacingHUD>();
+				if(hud){
+					hud.Car = car ;
 				} 
 			}
 			foreach(RpmPointer rpm in FindObjectsOfType(typeof(RpmPointer)) as RpmPointer[]) rpm.Car = car ;

@@ -213,9 +213,9 @@ public class SelectedCar2 : MonoBehaviour {
 		GameObject cars = GameObject.Find("cars");
 		{
 			car.transform.parent = cars.transform ;
-			UIPanel cp = car.GetComponent<UIPanel>();
+			UIPanel panel = car.GetComponent<UIPanel>();
 			// The car's UIPanel is removed once it is parented under "cars".
-			if (cp){Destroy(cp );}
+			if (panel){Destroy(panel );}
 			
 			
 			
@@ -300,10 +300,10 @@ public class SelectedCar2 : MonoBehaviour {
 		}
 		
 		
-		PreventCarSpawnWhenIdle prevencarSpawnWhenIdle = car.GetComponent<PreventCarSpawnWhenIdle>();
-		if(prevencarSpawnWhenIdle==null)
+		PreventCarSpawnWhenIdle preventCarSpawnWhenIdle = car.GetComponent<PreventCarSpawnWhenIdle>();
+		if(preventCarSpawnWhenIdle==null)
 		{
-			prevencarSpawnWhenIdle = car.AddComponent<PreventCarSpawnWhenIdle>();	
+			preventCarSpawnWhenIdle = car.AddComponent<PreventCarSpawnWhenIdle>();	
 		}
 		
 		GameObject racingHud = GameObject.Find("racingHUD"); 

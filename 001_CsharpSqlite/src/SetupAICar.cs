@@ -18,8 +18,8 @@ public class SetupAICar : MonoBehaviour
 		// Marks the car's "Label" child as AI; the child must carry a UILabel.
 		Transform child = transform.FindChild ("Label");
 		if (child != null) {
-						UILabel g = child.gameObject.GetComponent<UILabel>();
-						g.text = "AI";
+						UILabel label = child.gameObject.GetComponent<UILabel>();
+						label.text = "AI";
 				}
 
 	}

@@ -22,8 +22,7 @@ public class SpawnCamelCar : MonoBehaviour {
 		myOtherCar.transform.parent = cars.transform;
 		AI4EdyVehiclePhysics vPhysic = (myOtherCar.GetComponent<AI4EdyVehiclePhysics>());
 		
-		int index = vPhysic.proRacingAI.IndexOfRacingLine ( this.racingLine ) ;
-		vPhysic.proRacingAI.currentRacingLine = index;
+		vPhysic.proRacingAI.currentRacingLine = vPhysic.proRacingAI.IndexOfRacingLine ( this.racingLine ) ;
 		vPhysic.proRacingAI.commonParameters.respawn.respawnOnStuck = true;
 		vPhysic.proRacingAI.commonParameters.respawn.respawnOutOfLimits = true;
 		vPhysic.proRacingAI.commonParameters.respawn.respawnOnWrongWay = false;
@@ -34,7 +33,7 @@ public class SpawnCamelCar : MonoBehaviour {
 		vPhysic.applyInput = true;
 		
 		// add attached scripts  
-		OtherCarSpawner othercarSawner = GetComponent<OtherCarSpawner>();		
+		OtherCarSpawner otherCarSpawner = GetComponent<OtherCarSpawner>();		
 		
 		KeepCarAroundMainPlayer keepCarAround = myOtherCar.GetComponent<KeepCarAroundMainPlayer>();
 		if(keepCarAround == null)
@@ -43,7 +42,7 @@ public class SpawnCamelCar : MonoBehaviour {
 		}
 		// The spawner on this object must already hold the player car, whose CheckPointChecker
 		// paces the rival.
-		keepCarAround.playerCheckeer = othercarSawner.car.GetComponent<CheckPointChecker>();
+		keepCarAround.playerCheckeer = otherCarSpawner.car.GetComponent<CheckPointChecker>();
 		keepCarAround.speedUpFactor = 2	 ;
 		keepCarAround.speedDownFactor = 2;
 		

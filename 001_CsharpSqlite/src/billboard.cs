@@ -18,9 +18,9 @@ public class billboard : MonoBehaviour
 		SetCamera (cameraString);
 	}
 	
-	public void SetCamera (string c)
+	public void SetCamera (string cameraName)
 	{
-		mainCamera = GameObject.Find (c);
+		mainCamera = GameObject.Find (cameraName);
 		
 		// A static object can't be rotated at runtime, so the flag is cleared.
 		if (gameObject.isStatic) {

@@ -49,25 +49,25 @@ public class soundFirworksControl : MonoBehaviour
     {
         // Any nonzero value shows the fireworks, sounds and hi-score objects and hides the
         // low-score ones; a value of 0 does the reverse.
-        bool hidden = m_controlValue != 0;
+        bool shown = m_controlValue != 0;
   
         foreach (AnimatedTextureUV o in fireworks)
         {
-            o.gameObject.SetActiveRecursively(hidden);
+            o.gameObject.SetActiveRecursively(shown);
             // Setting index to -1 restarts each firework animation whenever the value changes.
             o.index = -1;
         }
         
         foreach(GameObject go in sounds)
         {
-            go.audio.enabled = hidden;
+            go.audio.enabled = shown;
         }
         
         foreach (GameObject go in lowScoreObject)
         {
-            go.SetActiveRecursively(!hidden);
+            go.SetActiveRecursively(!shown);
 
-            if (!hidden)
+            if (!shown)
             {
                 AnimatedTextureUV animTexUV = go.GetComponent<AnimatedTextureUV>();
                 if (animTexUV) animTexUV.index = -1;
@@ -76,8 +76,8 @@ public class soundFirworksControl : MonoBehaviour
         
         foreach (GameObject go in hiScoreObject)
         {
-            go.SetActiveRecursively(hidden);
-            if (hidden)
+            go.SetActiveRecursively(shown);
+            if (shown)
             {
                 AnimatedTextureUV animTexUV = go.GetComponent<AnimatedTextureUV>();
 
