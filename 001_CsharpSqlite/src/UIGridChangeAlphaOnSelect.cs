@@ -23,15 +23,15 @@ public class UIGridChangeAlphaOnSelect : MonoBehaviour
 		// changes, so tints are kept.
 		GameObject tar = target ? target : gameObject;
 		UISprite[] allSprites = tar.GetComponentsInChildren<UISprite>();
-		foreach( UISprite s in allSprites )
+		foreach( UISprite sprite in allSprites )
 		{
-			s.color = new Color( s.color.r, s.color.g, s.color.b, selectedAlpha );
+			sprite.color = new Color( sprite.color.r, sprite.color.g, sprite.color.b, selectedAlpha );
 		}
 
 		UILabel[] allLabels = tar.GetComponentsInChildren<UILabel>();
-		foreach( UILabel s in allLabels )
+		foreach( UILabel label in allLabels )
 		{
-			s.color = new Color( s.color.r, s.color.g, s.color.b, selectedAlpha );
+			label.color = new Color( label.color.r, label.color.g, label.color.b, selectedAlpha );
 		}
 
 	}
@@ -43,15 +43,15 @@ public class UIGridChangeAlphaOnSelect : MonoBehaviour
 		enabled = false;
 		GameObject tar = target ? target : gameObject;
 		UISprite[] allSprites = tar.GetComponentsInChildren<UISprite>();
-		foreach( UISprite s in allSprites )
+		foreach( UISprite sprite in allSprites )
 		{
-			s.color = new Color( s.color.r, s.color.g, s.color.b, unselectedAlpha );
+			sprite.color = new Color( sprite.color.r, sprite.color.g, sprite.color.b, unselectedAlpha );
 		}
 
 		UILabel[] allLabels = tar.GetComponentsInChildren<UILabel>();
-		foreach( UILabel s in allLabels )
+		foreach( UILabel label in allLabels )
 		{
-			s.color = new Color( s.color.r, s.color.g, s.color.b, unselectedAlpha );
+			label.color = new Color( label.color.r, label.color.g, label.color.b, unselectedAlpha );
 		}
 	}
 

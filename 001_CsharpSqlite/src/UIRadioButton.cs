@@ -116,13 +116,13 @@ public class UIRadioButton : MonoBehaviour
         }
 
 
-        Transform Background = transform.FindChild("Background");
-        if (Background)
+        Transform background = transform.FindChild("Background");
+        if (background)
         {
-            UISlicedSprite color = Background.gameObject.GetComponent<UISlicedSprite>();
-            if (color)
+            UISlicedSprite sprite = background.gameObject.GetComponent<UISlicedSprite>();
+            if (sprite)
             {
-                color.color = activeColor;
+                sprite.color = activeColor;
             }
         }
 
@@ -150,13 +150,13 @@ public class UIRadioButton : MonoBehaviour
         foreach (GameObject com in forwardDeActivate)
             com.SendMessage("DeActivate", gameObject, SendMessageOptions.DontRequireReceiver);
 
-        Transform Background = transform.FindChild("Background");
-        if (Background)
+        Transform background = transform.FindChild("Background");
+        if (background)
         {
-            UISlicedSprite color = Background.gameObject.GetComponent<UISlicedSprite>();
-            if (color)
+            UISlicedSprite sprite = background.gameObject.GetComponent<UISlicedSprite>();
+            if (sprite)
             {
-                color.color = orginalColor;
+                sprite.color = orginalColor;
             }
         }
         isActive = false;

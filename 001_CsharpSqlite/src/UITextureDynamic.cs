@@ -104,9 +104,9 @@ public class UITextureDynamic : MonoBehaviour
 
 		texture.color = color;
 		
-		string tmp = theme + "/" + resolution + "/" + file;
+		string resourcePath = theme + "/" + resolution + "/" + file;
 		if(localize)
-			tmp = theme + "/" + resolution + "/" + file + "_" + Language.CurrentLanguage();
+			resourcePath = theme + "/" + resolution + "/" + file + "_" + Language.CurrentLanguage();
 		if(isVideo)
 		{
 			texture.material = renderer.sharedMaterial;
@@ -122,9 +122,9 @@ public class UITextureDynamic : MonoBehaviour
 		}
 		else
 		{
-			Texture2D _texture = (Texture2D)Resources.Load(tmp, typeof(Texture2D));
+			Texture2D loadedTexture = (Texture2D)Resources.Load(resourcePath, typeof(Texture2D));
 			// A missing resource leaves the previous material and texture untouched.
-			if(_texture != null)
+			if(loadedTexture != null)
 			{
 	 			if (sharedMaterials.ContainsKey(file) && sharedMaterials[file] != null)
 	            {
@@ -136,7 +136,7 @@ public class UITextureDynamic : MonoBehaviour
 	                texture.material = sharedMaterials[file];
 	            }
 				
-	            texture.material.mainTexture = _texture;
+	            texture.material.mainTexture = loadedTexture;
 				
 			}
 		}

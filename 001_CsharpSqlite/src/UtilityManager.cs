@@ -449,18 +449,18 @@ public class UtilityManager : MonoBehaviour
 	/// </param>
 	public void OnGameClicked(string index)
 	{
-		ParentalLock p = FindObjectOfType(typeof(ParentalLock)) as ParentalLock;
+		ParentalLock parentalLock = FindObjectOfType(typeof(ParentalLock)) as ParentalLock;
 
-		if(p==null)
+		if(parentalLock==null)
 		{
-			GameObject o = Resources.Load<GameObject>("ParentalLock");
-			GameObject x = (GameObject)Instantiate( o );
-			p = x.GetComponent<ParentalLock>();
+			GameObject lockPrefab = Resources.Load<GameObject>("ParentalLock");
+			GameObject lockObject = (GameObject)Instantiate( lockPrefab );
+			parentalLock = lockObject.GetComponent<ParentalLock>();
 		}
 		
 		// The lock calls back using this id, so the row index must stay at the end after the
 		// underscore.
-		p.openLockScreenWithID( "OnSuccessGameClicked_" +  index );
+		parentalLock.openLockScreenWithID( "OnSuccessGameClicked_" +  index );
 		
 		// disable colliders
 		Collider[] colliders = (Collider[])FindObjectsOfType(typeof(Collider));

@@ -43,8 +43,8 @@ public class telvabex_arena_nextButton : MonoBehaviour
 						{
 							// Clamped to the last child, so at the end tar equals the current
 							// selection and the else branch runs.
-							int newCount = Mathf.Min( i + 1, arenaGrids.transform.childCount - 1 );
-							GameObject tar = arenaGrids.transform.GetChild( newCount ).gameObject;
+							int nextIndex = Mathf.Min( i + 1, arenaGrids.transform.childCount - 1 );
+							GameObject tar = arenaGrids.transform.GetChild( nextIndex ).gameObject;
 							
 							if( tar != gridSelect.Selected )
 							{

@@ -21,10 +21,9 @@ public class telvabex_changeAIPlayerButton : MonoBehaviour
 		{
 			bool hadVal = false;
 			int val = PlayerPrefsWrapper.GetInt( "gameAIPlayers", 0 );
-			int n = val;
 			foreach( int s in aiPlayers )
 			{
-				if( s == n )
+				if( s == val )
 				{
 					hadVal = true;
 					break;

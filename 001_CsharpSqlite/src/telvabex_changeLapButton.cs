@@ -20,10 +20,9 @@ public class telvabex_changeLapButton : MonoBehaviour
 		{
 			bool hadVal = false;
 			int val = PlayerPrefsWrapper.GetInt( "LapNumber", 1 );
-			int n = val;
 			foreach( int s in times )
 			{
-				if( s == n )
+				if( s == val )
 				{
 					hadVal = true;
 					break;

@@ -10,14 +10,13 @@ public class telvabex_mainMenu_init : MonoBehaviour
 		Time.timeScale = 1;
 		
 		
-		string val = PlayerPrefsWrapper.GetString( "CurrentLanguage", "English" );
+		string language = PlayerPrefsWrapper.GetString( "CurrentLanguage", "English" );
 		
 		//set language
-		LanguageCode lang = Language.NameToCode( val );
-		Language.SwitchLanguage( lang );
+		Language.SwitchLanguage( Language.NameToCode( language ) );
 		
 		//refresh to language
-		Debug.Log( "telvabex_mainMenu_init : you select language " + val );
+		Debug.Log( "telvabex_mainMenu_init : you select language " + language );
 		
 		// Refreshes every object that has a UILocalize2 so its text matches the language just
 		// switched to.
