@@ -161,8 +161,8 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		}
 
 		string levelScoreKey = Application.loadedLevelName + "_Score";
-        int hs = PlayerPrefsWrapper.GetInt(levelScoreKey, 0);
-        highScoreLabel.text = "Highest Score: " + hs;
+        int highScore = PlayerPrefsWrapper.GetInt(levelScoreKey, 0);
+        highScoreLabel.text = "Highest Score: " + highScore;
 		rankObject.gameObject.SetActiveRecursively(true);
 		
 		smLookAt = GameObject.Find("MainCamera").GetComponent<LookAtTheTarget>();
@@ -190,8 +190,8 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		{
 		    gameOverWindow.SetActiveRecursively(false);
 		}
-		int bestTime = PlayerPrefsWrapper.GetInt(Application.loadedLevelName + "_Score", 0);
-		highScoreLabel.text = "Highest Score: " + bestTime;
+		int highScore = PlayerPrefsWrapper.GetInt(Application.loadedLevelName + "_Score", 0);
+		highScoreLabel.text = "Highest Score: " + highScore;
 		highScoreLabel.gameObject.SetActiveRecursively(false);
 		
 		// Seconds are not zero-padded, so 65 seconds shows as 1:5:0.
@@ -457,7 +457,7 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 	}
 
 	[RPC]
-	IEnumerator lookAtCurrentCone(string cn)
+	IEnumerator lookAtCurrentCone(string coneName)
 	{
 		// The short wait gives a client time to receive the network-instantiated cone before
 		// searching for it.
@@ -505,13 +505,12 @@ public class InitializeMultiplayerTimeTrialMode : MonoBehaviour {
 		if(isGameOver)
 		   return;
 		   
-		float t = Time.time;
-		float d = (t - lastTime);
+		float timeDiff = Time.time - lastTime;
 		totalTime = Time.time - startTime;
 		
 		// Counts whole seconds only; any fraction above one second is dropped because lastTime is
 		// reset to the current time rather than advanced by one.
-		if(d >= 1.0f)
+		if(timeDiff >= 1.0f)
 		{
 			timeLeft--;
 			lastTime = Time.time;

@@ -52,7 +52,7 @@ public class InitializeSystem : MonoBehaviour {
 		Transform pathScriptChild = pathGameObj.transform.FindChild("carPathScroringObj");
 		GameObject pathScriptObject = pathScriptChild != null ? pathScriptChild.gameObject : null;
 		if(pathScriptObject != null) {
-			pfPathScript = (playerFollowPath)pathScriptObject.GetComponent<playerFollowPath>();
+			pfPathScript = pathScriptObject.GetComponent<playerFollowPath>();
 			pathScriptObject.SetActiveRecursively(true);
 		}else{
 			 if(Manager.Instance != null && !Manager.Instance.Release) {
@@ -72,7 +72,7 @@ public class InitializeSystem : MonoBehaviour {
 		// found it is still null here.
 		for(int i = 0; i < pfPathScript.paths.Length; i++){
 			if(pfPathScript.paths[i].name == pathName){
-				pathToLoad = (GameObject)pfPathScript.paths[i];
+				pathToLoad = pfPathScript.paths[i];
 				break;
 			}	
 		}
@@ -81,7 +81,7 @@ public class InitializeSystem : MonoBehaviour {
 			foreach( Transform child in pathToLoad.transform )
 			{
 				if(child.gameObject.GetComponent<wayPointsPath>() !=null){
-					pathComponent = (GameObject)child.gameObject;
+					pathComponent = child.gameObject;
 					break;
 				}
 			}
@@ -282,7 +282,7 @@ public class InitializeSystem : MonoBehaviour {
 			}
 			// Only a strictly higher score is saved; a tie keeps the old one.
 			if(prevScore < score.x) {
-				PlayerPrefsWrapper.SetFloat(scoreId, (float)score.x);
+				PlayerPrefsWrapper.SetFloat(scoreId, score.x);
 			}
 		}
 		
@@ -408,7 +408,7 @@ public class InitializeSystem : MonoBehaviour {
 		foreach( Transform child in parent.transform )
 		{
 			if(child.gameObject.name == childName){
-				returnObject = (GameObject)child.gameObject;
+				returnObject = child.gameObject;
 				break;
 			}	
 		}
@@ -422,7 +422,7 @@ public class InitializeSystem : MonoBehaviour {
 		foreach( Transform child in pathObject.transform )
 		{
 			if(child.gameObject.name == "StartMarker"){
-				markerObject = (GameObject)child.gameObject;
+				markerObject = child.gameObject;
 				break;
 				
 			}	

@@ -159,7 +159,7 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		// previous value.
 		for(int i = 0; i < conePrefab.Length; i++) {
 			if(conePrefab[i].name == "Cone" + currentDifficulty){
-				currentConeIndex = (int)i;
+				currentConeIndex = i;
 				
 				if(Manager.Instance != null && !Manager.Instance.Release) {
 					Debug.Log("current diff: " + "Cone" + currentDifficulty);
@@ -177,11 +177,11 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		totalTime = 0;
 		// Minutes, seconds and hundredths, e.g. 75.42 gives 1:15:42; parts are not zero-padded, so
 		// 65.05 shows 1:5:5.
-		int tmin = (int)totalTime / 60;
-		int tsec = (int)totalTime % 60;
-		int tmil = (int)(totalTime * 100) % 100;
+		int minutes = (int)totalTime / 60;
+		int seconds = (int)totalTime % 60;
+		int hundredths = (int)(totalTime * 100) % 100;
 		
-		totalTimeLabel.text = "Total time: " + tmin + ":" + tsec + ":" + tmil;
+		totalTimeLabel.text = "Total time: " + minutes + ":" + seconds + ":" + hundredths;
 		totalTimeLabel.gameObject.SetActiveRecursively(false);
 		
 		gameOverLabel.text = "TIME UP!!!";
@@ -199,7 +199,7 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		foreach( Transform child in pathObject.transform )
 		{
 			if(child.gameObject.name == "StartMarker"){
-				markerObject = (GameObject)child.gameObject;
+				markerObject = child.gameObject;
 				break;
 				
 			}	
@@ -249,9 +249,7 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		if(isGameOver)
 			return;
 			
-		float time = Time.time;
-		
-		float timeDiff = time - lastTime;
+		float timeDiff = Time.time - lastTime;
 		totalTime = Time.time - startTime;
 		
 		// One second is taken off per tick of at least a second; the leftover past the full second
@@ -292,8 +290,7 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		ScoreManager scoreManager = (ScoreManager)FindObjectOfType(typeof(ScoreManager));
 		if (scoreManager)
 		{
-			string levelID = id;
-    		scoreManager.PushLevel(new ScoreManager.Level(levelID, "", count, 0));
+    		scoreManager.PushLevel(new ScoreManager.Level(id, "", count, 0));
 		}
 		
 		highScoreLabel.text = "Highest Score: " + oldScore;
@@ -309,11 +306,11 @@ public class InitializeTimeTrialMode : MonoBehaviour {
 		countLabel.gameObject.SetActiveRecursively(false);
 		gameOverCountLabel.gameObject.SetActiveRecursively(true);
 		
-		int tmin = (int)totalTime / 60;
-		int tsec = (int)totalTime % 60;
-		int tmil = (int)(totalTime * 100) % 100;
+		int minutes = (int)totalTime / 60;
+		int seconds = (int)totalTime % 60;
+		int hundredths = (int)(totalTime * 100) % 100;
 		
-		totalTimeLabel.text = "Total time: " + tmin + ":" + tsec + ":" + tmil;
+		totalTimeLabel.text = "Total time: " + minutes + ":" + seconds + ":" + hundredths;
 		totalTimeLabel.gameObject.SetActiveRecursively(true);
 			continueButton.gameObject.SetActiveRecursively(true);
 		

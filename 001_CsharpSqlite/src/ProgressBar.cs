@@ -43,11 +43,11 @@ public class ProgressBar : MonoBehaviour {
 			
 			foregroundDirection = foreground.right;
 		}
-		Vector3 pos = foreground.localScale;
+		Vector3 scale = foreground.localScale;
 		// Progress is read as a percentage: 50 gives half the original x scale. Values outside 0
 		// to 100 are not clamped.
-		pos.x = orginalForegroundScale.x * progress * 0.01f;
-		foreground.localScale = pos;
+		scale.x = orginalForegroundScale.x * progress * 0.01f;
+		foreground.localScale = scale;
 	}
 	
 }

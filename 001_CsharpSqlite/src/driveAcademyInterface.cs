@@ -262,39 +262,39 @@ public class driveAcademyInterface : MonoBehaviour {
 	/// lookups and the mFixArabic lines need both label objects to be found.
 	/// </summary>
 	public void initUIControllers(){
-        UILabel[] textlist = FindObjectsOfType(typeof(UILabel)) as UILabel[];
+        UILabel[] labels = FindObjectsOfType(typeof(UILabel)) as UILabel[];
 
 		if(speedLabel == null){
-            foreach(UILabel drawLine in textlist){
-				if(drawLine.name == "Label( DesiredSpeed)"){
-                    speedLabel = drawLine as UILabel;
+            foreach(UILabel label in labels){
+				if(label.name == "Label( DesiredSpeed)"){
+                    speedLabel = label;
 					break;
 				}
 			}
 		}
 
 		if(timeLabel == null){
-            foreach(UILabel drawLine in textlist){
-				if(drawLine.name == "Label( DesiredTime)"){
-                    timeLabel = drawLine as UILabel;
+            foreach(UILabel label in labels){
+				if(label.name == "Label( DesiredTime)"){
+                    timeLabel = label;
 					break;
 				}
 			}
 		}
 		
 		if(finesMoneyLabel == null){
-            foreach(UILabel drawLine in textlist){
-				if(drawLine.name == "label(Cash)"){
-                    finesMoneyLabel = drawLine as UILabel;
+            foreach(UILabel label in labels){
+				if(label.name == "label(Cash)"){
+                    finesMoneyLabel = label;
 					break;
 				}
 			}
 		}
 
 		if(blackPointsLabel == null){
-            foreach(UILabel drawLine in textlist){
-				if(drawLine.name == "label(BP)"){
-                    blackPointsLabel = drawLine as UILabel;
+            foreach(UILabel label in labels){
+				if(label.name == "label(BP)"){
+                    blackPointsLabel = label;
 					break;
 				}
 			}
@@ -302,11 +302,11 @@ public class driveAcademyInterface : MonoBehaviour {
 
         if (levelLabel == null)
         {
-            foreach (UILabel drawLine in textlist)
+            foreach (UILabel label in labels)
             {
-                if (drawLine.name == "label(Level)")
+                if (label.name == "label(Level)")
                 {
-                    levelLabel = drawLine as UILabel;
+                    levelLabel = label;
                     break;
                 }
             }
@@ -330,10 +330,10 @@ public class driveAcademyInterface : MonoBehaviour {
         }
 
         if(carmainObject == null){
-            CarMain[] textlist2 = FindObjectsOfType(typeof(CarMain)) as CarMain[];
-            foreach(CarMain drawLine in textlist2){
-                if(drawLine.name == "MAIN"){
-                    carmainObject = drawLine as CarMain;
+            CarMain[] cars = FindObjectsOfType(typeof(CarMain)) as CarMain[];
+            foreach(CarMain car in cars){
+                if(car.name == "MAIN"){
+                    carmainObject = car;
                     break;
                 }
             }
@@ -377,19 +377,19 @@ public class driveAcademyInterface : MonoBehaviour {
 	}
 
 	void Update () {
-		int InitVal = 0;
+		int nextValue = 0;
 		string targetLabel = string.Empty;
 
         if (finesMoneyLabel != null)
         {
             // Counting runs off lastFineVal rather than the label text, because the label gets a
             // "- " prefix that int.Parse would reject.
-            InitVal = intGoToInt(int.Parse(lastFineVal), finesMoney);
-            targetLabel = InitVal.ToString();
+            nextValue = intGoToInt(int.Parse(lastFineVal), finesMoney);
+            targetLabel = nextValue.ToString();
             if (targetLabel != lastFineVal)
             {
                 lastFineVal = targetLabel;
-                if (InitVal == 0)
+                if (nextValue == 0)
                 {
                     finesMoneyLabel.text = lastFineVal;
                 }
@@ -407,8 +407,8 @@ public class driveAcademyInterface : MonoBehaviour {
 		
 		if(blackPointsLabel != null){
 			// Reads back the label text, so it must start as an integer string.
-			InitVal = intGoToInt(int.Parse(blackPointsLabel.text), blackPoints);
-			targetLabel = InitVal.ToString();
+			nextValue = intGoToInt(int.Parse(blackPointsLabel.text), blackPoints);
+			targetLabel = nextValue.ToString();
 			if(targetLabel != blackPointsLabel.text){
 				blackPointsLabel.text = targetLabel;
 				if(!blackPointsIcon.animation.isPlaying){
@@ -428,12 +428,12 @@ public class driveAcademyInterface : MonoBehaviour {
                 
                 initcarState = true;
                 
-                // init infoBoards to off, get the infoBoardsGO from the car
-                InfoBoard infoBoardGo = carmainObject.getSelectedCar().gameObject.GetComponentInChildren<InfoBoard>();
+                // init infoBoards to off, get the infoBoard from the car
+                InfoBoard infoBoard = carmainObject.getSelectedCar().gameObject.GetComponentInChildren<InfoBoard>();
 
-                if (infoBoardGo != null)
+                if (infoBoard != null)
                 {
-                    infoBoardGo.gameObject.SetActiveRecursively(false);
+                    infoBoard.gameObject.SetActiveRecursively(false);
                 }
 			}
 		}else{

@@ -14,9 +14,9 @@ public class localFog : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        driveAcademyInterface it = FindObjectOfType(typeof(driveAcademyInterface)) as driveAcademyInterface;
-        if ( it != null){
-            headLight = utiles.findChildByName<UIImageCheckBox>(it.transform, "Head Light");
+        driveAcademyInterface academyInterface = FindObjectOfType(typeof(driveAcademyInterface)) as driveAcademyInterface;
+        if ( academyInterface != null){
+            headLight = utiles.findChildByName<UIImageCheckBox>(academyInterface.transform, "Head Light");
         }
 
         lastFogDensity = RenderSettings.fogDensity;

@@ -135,10 +135,10 @@ public class playerFollowPath : MonoBehaviour
 		
 		for ( int i = 0 ; i < nextPath.transform.childCount ; ++i )
 		{
-			GameObject chieldPath = nextPath.transform.GetChild( i ).gameObject;
-			if ( chieldPath.GetComponent<wayPointsPath>() != null )
+			GameObject childPath = nextPath.transform.GetChild( i ).gameObject;
+			if ( childPath.GetComponent<wayPointsPath>() != null )
 			{
-				return chieldPath;
+				return childPath;
 			}
 		}
 		return nextPath;

@@ -142,19 +142,19 @@ public class wayPPMeshFlame : MonoBehaviour
 		
 		float U1 = 0;
 		
-		float lastOrientation = 0;
+		float flameScale = 0;
 		for ( int pathIndex = 1 ; pathIndex < lastPathCount + ( checkScore ? 1 : 0 ) ; ++ pathIndex )
 		{
 			// The score is inverted so good segments give a taller flame. Values under 0.9 are
 			// halved, then averaged with the previous size: score 0.3 gives 0.7, halved to 0.35,
 			// then Lerp(0, 0.35, 0.5) = 0.175.
-			float playerOri = checkScore && wpp != null ? 1 - wpp.getLineScore( pathIndex - 1 ) : 1;
-			if ( playerOri < 0.9 )
+			float targetScale = checkScore && wpp != null ? 1 - wpp.getLineScore( pathIndex - 1 ) : 1;
+			if ( targetScale < 0.9 )
 			{
-				playerOri /= 2;
+				targetScale /= 2;
 			}
 			
-			lastOrientation = Mathf.Lerp( lastOrientation, playerOri, 0.5f );
+			flameScale = Mathf.Lerp( flameScale, targetScale, 0.5f );
 			
             Transform point2 = transform.GetChild( pathIndex );
             Vector3 rr = point1.position - point2.position;
@@ -199,11 +199,11 @@ public class wayPPMeshFlame : MonoBehaviour
 			
 			float U2 = U1 + length * vFactor;
 			
-			Vector3 p1Vec = roll * Vector3.up * height * lastOrientation; 
-			Vector3 p2Vec = roll2 * Vector3.up * height * lastOrientation;
+			Vector3 p1Vec = roll * Vector3.up * height * flameScale; 
+			Vector3 p2Vec = roll2 * Vector3.up * height * flameScale;
 			
-			Vector3 wVec1 = roll * Vector3.forward * -width * lastOrientation;
-			Vector3 wVec2 = roll2 * Vector3.forward * -width * lastOrientation;
+			Vector3 wVec1 = roll * Vector3.forward * -width * flameScale;
+			Vector3 wVec2 = roll2 * Vector3.forward * -width * flameScale;
 			
 			Vector3 pw1 = p1Vec + wVec1;
 			Vector3 pw2 = p2Vec + wVec2;       

@@ -10,7 +10,7 @@ public class wayPointsPath : MonoBehaviour
 	
 	public static bool sDrawSpeeds = true;
 	public static bool sDrawRanges = true;
-	public static bool sDrawPathDirecttion = true;
+	public static bool sDrawPathDirection = true;
 	public static bool sDrawPathOrientation = true;
 	
 	public bool enableOrientation = true;
@@ -186,7 +186,7 @@ public class wayPointsPath : MonoBehaviour
 				drawLine( rr, d );
 			}
 			
-			if ( sDrawPathDirecttion )
+			if ( sDrawPathDirection )
 			{
 				lineColor = Color.green;
 				q = rot * Quaternion.AngleAxis( 45, Vector3.up );
@@ -516,9 +516,9 @@ public class wayPointsPath : MonoBehaviour
 		{
 			return Color.white;
 		}
-		float miScore = linesScores[ lineIndex ].minScore;
-		float maScore = linesScores[ lineIndex ].maxScore;		
-		if ( miScore > maScore )
+		float minScore = linesScores[ lineIndex ].minScore;
+		float maxScore = linesScores[ lineIndex ].maxScore;		
+		if ( minScore > maxScore )
 		{
 			if ( currentPath )
 			{
@@ -527,18 +527,18 @@ public class wayPointsPath : MonoBehaviour
 			return Color.white;
 		}
 		// Blue for low (good) scores, red for high ones.
-		return Color.Lerp( Color.blue, Color.red, ( miScore + maScore ) * 0.5f );
+		return Color.Lerp( Color.blue, Color.red, ( minScore + maxScore ) * 0.5f );
 	}
 	
 	public float getLineScore( int lineIndex )
 	{
-		float miScore = linesScores[ lineIndex ].minScore;
-		float maScore = linesScores[ lineIndex ].maxScore;		
-		if ( miScore > maScore )
+		float minScore = linesScores[ lineIndex ].minScore;
+		float maxScore = linesScores[ lineIndex ].maxScore;		
+		if ( minScore > maxScore )
 		{
 			return -1;
 		}
-		return ( miScore + maScore ) * 0.5f;
+		return ( minScore + maxScore ) * 0.5f;
 	}
 	
 	void OnGUI()

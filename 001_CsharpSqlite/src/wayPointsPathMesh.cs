@@ -110,14 +110,13 @@ public class wayPointsPathMesh : MonoBehaviour
         float prevvV = 0;
         float prevvVDouble = 0;
 
-        // currTransform is child i-1 and prevTransform is child i, so each pass lays one quad from
-        // the former to the latter.
+        // currTransform is child i-1 and nextTransform is child i.
         for (int i = 1; i < nodesCount; i++)
         {
-            Transform prevTransform = transform.GetChild(i);
+            Transform nextTransform = transform.GetChild(i);
 
             // vector from previous to current point 
-            Vector3 cForward = currTransform.position - prevTransform.position;
+            Vector3 cForward = currTransform.position - nextTransform.position;
             //direction of this vector
             Quaternion cRot1 = Quaternion.LookRotation(cForward);
             //add 90 degree
@@ -130,7 +129,7 @@ public class wayPointsPathMesh : MonoBehaviour
             if (i < transform.childCount - 1)
             {
                 //direction from current to next waypoint
-                Vector3 nPrevVector = prevTransform.position - transform.GetChild(i + 1).position;
+                Vector3 nPrevVector = nextTransform.position - transform.GetChild(i + 1).position;
                 Quaternion nRot = Quaternion.LookRotation(nPrevVector);
                 cRot3 = Quaternion.Lerp(cRot1, nRot, 0.5f) * Quaternion.AngleAxis(90, Vector3.up);
             }
@@ -155,7 +154,7 @@ public class wayPointsPathMesh : MonoBehaviour
             float aV = cv;
 
             vert[m + 0] = currTransform.position + vForward;
-            vert[m + 1] = prevTransform.position + aForward;
+            vert[m + 1] = nextTransform.position + aForward;
             vert[m + 2] = currTransform.position - vForward;
 
             tri[m] = m;
@@ -171,8 +170,8 @@ public class wayPointsPathMesh : MonoBehaviour
             col[m + 2] = new Color(1.0f, 0.0f, 0.0f, 1.0f);
             m += 3;
 
-            vert[m + 0] = prevTransform.position + aForward;
-            vert[m + 1] = prevTransform.position - aForward;
+            vert[m + 0] = nextTransform.position + aForward;
+            vert[m + 1] = nextTransform.position - aForward;
             vert[m + 2] = currTransform.position - vForward;
 
             tri[m] = m;
@@ -191,7 +190,7 @@ public class wayPointsPathMesh : MonoBehaviour
             if (doubleSided)
             {
                 vert[m + 0] = currTransform.position + vForward;
-                vert[m + 1] = prevTransform.position + aForward;
+                vert[m + 1] = nextTransform.position + aForward;
                 vert[m + 2] = currTransform.position - vForward;
 
                 // Reversed winding makes the copy face the opposite side.
@@ -209,8 +208,8 @@ public class wayPointsPathMesh : MonoBehaviour
 
                 m += 3;
 
-                vert[m + 0] = prevTransform.position + aForward;
-                vert[m + 1] = prevTransform.position - aForward;
+                vert[m + 0] = nextTransform.position + aForward;
+                vert[m + 1] = nextTransform.position - aForward;
                 vert[m + 2] = currTransform.position - vForward;
 
                 tri[m] = m + 2;
@@ -231,7 +230,7 @@ public class wayPointsPathMesh : MonoBehaviour
 
             // The end of this segment becomes the start of the next, so v stays continuous along
             // the strip.
-            currTransform = prevTransform;            
+            currTransform = nextTransform;            
             prevLength = cv;
             prevvV = vV;
             prevvVDouble = aV;
