@@ -110,7 +110,7 @@ public class ActivateCommand : Command
         GameObject go = new GameObject();
         go.name = "commandClone";
         go.transform.parent = comRoot.transform;
-        ActivateCommand c = go.AddComponent<ActivateCommand>() as ActivateCommand;
+        ActivateCommand c = go.AddComponent<ActivateCommand>();
         c.CloneBaseFrom(this);
         // New list, same Activate instances, so editing an entry changes the original command too.
         c.activateList = new List<Activate>(this.activateList);

@@ -32,12 +32,12 @@ public class ButtonMultiplayerEnd : MonoBehaviour {
 		if(lobby)
 		{
 			lobby.NextState("EndState");
-			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
-			if(m1)
+			Manager manager = FindObjectOfType(typeof(Manager)) as Manager;
+			if(manager)
 			{
 				// On a failed connection the last recorded command is undone.
-				Command c1 = m1.PopLastCommand();
-				c1.UnDo();
+				Command lastCommand = manager.PopLastCommand();
+				lastCommand.UnDo();
 			}
 		}
 	}	
@@ -51,11 +51,11 @@ public class ButtonMultiplayerEnd : MonoBehaviour {
 		if(lobby)
 		{
 			lobby.NextState("EndState");
-			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
-			if(m1)
+			Manager manager = FindObjectOfType(typeof(Manager)) as Manager;
+			if(manager)
 			{
-				Command c1 = m1.PopLastCommand();
-				c1.UnDo();
+				Command lastCommand = manager.PopLastCommand();
+				lastCommand.UnDo();
 			}
 		}
 	}
@@ -70,11 +70,11 @@ public class ButtonMultiplayerEnd : MonoBehaviour {
 		if(lobby)
 		{
 			// Unlike the failure handlers, this does not move the lobby to EndState.
-			Manager m1 = FindObjectOfType(typeof(Manager)) as Manager;
-			if(m1)
+			Manager manager = FindObjectOfType(typeof(Manager)) as Manager;
+			if(manager)
 			{
-				Command c1 = m1.PopLastCommand();
-				c1.UnDo();
+				Command lastCommand = manager.PopLastCommand();
+				lastCommand.UnDo();
 			}
 		}
 	}

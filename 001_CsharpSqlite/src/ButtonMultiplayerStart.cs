@@ -80,8 +80,7 @@ public class ButtonMultiplayerStart : MonoBehaviour {
 		if(isPressed && lobby && lobby.hasPlayers)
 		{
 			// The track is the one chosen in the lobby's level grid.
-			string levelToLoad = lobby.LevelToLoad;
-			LoadMultiplayerLevelCommand.Load(levelToLoad);
+			LoadMultiplayerLevelCommand.Load(lobby.LevelToLoad);
 			
 			GameObject garage = GameObject.Find("garageButton");
 			if(garage)

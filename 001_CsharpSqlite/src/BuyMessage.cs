@@ -71,17 +71,17 @@ public class BuyMessage : MonoBehaviour {
 				i.Select();
 				if(i.category == "physics")
 				{
-					CustomizeCar car = ownerObj.GetComponent<CustomizeCar>();
-					Item[] handlings = car.Data.GetItems("physics");
+					CustomizeCar customizeCar = ownerObj.GetComponent<CustomizeCar>();
+					Item[] handlings = customizeCar.Data.GetItems("physics");
 					// Achievement A14 applies only to the third physics item, at index 2. A
 					// positive return is added to TotalXP: 50 on top of 200 gives 250.
-					if(handlings[2] == car.Data.GetReferenceItem(i))
+					if(handlings[2] == customizeCar.Data.GetReferenceItem(i))
 					{
-						int A = AchievementsManager.Instance.AchievementCompleted("A14");
-						if(A > 0)
+						int achievementXP = AchievementsManager.Instance.AchievementCompleted("A14");
+						if(achievementXP > 0)
 						{
 							int TotalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
-							int awardXP = A + TotalXP;
+							int awardXP = achievementXP + TotalXP;
 							PlayerPrefsWrapper.SetInt("TotalXP", awardXP);
 						}
 						PlayerPrefsWrapper.Save();
@@ -90,11 +90,11 @@ public class BuyMessage : MonoBehaviour {
 				}
 				else if(i.category == "tyreTexture")
 				{
-					int A = AchievementsManager.Instance.AchievementCompleted("A39");
-					if(A > 0)
+					int achievementXP = AchievementsManager.Instance.AchievementCompleted("A39");
+					if(achievementXP > 0)
 					{
 						int TotalXP = PlayerPrefsWrapper.GetInt("TotalXP", 0);
-						int awardXP = A + TotalXP;
+						int awardXP = achievementXP + TotalXP;
 						PlayerPrefsWrapper.SetInt("TotalXP", awardXP);
 					}
 					PlayerPrefsWrapper.Save();

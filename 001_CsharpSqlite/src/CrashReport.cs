@@ -29,7 +29,7 @@ public class CrashReport : MonoBehaviour
 		public string condition;
 		public string stacktrace;
 		public int count;
-		public bool sendedToServer;
+		public bool sentToServer;
 		public bool tryingToSendToServer;
 		/// <summary>
 		/// Records how many distinct errors already existed when this one was first captured.
@@ -41,9 +41,8 @@ public class CrashReport : MonoBehaviour
 			time = string.Empty;
 			loadedScene = string.Empty;
 			condition = string.Empty;
-			stacktrace = stacktrace;
 			count = 0;
-			sendedToServer = false;
+			sentToServer = false;
 			tryingToSendToServer = false;
 			totalErrorCount = 0;
 		}
@@ -56,20 +55,20 @@ public class CrashReport : MonoBehaviour
 			this.condition = condition;
 			this.stacktrace = stacktrace;
 			count = 0;
-			sendedToServer = false;
+			sentToServer = false;
 			tryingToSendToServer = false;
 		}
 		
 		public string ToString()
 		{
 			// The second field is the time of capture, kept across saves.
-			return type.ToString () + sperator
-					+ time + sperator
-					+ loadedScene + sperator
-					+ condition + sperator
-					+ stacktrace+ sperator
-					+ count.ToString() + sperator
-					+ sendedToServer.ToString();	
+			return type.ToString () + separator
+					+ time + separator
+					+ loadedScene + separator
+					+ condition + separator
+					+ stacktrace+ separator
+					+ count.ToString() + separator
+					+ sentToServer.ToString();	
 		}
 		
 		public bool FromString(string data)
@@ -77,7 +76,7 @@ public class CrashReport : MonoBehaviour
 			if(data == null || data == string.Empty)
 				return false;
 			
-			string[] parts = data.Split(new string[] {sperator}, StringSplitOptions.None);
+			string[] parts = data.Split(new string[] {separator}, StringSplitOptions.None);
 			
 			// Exactly seven fields are needed, so a condition or stack trace containing the
 			// separator text makes the whole entry be skipped.
@@ -92,7 +91,7 @@ public class CrashReport : MonoBehaviour
 			condition = parts[3];
 			stacktrace = parts[4];
 			count = int.Parse (parts[5]);
-			sendedToServer = bool.Parse(parts[6]);
+			sentToServer = bool.Parse(parts[6]);
 			
 			return true;
 		}
@@ -107,7 +106,7 @@ public class CrashReport : MonoBehaviour
 	/// <summary>
 	/// Field separator inside one entry; entries themselves are joined with "-crash-".
 	/// </summary>
-	static string sperator = "-seperator-";
+	static string separator = "-seperator-";
 	
 	/// <summary>
 	/// Keyed by stack trace, so repeats of the same error only raise its count.
@@ -191,11 +190,9 @@ public class CrashReport : MonoBehaviour
 		{
 			lock(addedErrors)
 			{
-				int errorCount = addedErrors[key].count;
-				
 				// Entries already sent, or currently being sent by another run of this coroutine,
 				// are skipped, so overlapping runs never post the same entry twice.
-				if(addedErrors[key].sendedToServer ||
+				if(addedErrors[key].sentToServer ||
 					addedErrors[key].tryingToSendToServer)
 					continue;
 			}
@@ -264,7 +261,7 @@ public class CrashReport : MonoBehaviour
 				
 				lock(addedErrors)
 				{
-					addedErrors[key].sendedToServer = true;
+					addedErrors[key].sentToServer = true;
 					addedErrors[key].tryingToSendToServer = false;
 				}
 				
@@ -280,7 +277,7 @@ public class CrashReport : MonoBehaviour
 				{
 						// On failure both flags are cleared so the entry is retried on the next
 						// run.
-						addedErrors[key].sendedToServer = false;
+						addedErrors[key].sentToServer = false;
 						addedErrors[key].tryingToSendToServer = false;
 					}
 				}
@@ -345,7 +342,7 @@ public class CrashReport : MonoBehaviour
 						case 100000:
 						case 1000000:
 						case 10000000:
-							addedErrors[stacktrace].sendedToServer = false;
+							addedErrors[stacktrace].sentToServer = false;
 							break;
 					}
 						
@@ -360,7 +357,7 @@ public class CrashReport : MonoBehaviour
 				
 				// Nothing is saved or sent when this entry is already uploaded or in flight; only
 				// milestone repeats get past this check.
-				if(addedErrors[stacktrace].sendedToServer ||
+				if(addedErrors[stacktrace].sentToServer ||
 					addedErrors[stacktrace].tryingToSendToServer)
 					return ;
 				

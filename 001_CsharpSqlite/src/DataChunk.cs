@@ -63,9 +63,9 @@ public class DataChunk
 		{
 			bool bSender = sender != null && sender.GetType () == typeof(GameObject);
 			
-			bool bCallBack = call != null && (call.GetType () ==  typeof(string) && call.GetType () ==  typeof(string));
+			bool bMessageName = call != null && (call.GetType () ==  typeof(string));
 			
-			if(bSender && bCallBack)
+			if(bSender && bMessageName)
 			{
 				GameObject gameObject = (GameObject)sender;
 				
@@ -264,9 +264,7 @@ public class DataChunk
     public string GetString (string key)
     {
 		// The cast throws when the key holds a non-string, for example a parsed int.
-		string val = (string)GetValue(key, string.Empty);
-		
-		return val;
+		return (string)GetValue(key, string.Empty);
         
     }
 	
@@ -322,9 +320,7 @@ public class DataChunk
 	/// </summary>
 	public string GetIconAsString (string key)
 	{
-		string val = (string)GetValue(key, string.Empty);
-		
-		return val;        
+		return (string)GetValue(key, string.Empty);        
 	}
 	
 	/// <summary>
@@ -544,9 +540,7 @@ public class DataChunk
 	{
 		if(valueChangeListener.ContainsKey (key))
 		{
-			ValueChangeListeners callback = valueChangeListener[key];
-
-			(callback).Call (val);
+			valueChangeListener[key].Call (val);
 		}
 	}
 	

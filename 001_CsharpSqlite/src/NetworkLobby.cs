@@ -1045,10 +1045,10 @@ public class NetworkLobby : MonoBehaviour
 		this.mode = mode;
 		if (Network.isClient) 
 		{
-			multiplayer_changeModeButton lapeButton = FindObjectOfType(typeof(multiplayer_changeModeButton)) as multiplayer_changeModeButton;
-			if(lapeButton)
+			multiplayer_changeModeButton modeButton = FindObjectOfType(typeof(multiplayer_changeModeButton)) as multiplayer_changeModeButton;
+			if(modeButton)
 			{
-				lapeButton.SelectMode(mode);
+				modeButton.SelectMode(mode);
 			}
 		}
 	}
@@ -1058,10 +1058,10 @@ public class NetworkLobby : MonoBehaviour
 		this.difficulty = difficulty;
 		if (Network.isClient) 
 		{
-			multiplayer_changeDifficultyButton lapeButton = FindObjectOfType(typeof(multiplayer_changeDifficultyButton)) as multiplayer_changeDifficultyButton;
-			if(lapeButton)
+			multiplayer_changeDifficultyButton difficultyButton = FindObjectOfType(typeof(multiplayer_changeDifficultyButton)) as multiplayer_changeDifficultyButton;
+			if(difficultyButton)
 			{
-				lapeButton.SelectDifficulty(difficulty);
+				difficultyButton.SelectDifficulty(difficulty);
 			}
 		}
 	}
@@ -1084,10 +1084,10 @@ public class NetworkLobby : MonoBehaviour
 		this.lapes = lapes;
 		if (Network.isClient)
 		{
-			multiplayer_changeLap lapeButton = FindObjectOfType(typeof(multiplayer_changeLap)) as multiplayer_changeLap;
-			if(lapeButton)
+			multiplayer_changeLap lapButton = FindObjectOfType(typeof(multiplayer_changeLap)) as multiplayer_changeLap;
+			if(lapButton)
 			{
-				(lapeButton.transform.FindChild("Label")).GetComponent<UILabel>().text = lapes.ToString();
+				(lapButton.transform.FindChild("Label")).GetComponent<UILabel>().text = lapes.ToString();
 			}
 		}
 	}
@@ -1371,13 +1371,13 @@ public class NetworkLobby : MonoBehaviour
 		{
 			Debug.Log ("player is ready " + playerName);
 		}
-		foreach (PlayerInfo state in playerList) 
+		foreach (PlayerInfo info in playerList) 
 		{
-			if(state == PlayerInfo.Null)
+			if(info == PlayerInfo.Null)
 				continue;
-			if (player == state.player)
+			if (player == info.player)
 			{
-				state.readyToStart = true;
+				info.readyToStart = true;
 			}
 		}
 	}
@@ -1394,27 +1394,27 @@ public class NetworkLobby : MonoBehaviour
 		{
 			Debug.Log ("player is ready " + playerName);
 		}
-		foreach (PlayerInfo state in playerList) 
+		foreach (PlayerInfo info in playerList) 
 		{
-			if(state == PlayerInfo.Null)
+			if(info == PlayerInfo.Null)
 				continue;
-			if (player == state.player)
+			if (player == info.player)
 			{
-				state.levelIsLoaded = true;
+				info.levelIsLoaded = true;
 			}
 		}
 	}	
 	
 	bool AmIReady()
 	{
-		foreach (PlayerInfo state in playerList) 
+		foreach (PlayerInfo info in playerList) 
 		{
-			if (state == PlayerInfo.Null)
+			if (info == PlayerInfo.Null)
 				continue;
 			
-			if (Network.player == state.player)
+			if (Network.player == info.player)
 			{
-				return state.readyToStart;
+				return info.readyToStart;
 			}
 		}
 		return false;

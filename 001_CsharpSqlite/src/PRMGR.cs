@@ -429,10 +429,10 @@ public class PRMGR : MonoBehaviour
 		}
 
         // register the profile to the backend server
-        public void Login(string replay) {
+        public void Login(string reply) {
             // The server reply is "login,uuid"; a reply without a comma throws on index 1 before
             // the uuid check runs.
-            string[] logininfo = replay.Split(',');
+            string[] logininfo = reply.Split(',');
             // The server uuid replaces the local one, so later requests and syncs use the server's
             // identity for this profile.
 			if ( string.IsNullOrEmpty(logininfo[1]) ) {
@@ -840,11 +840,11 @@ public class PRMGR : MonoBehaviour
                     db = new SQLiteDatabase(filename);
 
                     {
-                        ProfileReplay replay = JsonMapper.ToObject<ProfileReplay>(res);
+                        ProfileReply reply = JsonMapper.ToObject<ProfileReply>(res);
 
-                        if (replay.succeed)
+                        if (reply.succeed)
                         {
-                            if (replay.md5 != this.md5)
+                            if (reply.md5 != this.md5)
                             {
                                 //md5 changed
                                 if (local_md5 == this.md5)
@@ -991,8 +991,8 @@ public class PRMGR : MonoBehaviour
 
     }
 
-    // internal class to store replay from the backend server
-	public class ProfileReplay {
+    // internal class to store reply from the backend server
+	public class ProfileReply {
 		public bool succeed;	// true if server answer with true
 		public string md5;		// md5 of the file on the server
 	}

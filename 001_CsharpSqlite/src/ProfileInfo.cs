@@ -25,17 +25,17 @@ public class ProfileInfo : MonoBehaviour {
 	/// </summary>
 	public void FillInfo()
 	{
-		ProfileGui profilGui = FindObjectOfType(typeof(ProfileGui)) as ProfileGui;
-		if(profilGui)
+		ProfileGui profileGui = FindObjectOfType(typeof(ProfileGui)) as ProfileGui;
+		if(profileGui)
 		{
-			ConfigManager.DoConfig(profilGui.selectedProfileButton.key);
+			ConfigManager.DoConfig(profileGui.selectedProfileButton.key);
 			moneyLabel.TextKey = PlayerPrefsWrapper.GetIntFromProfile(
-						profilGui.selectedProfileButton.key,"Money",0).ToString();
+						profileGui.selectedProfileButton.key,"Money",0).ToString();
 			// The xp label shows the "Star" value, not an XP value.
 			xpLabel.TextKey = PlayerPrefsWrapper.GetIntFromProfile(
-						profilGui.selectedProfileButton.key,"Star",0).ToString();
+						profileGui.selectedProfileButton.key,"Star",0).ToString();
 			
-			profileName.profileKey = profilGui.selectedProfileButton.key;
+			profileName.profileKey = profileGui.selectedProfileButton.key;
 			profileName.RefreshText();
 			
 			ProfileManager profileManager = FindObjectOfType(typeof(ProfileManager)) as ProfileManager;

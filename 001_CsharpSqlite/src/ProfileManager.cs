@@ -134,8 +134,8 @@ public class ProfileManager : MonoBehaviour {
 				Debug.Log("OnLogInSucceed : " + playerName + " id is " + id);
 		
 		// Uses the property here and the field elsewhere. Both read the same value.
-		string ppf = PlayerPrefsWrapper.GetProfile(ProfileViewIndex);
-		PlayerPrefsWrapper.SetStringToProfile(ppf,"playerName",playerName);
+		string profile = PlayerPrefsWrapper.GetProfile(ProfileViewIndex);
+		PlayerPrefsWrapper.SetStringToProfile(profile,"playerName",playerName);
 		PlayerPrefsWrapper.Save();
 		
 		if(m)
@@ -244,17 +244,17 @@ public class ProfileManager : MonoBehaviour {
 		string data = PlayerPrefsWrapper.Dump(profileViewIndex);
 		
 		//check size
-		byte[] b = System.Text.Encoding.ASCII.GetBytes(data);
+		byte[] dataBytes = System.Text.Encoding.ASCII.GetBytes(data);
 		// Limit check: 0.8 MB is about 838,861 bytes. The size is measured as ASCII bytes of the
 		// dump.
-		float b1 = b.Length;
-		float k = b1 / (1024); //kb
-		float mb = k / (1024);//mb
+		float byteCount = dataBytes.Length;
+		float kb = byteCount / (1024); //kb
+		float mb = kb / (1024);//mb
 		
 		if(mb > 0.8f)//will die!!!
 		{
-			Debug.LogError("data size is too big size is : " + k + " kb");
-			OnSyncFailed("data size is too big size is : " + k + " kb");
+			Debug.LogError("data size is too big size is : " + kb + " kb");
+			OnSyncFailed("data size is too big size is : " + kb + " kb");
 			return;
 		}
 		
@@ -406,9 +406,9 @@ public class ProfileManager : MonoBehaviour {
 				Community.CsharpSqlite.SQLiteDatabaseReader reader = db.ExecuteQuery("SELECT prefs FROM info LIMIT 1;");
 				if(reader.ReadNextRow())
 				{
-					string read = (string)reader["prefs"];
+					string serverPrefs = (string)reader["prefs"];
 					DataChunk chunk = new DataChunk("temp",DataChunk.SaveType.SaveMemory);
-					chunk.Set(read);
+					chunk.Set(serverPrefs);
 					int money = chunk.GetInt("Money",-1);
 					int xp = chunk.GetInt("TotalXP",-1);
 					int star = chunk.GetInt("Star",-1);

@@ -120,7 +120,7 @@ namespace Community.CsharpSqlite
 
 		public bool ReadNextRow()
 		{
-			int numCols, LastResult;
+			int numCols, result;
             string fieldName;
             object[] fieldValues;
             int colType;
@@ -132,7 +132,7 @@ namespace Community.CsharpSqlite
 			// Cleared before each step, so a row never keeps values from the previous one.
 			row.Clear();
 
-			if ((LastResult = Sqlite3.sqlite3_step(vm)) == Sqlite3.SQLITE_ROW)
+			if ((result = Sqlite3.sqlite3_step(vm)) == Sqlite3.SQLITE_ROW)
 			{
 				// First get column count and create object array for the column values
 				numCols = Sqlite3.sqlite3_column_count(vm);                
@@ -163,12 +163,12 @@ namespace Community.CsharpSqlite
 			}
 			// Any result other than ROW, whether DONE or an error code, finalizes the statement;
 			// the reader cannot step again afterwards.
-			if ((LastResult == Sqlite3.SQLITE_ROW) == false)
+			if ((result == Sqlite3.SQLITE_ROW) == false)
 			{
 				// "cleanup" automatically if no more rows
 				Cleanup();
 			}
-			return (LastResult == Sqlite3.SQLITE_ROW);
+			return (result == Sqlite3.SQLITE_ROW);
 		}
 
         //----------------------------------------------------------------------
