@@ -158,7 +158,7 @@ namespace Example
 		/// <summary>Runs frames until nothing is loading (a request and its follow-ups are done).</summary>
 		public static void WaitForServer()
 		{
-			Engine.RunUntil(() => Manager.Instance.Loading.Length == 0 && !SDNet.Instance.IsBussy, 600);
+			Engine.RunUntil(() => Manager.Instance.Loading.Length == 0 && !SDNet.Instance.IsBusy, 600);
 		}
 
 		public static string Message()

@@ -103,7 +103,7 @@ public class BuyMessage : MonoBehaviour {
 			}
 			if(car != null)
 			{
-				car.DoPurshase();
+				car.DoPurchase();
 				car.Select();
 			}
 			Hide ();

@@ -18,7 +18,7 @@ public class CarData
 	/// <summary>
 	/// Takes the price from Money and unlocks the car; the caller has checked Money and Stars.
 	/// </summary>
-	public void DoPurshase()
+	public void DoPurchase()
 	{
 		PlayerPrefsWrapper.SetInt("Money", PlayerPrefsWrapper.GetInt("Money", 0) - price);
 		PlayerPrefsWrapper.SetString(model + "_purchased", "true");

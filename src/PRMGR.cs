@@ -22,7 +22,7 @@ public class PRMGR : MonoBehaviour
 		// version check to see if backend servers are up
 		_versionRequested = true;
 		
-		while (SDNet.Instance.IsBussy) {
+		while (SDNet.Instance.IsBusy) {
 			yield return new WaitForEndOfFrame();
 		}
 		

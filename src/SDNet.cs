@@ -39,7 +39,7 @@ public class SDNet : MonoBehaviour
 	/// <summary>
 	/// True while a request is in flight.
 	/// </summary>
-	public bool IsBussy
+	public bool IsBusy
 	{
 		get { return requests > 0; }
 	}
